@@ -1,0 +1,6 @@
+public static class Assert
+{
+    public static void Fatal(bool assertIsTrue, string assertMessage)
+    {
+    }
+}

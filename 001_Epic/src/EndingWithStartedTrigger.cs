@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class EndingWithStartedTrigger
+{
+    public Trigger[] requiredTriggers;
+    public EndingData ending;
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShaderPropertyAnimator : MonoBehaviour {
+    public Image img;
+    public string propertyName = "_Progress";
+    
+    void Awake() {
+        // A material copy means changing the property affects only this image, not others sharing
+        // the material.
+        img.material = Instantiate(img.material);
+        img.material.SetFloat(propertyName, 0);
+    }
+
+    public void SetValue(float time, float val, System.Action OnComplete = null) {
+        // Tweens from the current value. OnComplete may be null.
+        float startVal = img.material.GetFloat(propertyName);
+        LeanTween.value(gameObject, startVal, val, time).setOnUpdate(OnUpdateVal).setOnComplete(OnComplete);
+    }
+
+    void OnUpdateVal(float val) {
+        img.material.SetFloat(propertyName, val);
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members, so attaching it changes no behaviour.
+/// </summary>
+public class SwitchSaveHandler : MonoBehaviour
+{
+
+
+    
+}
