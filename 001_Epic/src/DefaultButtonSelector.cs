@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Does nothing on enable; the button field is not used.
+/// Selects its default button whenever it is enabled.
 /// </summary>
 public class DefaultButtonSelector : MonoBehaviour
 {
@@ -10,5 +10,6 @@ public class DefaultButtonSelector : MonoBehaviour
 
     private void OnEnable()
     {
+        button.Select();
     }
 }

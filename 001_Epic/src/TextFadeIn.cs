@@ -56,6 +56,7 @@ public class TextFadeIn : MonoBehaviour
     public void FadeIn()
     {
         isFading = true;
+        totalTimeElapsed = 0f;
 
         string str = textBox.text;
 

@@ -19,19 +19,19 @@ namespace UnityEngine
         internal const int DontDestroyHandle = -1;
         internal static bool inFrame;
         /// <summary>Engine parts outside this file (input, tweens) that run at these points of each frame.</summary>
-        internal static readonly List<Action> frameStart = new List<Action>(), afterUpdate = new List<Action>();
+        internal static readonly List<Action> frameStart = new List<Action>(), afterUpdate = new List<Action>(), resets = new List<Action>();
 
         static readonly Stack<List<Component>> deferred = new Stack<List<Component>>();
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<(Object obj, float at)> timedDestroys = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        internal static MethodInfo FindMethod(Type type, string name)
+        internal static MethodInfo FindMethod(Type type, string name, params Type[] parameters)
         {
             if (methods.TryGetValue((type, name), out var m)) return m;
             for (var t = type; m == null && t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
                 m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, Type.EmptyTypes, null);
+                    null, parameters, null);
             return methods[(type, name)] = m;
         }
 
@@ -186,6 +186,7 @@ namespace UnityEngine
                 foreach (var a in afterUpdate.ToArray()) a();
                 foreach (var c in live.ToArray())
                     if (c is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) CallMessage(mb, "LateUpdate");
+                Render();
                 Coroutines.ResumeAtEndOfFrame();
                 foreach (var (obj, at) in timedDestroys.ToArray())
                     if (Time.time >= at) { timedDestroys.Remove((obj, at)); QueueDestroy(obj); }
@@ -200,6 +201,24 @@ namespace UnityEngine
             finally { inFrame = false; }
         }
 
+        /// <summary>The render step: each enabled camera passes its image through the OnRenderImage
+        /// effects on its object. Nothing is drawn.</summary>
+        static void Render()
+        {
+            foreach (var cam in FindObjects(typeof(Camera), false).Cast<Camera>().ToArray())
+            {
+                if (!cam.enabled) continue;
+                foreach (var mb in cam.GetComponents<MonoBehaviour>())
+                {
+                    var m = FindMethod(mb.GetType(), "OnRenderImage", typeof(RenderTexture), typeof(RenderTexture));
+                    if (m == null || !mb.isActiveAndEnabled) continue;
+                    var source = new RenderTexture(cam.pixelWidth, cam.pixelHeight, 24);
+                    try { m.Invoke(mb, new object[] { source, cam.targetTexture }); }
+                    catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+                }
+            }
+        }
+
         /// <summary>Forgets every object, scene, coroutine and timer: a fresh player.</summary>
         internal static void Reset()
         {
@@ -210,6 +229,7 @@ namespace UnityEngine
             Coroutines.Reset();
             Time.Reset();
             SceneManagement.SceneManager.Reset();
+            foreach (var reset in resets) reset();
         }
     }
 }

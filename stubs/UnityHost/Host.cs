@@ -2,11 +2,12 @@
 // Tests and the start (example/) use it to build scenes, step frames and read what happened.
 using System;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 
 namespace UnityHost
 {
-    public static class Host
+    public static partial class Host
     {
         /// <summary>The length of one frame, in seconds.</summary>
         public static float FrameTime = 1f / 60f;
@@ -14,8 +15,12 @@ namespace UnityHost
         /// <summary>A fresh player: no objects, scenes, builders, timers or prefs; time at zero.</summary>
         public static void Reset()
         {
+            FrameTime = 1f / 60f;
             Engine.Reset();
             Application.Reset();
+            InputSystem.Reset();
+            UnityEngine.EventSystems.EventSystem.ResetAll();
+            UnityEngine.UI.Selectable.ResetAll();
         }
 
         /// <summary>Registers what the scene's file would create; it runs when the scene loads.</summary>
@@ -63,5 +68,19 @@ namespace UnityHost
         public static string PersistentDataPath { get => Application.persistentDataPath; set => Application.dataPath = value; }
         public static string Version { get => Application.version; set => Application.version = value; }
         public static RuntimePlatform Platform { get => Application.platform; set => Application.platform = value; }
+    }
+}
+
+namespace UnityHost
+{
+    public static partial class Host
+    {
+        /// <summary>Declares one of a skeleton's animations: how long it lasts and when its events fire.</summary>
+        public static void DefineAnimation(Spine.Unity.SkeletonGraphic skeleton, string name, float duration, params (string name, float time)[] events)
+        {
+            var animation = new Spine.Animation(name, duration);
+            foreach (var (eventName, time) in events) animation.events.Add(new Spine.Event(time, new Spine.EventData(eventName)));
+            skeleton.AnimationState.data.animations[name] = animation;
+        }
     }
 }

@@ -2,10 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityHost;
-using Xunit;
 
 namespace Epic.Tests
 {
+    using Xunit;
+
     public class BootTests
     {
         [Fact]

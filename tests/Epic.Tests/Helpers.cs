@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -17,6 +18,35 @@ namespace Epic.Tests
                 if (f != null) { f.SetValue(target, value); return target; }
             }
             throw new System.MissingFieldException(target.GetType().Name, field);
+        }
+    }
+}
+
+namespace Epic.Tests
+{
+    using UnityEngine;
+    using UnityEngine.EventSystems;
+    using UnityEngine.UI;
+
+    /// <summary>Scene objects as a scene file holds them.</summary>
+    static class Make
+    {
+        /// <summary>A UI object (RectTransform) with the given components, under a parent.</summary>
+        public static GameObject Ui(string name, Transform parent = null, params System.Type[] components)
+        {
+            var go = new GameObject(name, components.Prepend(typeof(RectTransform)).ToArray());
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        /// <summary>An overlay canvas with a raycaster, and the scene's EventSystem.</summary>
+        public static Canvas Canvas()
+        {
+            new GameObject("EventSystem", typeof(EventSystem));
+            var canvas = Ui("Canvas", null, typeof(Canvas), typeof(GraphicRaycaster)).GetComponent<Canvas>();
+            ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            canvas.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f);
+            return canvas;
         }
     }
 }
