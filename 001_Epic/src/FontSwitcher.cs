@@ -150,6 +150,12 @@ public class FontSwitcher : MonoBehaviour
         {
             OnLanguageChanged(LocalizationService.CurrentLocale);
         }
+        LocalizationService.LanguageChanged += OnLanguageChanged;
+    }
+
+    void OnDisable()
+    {
+        LocalizationService.LanguageChanged -= OnLanguageChanged;
     }
 
     void OnLanguageChanged(Locale locale)

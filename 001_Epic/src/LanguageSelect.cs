@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Toggles are exposed but nothing is wired at start.
+/// Turns on the current language's toggle and switches the language when another is chosen.
 /// </summary>
 public class LanguageSelect : MonoBehaviour
 {
@@ -13,5 +13,15 @@ public class LanguageSelect : MonoBehaviour
 
     void Start()
     {
+        toggles_Dict = new Dictionary<string, LanguageToggle_Mine>();
+        foreach (LanguageToggle_Mine languageToggle in toggles)
+        {
+            toggles_Dict.Add(languageToggle.locale, languageToggle);
+            languageToggle.toggle.onValueChanged.AddListener(isOn => { if (isOn) LocalizationService.SetLocale(languageToggle.locale); });
+        }
+        if (toggles_Dict.TryGetValue(LocalizationService.CurrentLocale, out LanguageToggle_Mine current))
+        {
+            current.toggle.isOn = true;
+        }
     }
 }

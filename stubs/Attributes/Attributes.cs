@@ -1,10 +1,16 @@
 // Stand-ins for editor attribute libraries: Odin (Sirenix.OdinInspector, Sirenix.Serialization)
-// and NaughtyAttributes. They only mark fields for the editor's inspector; no behaviour.
-using System;
+// and NaughtyAttributes. The game's files import their namespaces and use nothing from them;
+// each namespace holds only a marker so that it exists.
 
-namespace Sirenix.OdinInspector { }
+namespace Sirenix.OdinInspector
+{
+    internal static class NamespaceMarker { }
+}
 namespace Sirenix.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class OdinSerializeAttribute : Attribute { }
+    internal static class NamespaceMarker { }
 }
-namespace NaughtyAttributes { }
+namespace NaughtyAttributes
+{
+    internal static class NamespaceMarker { }
+}

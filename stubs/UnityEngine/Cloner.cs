@@ -92,8 +92,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(Fields))
                 {
                     if (f.IsInitOnly || f.IsLiteral) continue;
-                    bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), true)
-                        || f.GetCustomAttributes(true).Any(a => a.GetType().Name == "OdinSerializeAttribute");
+                    bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), true);
                     if (!allFields && !engineType && !serialized) continue;
                     var value = CopyValue(f.GetValue(src), map, allFields || engineType);
                     if (value != NotSerialized) f.SetValue(dst, value);
@@ -132,6 +131,7 @@ namespace UnityEngine
             }
             if (v is IDictionary dict && type.IsGenericType)
             {
+                if (!share) return NotSerialized;
                 var copy = (IDictionary)Activator.CreateInstance(type);
                 foreach (DictionaryEntry e in dict) copy[Element(e.Key, map, true)] = Element(e.Value, map, share);
                 return copy;

@@ -222,6 +222,12 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene, coroutine and timer: a fresh player.</summary>
         internal static void Reset()
         {
+            // Quitting: every object is disabled and destroyed, so its listeners let go.
+            deferred.Clear();
+            foreach (var go in gameObjects.ToArray())
+                if (go.transform.parent == null)
+                    try { DestroyNow(go); } catch (Exception) { }
+            foreach (var go in gameObjects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             gameObjects.Clear(); live.Clear(); deferred.Clear(); destroyQueue.Clear(); timedDestroys.Clear();
             sceneNames.Clear();
             sceneNames[1] = ""; sceneNames[DontDestroyHandle] = "DontDestroyOnLoad";

@@ -19,6 +19,7 @@ namespace UnityHost
             Engine.Reset();
             Application.Reset();
             InputSystem.Reset();
+            PlayerPrefs.Unload();
             UnityEngine.EventSystems.EventSystem.ResetAll();
             UnityEngine.UI.Selectable.ResetAll();
         }
@@ -65,7 +66,11 @@ namespace UnityHost
         public static string ActiveScene => SceneManager.GetActiveScene().name;
         public static bool QuitRequested => Application.quitRequested;
         /// <summary>Where saves and PlayerPrefs go (Application.persistentDataPath).</summary>
-        public static string PersistentDataPath { get => Application.persistentDataPath; set => Application.dataPath = value; }
+        public static string PersistentDataPath
+        {
+            get => Application.persistentDataPath;
+            set { Application.dataPath = value; PlayerPrefs.Unload(); }
+        }
         public static string Version { get => Application.version; set => Application.version = value; }
         public static RuntimePlatform Platform { get => Application.platform; set => Application.platform = value; }
     }

@@ -39,6 +39,15 @@ namespace Epic.Tests
             return go;
         }
 
+        /// <summary>A fresh player whose saves and PlayerPrefs go to a new temporary folder.</summary>
+        public static string FreshPlayer()
+        {
+            UnityHost.Host.Reset();
+            var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "epic-tests", System.Guid.NewGuid().ToString("N"));
+            UnityHost.Host.PersistentDataPath = path;
+            return path;
+        }
+
         /// <summary>An overlay canvas with a raycaster, and the scene's EventSystem.</summary>
         public static Canvas Canvas()
         {

@@ -133,5 +133,29 @@ namespace Epic.Tests
             Host.Run(0.5f);
             Assert.Equal(stopped, content.position.y);
         }
+    
+        [Fact]
+        public void J40_MouseOverReportsPointerEventsAndPassesThemToItsParent()
+        {
+            Host.Reset();
+            var (button, icon) = Host.Build(() =>
+            {
+                var canvas = Make.Canvas();
+                var b = Make.Ui("Button", canvas.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+                return (b, Make.Ui("Icon", b.transform, typeof(Image)).AddComponent<MouseOver>());
+            });
+            GameObject entered = null;
+            icon.onPointerEnterDelegate = go => entered = go;
+            Host.PointerEnter(icon.gameObject);
+            Assert.Same(icon.gameObject, entered);
+            Assert.True(icon.mouseIsOver);
+            Assert.True(button.isPointerInside);
+
+            Host.PointerDown(icon.gameObject);
+            Assert.Same(button.gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+            Host.PointerExit(icon.gameObject);
+            Assert.False(icon.mouseIsOver);
+            Assert.False(button.isPointerInside);
+        }
     }
 }

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+
+namespace NormeRio.Common.Datum
+{
+    /// <summary>
+    /// An item that a Database finds by its id.
+    /// </summary>
+    public interface IDatum
+    {
+        string Id { get; }
+    }
+
+    /// <summary>
+    /// Items by id, in the order they were loaded.
+    /// </summary>
+    public class Database<T> where T : class, IDatum
+    {
+        readonly Dictionary<string, T> byId = new Dictionary<string, T>();
+        readonly List<T> items = new List<T>();
+
+        public IReadOnlyList<T> All => items;
+
+        /// <summary>
+        /// Loads the items; unless appending, what was loaded before is dropped. A later item with an
+        /// id already loaded replaces the earlier one.
+        /// </summary>
+        public void LoadFromCollection(IEnumerable<T> collection, bool append)
+        {
+            if (!append)
+            {
+                byId.Clear();
+                items.Clear();
+            }
+            foreach (var item in collection)
+            {
+                if (byId.TryGetValue(item.Id, out var old))
+                {
+                    items.Remove(old);
+                }
+                byId[item.Id] = item;
+                items.Add(item);
+            }
+        }
+
+        public T Get(string id)
+        {
+            return id != null && byId.TryGetValue(id, out var item) ? item : null;
+        }
+    }
+}

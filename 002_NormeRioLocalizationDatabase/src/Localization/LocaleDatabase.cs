@@ -1,0 +1,11 @@
+using NormeRio.Common.Datum;
+
+namespace NormeRio.Localization
+{
+    /// <summary>
+    /// Locales by code.
+    /// </summary>
+    public class LocaleDatabase : Database<Locale>
+    {
+    }
+}
