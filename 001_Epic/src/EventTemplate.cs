@@ -125,7 +125,7 @@ public class EventTemplate : MonoBehaviour
         // settings of an earlier one.
         for (int i = 0; i < options.Length; i++)
         {
-            if (options[i].optionType == EventOptionType.Reward)
+            if (options[i].optionType == EventOptionType.NoRequirement)
             {
                 if (options[i].rewards.RequiresRewardDisplay())
                 {
@@ -201,7 +201,7 @@ public class EventTemplate : MonoBehaviour
         {
             for (int i = 0; i < options.Length; i++)
             {
-                if (options[i].optionType == EventOptionType.Reward)
+                if (options[i].optionType == EventOptionType.NoRequirement)
                 {
                     ResolveOption(options[i]);
                     rewardCollector.CollectRewards(options[i], button_Collect.transform);

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Selects which screen point ScreenEdgeTracker pins the object to each frame.
-/// </summary>
-public enum AnchorPos { MiddleBottom, BottomRight, MiddleTop }
-
 public class ScreenEdgeTracker : MonoBehaviour {
 
     public Camera cam;
@@ -14,7 +9,7 @@ public class ScreenEdgeTracker : MonoBehaviour {
     void Update() {
         Vector3 pos = transform.position;
         // Only x follows the screen's right edge here; y keeps whatever the object already has.
-        if (anchor == AnchorPos.MiddleBottom) {
+        if (anchor == AnchorPos.MiddleRight) {
             pos.x = cam.ScreenToWorldPoint(new Vector2(Screen.width, 0)).x;
         } else if (anchor == AnchorPos.BottomRight) {
             Vector2 p = cam.ScreenToWorldPoint(new Vector2(Screen.width, 0));

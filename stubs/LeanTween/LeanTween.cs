@@ -127,6 +127,13 @@ public static class LeanTween
 
     public static LTDescr move(GameObject go, Vector3 to, float time)
         => Add(go, time, () => go.transform.position, v => go.transform.position = v, to);
+    /// <summary>Moves to where the target transform is at each step.</summary>
+    public static LTDescr move(GameObject go, Transform to, float time)
+    {
+        var tween = Add(go, time, () => go.transform.position, v => go.transform.position = v, to.position);
+        tween.onUpdate = v => tween.to = to ? to.position : tween.to;
+        return tween;
+    }
     public static LTDescr moveX(GameObject go, float to, float time)
         => Add(go, time, () => go.transform.position, v => go.transform.position = v, With(go.transform.position, 0, to)).Only(0);
     public static LTDescr moveY(GameObject go, float to, float time)

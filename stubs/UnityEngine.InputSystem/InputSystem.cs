@@ -11,6 +11,7 @@ namespace UnityEngine.InputSystem.Controls
     public class InputControl
     {
         public string name { get; internal set; }
+        public string displayName { get; internal set; }
         public InputDevice device { get; internal set; }
     }
 
@@ -53,7 +54,7 @@ namespace UnityEngine.InputSystem.Controls
 
 namespace UnityEngine.InputSystem
 {
-    public enum Key { None, Space, Enter, Escape, Tab, Backspace, A, D, S, W, LeftArrow, RightArrow, UpArrow, DownArrow }
+    public enum Key { None, Space, Enter, Escape, Tab, Backspace, A, D, S, W, LeftArrow, RightArrow, UpArrow, DownArrow, LeftShift }
 
     public abstract class InputDevice
     {
@@ -61,7 +62,7 @@ namespace UnityEngine.InputSystem
         public bool added { get; internal set; }
         public int deviceId { get; internal set; }
         internal virtual IEnumerable<InputControl> Controls => Enumerable.Empty<InputControl>();
-        protected T Control<T>(string controlName) where T : InputControl, new() => new T { name = controlName, device = this };
+        protected T Control<T>(string controlName) where T : InputControl, new() => new T { name = controlName, displayName = controlName, device = this };
         /// <summary>The scheme this device belongs to, for PlayerInput's automatic switching.</summary>
         internal abstract string SchemeKind { get; }
     }
@@ -70,7 +71,12 @@ namespace UnityEngine.InputSystem
     {
         public static Keyboard current { get; internal set; }
         readonly Dictionary<Key, KeyControl> keys = new Dictionary<Key, KeyControl>();
-        public Keyboard() { foreach (Key k in Enum.GetValues(typeof(Key))) if (k != Key.None) keys[k] = Control<KeyControl>(k.ToString()); }
+        public Keyboard()
+        {
+            foreach (Key k in Enum.GetValues(typeof(Key))) if (k != Key.None) keys[k] = Control<KeyControl>(k.ToString());
+            keys[Key.LeftShift].displayName = "Shift";
+        }
+        public KeyControl shiftKey => keys[Key.LeftShift];
         public KeyControl this[Key key] => keys[key];
         public KeyControl spaceKey => keys[Key.Space];
         public KeyControl enterKey => keys[Key.Enter];
@@ -158,11 +164,25 @@ namespace UnityEngine.InputSystem
     public static class InputSystem
     {
         static readonly List<InputDevice> deviceList = new List<InputDevice>();
+        static InputSystem() { Engine.frameStart.Add(() => onAfterUpdate?.Invoke()); }
+        /// <summary>Raised every frame once input is read, before the scripts' Update.</summary>
+        public static event Action onAfterUpdate;
         static int nextDeviceId;
         public static IReadOnlyList<InputDevice> devices => deviceList;
 
         public static T AddDevice<T>(string name = null) where T : InputDevice, new() => (T)AddDevice(new T());
-        internal static InputDevice AddDevice(InputDevice device)
+        /// <summary>A device by layout name ("VirtualMouse" is a mouse that software moves).</summary>
+        public static InputDevice AddDevice(string layout)
+        {
+            switch (layout)
+            {
+                case "Keyboard": return AddDevice(new Keyboard());
+                case "Gamepad": return AddDevice(new Gamepad());
+                case "Touchscreen": return AddDevice(new Touchscreen());
+                default: return AddDevice(new Mouse());
+            }
+        }
+        public static InputDevice AddDevice(InputDevice device)
         {
             device.added = true;
             device.deviceId = ++nextDeviceId;
@@ -230,6 +250,7 @@ namespace UnityEngine.InputSystem
 
         public string name { get; }
         public bool enabled { get; private set; }
+        public InputControl activeControl { get; private set; }
         internal bool pressed;
         internal object value;
         int pressedFrame = -1, releasedFrame = -1;
@@ -249,11 +270,12 @@ namespace UnityEngine.InputSystem
         public bool WasReleasedThisFrame() => releasedFrame == Time.frameCount;
 
         /// <summary>The host's press of this action: started and performed now, seen as pressed this frame.</summary>
-        internal void Press(object withValue)
+        internal void Press(object withValue, InputControl control)
         {
             if (!enabled) return;
             pressed = true;
             value = withValue;
+            activeControl = control;
             pressedFrame = Time.frameCount + (Engine.inFrame ? 0 : 1);
             started?.Invoke(new CallbackContext { owner = this, actionPhase = InputActionPhase.Started });
             performed?.Invoke(new CallbackContext { owner = this, actionPhase = InputActionPhase.Performed });

@@ -45,6 +45,9 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
         public float distance;
         public int depth;
+        public int sortingLayer;
+        public int sortingOrder;
+        public float index;
         public Vector2 screenPosition;
         public bool isValid => gameObject != null;
     }
@@ -149,6 +152,7 @@ namespace UnityEngine.EventSystems
             foreach (var raycaster in FindObjectsOfType<UI.GraphicRaycaster>())
                 raycaster.Raycast(eventData, raycastResults);
             raycastResults.Sort((a, b) => b.depth.CompareTo(a.depth));
+            for (int i = 0; i < raycastResults.Count; i++) { var r = raycastResults[i]; r.index = i; raycastResults[i] = r; }
         }
 
         internal static void ResetAll() => systems.Clear();

@@ -47,6 +47,7 @@ namespace UnityEngine.UI
         public Type type { get; set; }
         public FillMethod fillMethod { get; set; }
         public bool preserveAspect { get; set; }
+        public float alphaHitTestMinimumThreshold { get; set; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
         /// <summary>Sizes the rect to the sprite's pixels.</summary>
         public override void SetNativeSize()

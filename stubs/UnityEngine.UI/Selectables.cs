@@ -259,7 +259,7 @@ namespace UnityEngine.UI
                 Vector2 min = ToScreen(cam, corners[0]), max = ToScreen(cam, corners[2]);
                 var p = eventData.position;
                 if (p.x < Mathf.Min(min.x, max.x) || p.x > Mathf.Max(min.x, max.x) || p.y < Mathf.Min(min.y, max.y) || p.y > Mathf.Max(min.y, max.y)) continue;
-                resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, depth = canvas.sortingOrder * 10000 + i, screenPosition = p });
+                resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, depth = canvas.sortingOrder * 10000 + i, sortingOrder = canvas.sortingOrder, screenPosition = p });
             }
         }
 

@@ -15,6 +15,7 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { this.format = format; }
         public TextureFormat format { get; } = TextureFormat.RGBA32;
+        public bool isReadable => true;
         /// <summary>Copies the active render target's pixels: the renderer draws none, so the size is what is kept.</summary>
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }

@@ -20,6 +20,10 @@ namespace UnityHost
             Application.Reset();
             InputSystem.Reset();
             PlayerPrefs.Unload();
+            UnityEngine.AudioSource.played.Clear();
+            Steamworks.SteamUserStats.Reset();
+            Steamworks.SteamUtils.Reset();
+            Steamworks.Callback<Steamworks.GamepadTextInputDismissed_t>.Reset();
             UnityEngine.EventSystems.EventSystem.ResetAll();
             UnityEngine.UI.Selectable.ResetAll();
         }
@@ -62,6 +66,15 @@ namespace UnityHost
             }
             return done();
         }
+
+        /// <summary>Every clip started, in order: (clip name, volume, pitch).</summary>
+        public static System.Collections.Generic.IReadOnlyList<(string clip, float volume, float pitch)> SoundsPlayed => UnityEngine.AudioSource.played;
+
+        /// <summary>The Steam client's side: whether this is a Steam Deck, and what its keyboard types.</summary>
+        public static bool SteamDeck { get => Steamworks.SteamUtils.onSteamDeck; set => Steamworks.SteamUtils.onSteamDeck = value; }
+        public static string SteamKeyboardText { get => Steamworks.SteamUtils.hostTypedText; set => Steamworks.SteamUtils.hostTypedText = value; }
+        public static bool SteamAchieved(string name) => Steamworks.SteamUserStats.achievements.Contains(name);
+        public static int SteamStat(string name) { Steamworks.SteamUserStats.stats.TryGetValue(name, out int v); return v; }
 
         public static string ActiveScene => SceneManager.GetActiveScene().name;
         public static bool QuitRequested => Application.quitRequested;

@@ -34,10 +34,10 @@ namespace UnityHost
             foreach (var c in text) keyboard.RaiseText(c);
         }
 
-        /// <summary>Performs every enabled action of that name, as if its binding was pressed.</summary>
-        public static void PerformAction(string actionName, object value = null)
+        /// <summary>Performs every enabled action of that name, as if its binding (control) was pressed.</summary>
+        public static void PerformAction(string actionName, object value = null, InputControl control = null)
         {
-            foreach (var action in InputAction.Named(actionName)) action.Press(value);
+            foreach (var action in InputAction.Named(actionName)) action.Press(value, control);
         }
         public static void ReleaseAction(string actionName)
         {

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// One tile of the map: its grid reference, its name, its event and the events that depend on
+/// triggers, and the entry that continues it once it has been explored.
+/// </summary>
+[CreateAssetMenu]
+public class MapEntry : ScriptableObject
+{
+    public string gridRef;
+    public string phrase_locationName;
+    public SingleMapEntry entry = new SingleMapEntry();
+    public List<TriggerDependentMapEntry> triggerDependentEntries = new List<TriggerDependentMapEntry>();
+    public MapEntry continuedEntry;
+    public bool canUseMagicViewerAfter;
+}
