@@ -26,6 +26,7 @@ public class NewPlantAcquired : MonoBehaviour
             Instantiate(plants[i].large, plantContainer);
         }
         text_PlantName.text = names;
+        SoundManager.Instance.PlaySingle(SoundManager.Instance.sfx.gotNewPlant);
         button_OK.onClick.AddListener(OnClickOK);
         entryAnim.AnimateIn();
     }

@@ -76,7 +76,10 @@ public class PlantShelf : MonoBehaviour
         ReshufflePositions();
     }
 
-    public void ReshufflePositions(bool added = false, bool setPositionsImmediately = false)
+    /// <summary>
+    /// A hovering plant takes its place in the layout but is not moved itself.
+    /// </summary>
+    public void ReshufflePositions(bool added = false, bool setPositionsImmediately = false, Plant hoveringPlant = null)
     {
         // Re-sorting here keeps order correct even when plants moved since they were added.
         plantsOnShelf = plantsOnShelf.OrderBy(o => o.transform.position.x).ToList();
@@ -100,11 +103,12 @@ public class PlantShelf : MonoBehaviour
                 setPos.y = rt.TransformPoint(heightPos).y;
 
                 setPos.x = rt.TransformPoint(rt.rect.min + new Vector2(shelfBuffer + (gapSize * i) + (gapSize * 0.5f), 0)).x;   
-                plantsOnShelf[i].UpdateDesiredPos(setPos, container, setPositionsImmediately);
+                if (plantsOnShelf[i] != hoveringPlant) plantsOnShelf[i].UpdateDesiredPos(setPos, container, setPositionsImmediately);
             }
         }
         else
         {
+            float previousX = 0;
             for(int i=0; i< plantsOnShelf.Count; i++)
             {
                 Vector3 setPos = plantsOnShelf[i].transform.position;
@@ -114,9 +118,9 @@ public class PlantShelf : MonoBehaviour
 
                     // Pushes each plant right of its left neighbour's target so neighbours never
                     // overlap; this needs the list sorted by x.
-                    if(i > 0 && setPos.x < plantsOnShelf[i-1].desiredPos.x + plantGap_GlobalTransform)
+                    if(i > 0 && setPos.x < previousX + plantGap_GlobalTransform)
                     {
-                        setPos.x =  plantsOnShelf[i-1].desiredPos.x + plantGap_GlobalTransform;
+                        setPos.x =  previousX + plantGap_GlobalTransform;
                     }
 
                 // keep it within the boundaries of the shelf
@@ -134,17 +138,22 @@ public class PlantShelf : MonoBehaviour
                     setPos.x =rt.TransformPoint(new Vector2(rt.rect.max.x - shelfBuffer - placePosition + halfGap, 0)).x;
                 }
 
-                plantsOnShelf[i].UpdateDesiredPos(setPos, container, setPositionsImmediately);
-             
+                if (plantsOnShelf[i] != hoveringPlant) plantsOnShelf[i].UpdateDesiredPos(setPos, container, setPositionsImmediately);
+                previousX = setPos.x;
             }
         }
     }
 
-public void ShuffleItemsToFit(Plant plant)
-{
-
-
-}
+    /// <summary>
+    /// While a dragged plant hovers over the shelf, the plants on it make room for it where it is.
+    /// </summary>
+    public void ShuffleItemsToFit(Plant plant)
+    {
+        if (plantsOnShelf.Contains(plant)) return;
+        plantsOnShelf.Add(plant);
+        ReshufflePositions(false, false, plant);
+        plantsOnShelf.Remove(plant);
+    }
 
 
 }
