@@ -226,10 +226,14 @@ namespace UnityEngine.InputSystem
         }
     }
 
+    /// <summary>A control scheme of an actions asset and the kinds of device it is for
+    /// ("Keyboard", "Mouse", "Gamepad", "Touch").</summary>
     public struct InputControlScheme
     {
         public enum MatchResult { Success, Failure, Unknown }
         public string name { get; }
+        internal readonly string[] deviceKinds;
+        public InputControlScheme(string name, params string[] deviceKinds) { this.name = name; this.deviceKinds = deviceKinds; }
     }
 
     public class InputAction
@@ -315,6 +319,7 @@ namespace UnityEngine.InputSystem
     public class InputActionAsset : ScriptableObject
     {
         public List<InputActionMap> actionMaps { get; } = new List<InputActionMap>();
+        public List<InputControlScheme> controlSchemes { get; } = new List<InputControlScheme>();
         public InputAction FindAction(string actionName) => actionMaps.Select(m => m.FindAction(actionName)).FirstOrDefault(a => a != null);
         public InputAction this[string actionName] => FindAction(actionName) ?? throw new KeyNotFoundException(actionName);
         public void Enable() { foreach (var m in actionMaps) m.Enable(); }
@@ -325,8 +330,6 @@ namespace UnityEngine.InputSystem
     {
         internal static readonly List<PlayerInput> all = new List<PlayerInput>();
         [SerializeField] InputActionAsset m_Actions;
-        /// <summary>Scheme names by device kind (Keyboard, Mouse, Gamepad, Touch), as the actions asset defines them.</summary>
-        public Dictionary<string, string> schemesByDevice = new Dictionary<string, string>();
         public InputActionAsset actions { get => m_Actions; set => m_Actions = value; }
         public string currentControlScheme { get; private set; }
         public string defaultControlScheme;
@@ -346,7 +349,9 @@ namespace UnityEngine.InputSystem
 
         internal void DeviceUsed(InputDevice device)
         {
-            if (schemesByDevice.TryGetValue(device.SchemeKind, out var scheme)) SwitchCurrentControlScheme(scheme, device);
+            if (m_Actions == null) return;
+            foreach (var scheme in m_Actions.controlSchemes)
+                if (Array.IndexOf(scheme.deviceKinds, device.SchemeKind) >= 0) { SwitchCurrentControlScheme(scheme.name, device); return; }
         }
     }
 }

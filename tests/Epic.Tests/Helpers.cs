@@ -39,6 +39,19 @@ namespace Epic.Tests
             return go;
         }
 
+        /// <summary>The game's PlayerInput: its control schemes and the actions that the game reads by name.</summary>
+        public static UnityEngine.InputSystem.PlayerInput PlayerInput()
+        {
+            var asset = ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionAsset>();
+            asset.controlSchemes.Add(new UnityEngine.InputSystem.InputControlScheme("Keyboard&Mouse", "Keyboard", "Mouse"));
+            asset.controlSchemes.Add(new UnityEngine.InputSystem.InputControlScheme("Gamepad", "Gamepad"));
+            asset.controlSchemes.Add(new UnityEngine.InputSystem.InputControlScheme("Touch", "Touch"));
+            asset.actionMaps.Add(new UnityEngine.InputSystem.InputActionMap("Player", "Click", "Cancel", "Submit", "Enter", "Esc", "HoldForZoom"));
+            var input = new GameObject("PlayerInput").AddComponent<UnityEngine.InputSystem.PlayerInput>();
+            input.actions = asset;
+            return input;
+        }
+
         /// <summary>A fresh player whose saves and PlayerPrefs go to a new temporary folder.</summary>
         public static string FreshPlayer()
         {

@@ -18,9 +18,7 @@ namespace Epic.Tests
             int heard = 0;
             var (player, listener) = Host.Build(() =>
             {
-                var input = new GameObject("PlayerInput", typeof(PlayerInput)).GetComponent<PlayerInput>();
-                input.schemesByDevice["Gamepad"] = "Gamepad";
-                input.schemesByDevice["Keyboard"] = "Keyboard&Mouse";
+                var input = Make.PlayerInput();
                 input.gameObject.AddComponent<PlayerInputEventFirer>().event_OnControlsChanged = onControlsChanged;
                 var l = new GameObject("Listener").AddComponent<GameEventListener>();
                 l.Event = onControlsChanged;

@@ -1,0 +1,182 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityHost;
+
+namespace Epic.Tests
+{
+    /// <summary>
+    /// The shop ("Main") scene's objects as its scene file holds them, built part by part for the
+    /// jobs under test. The camera shows 10 world units high; the shop canvas is 100 units per
+    /// world unit, so canvas (x, y) is world (x / 100, y / 100).
+    /// </summary>
+    class Shop
+    {
+        public Camera camera;
+        public Canvas canvas;
+        public SoundManager sound;
+        public UnityEngine.InputSystem.PlayerInput playerInput;
+        public Desk desk;
+        public EventTimer exploreTimer;
+        public DragCanvas dragCanvas;
+        public PlantShelving shelving;
+        public AllPlantData plants;
+        public RewardCollector rewardCollector;
+
+        /// <summary>Every AudioClip of the SFX asset, named after its field.</summary>
+        public static SFX Sfx()
+        {
+            var sfx = ScriptableObject.CreateInstance<SFX>();
+            foreach (var f in typeof(SFX).GetFields())
+            {
+                if (f.FieldType == typeof(AudioClip)) f.SetValue(sfx, new AudioClip { name = f.Name });
+                else if (f.FieldType == typeof(AudioClip[])) f.SetValue(sfx, new[] { new AudioClip { name = f.Name + "1" }, new AudioClip { name = f.Name + "2" } });
+            }
+            return sfx;
+        }
+
+        public static GameObject Ui(string name, Transform parent, Vector2 position, Vector2 size, params System.Type[] components)
+        {
+            var go = Make.Ui(name, parent, components);
+            var rt = (RectTransform)go.transform;
+            rt.sizeDelta = size;
+            rt.anchoredPosition = position;
+            return go;
+        }
+
+        /// <summary>A plant asset: small and large prefabs are plain images that take the pointer.</summary>
+        public static T Plant<T>(int id, string name) where T : PlantData
+        {
+            var data = ScriptableObject.CreateInstance<T>();
+            data.plantID = id;
+            data.plantName = name;
+            data.phrase_plantName = "plant_" + id;
+            data.small = Host.Prefab(Ui(name + "_small", null, Vector2.zero, new Vector2(80, 100), typeof(Image)));
+            data.large = Host.Prefab(Ui(name + "_large", null, Vector2.zero, new Vector2(160, 200), typeof(Image)));
+            return data;
+        }
+
+        GameObject PlantPrefab()
+        {
+            var go = Ui("Plant", null, Vector2.zero, new Vector2(80, 100));
+            var plant = go.AddComponent<Plant>();
+            plant.label = Ui("Label", go.transform, Vector2.zero, new Vector2(60, 20));
+            plant.label_Large = Ui("Large", plant.label.transform, Vector2.zero, new Vector2(60, 20), typeof(Image));
+            plant.label_Small = Ui("Small", plant.label.transform, Vector2.zero, new Vector2(20, 20));
+            plant.image_Label = plant.label_Large.GetComponent<Image>();
+            plant.text_Label = Ui("Text", plant.label_Large.transform, Vector2.zero, new Vector2(60, 20), typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            plant.colouredLabels = new[] { new Sprite(), new Sprite(), new Sprite() };
+            plant.labelAnims = new EntryAnimBase[0];
+            plant.onMouseOverEvent = ScriptableObject.CreateInstance<GameEvent>();
+            plant.onMouseExitEvent = ScriptableObject.CreateInstance<GameEvent>();
+            plant.onStartDraggingEvent = ScriptableObject.CreateInstance<GameEvent>();
+            plant.onStartDraggingElixirEvent = ScriptableObject.CreateInstance<GameEvent>();
+            plant.onStopDraggingEvent = ScriptableObject.CreateInstance<GameEvent>();
+            return Host.Prefab(go);
+        }
+
+        /// <summary>The camera, EventSystem, shop canvas, sound, input, desk and explore meter.</summary>
+        public Shop()
+        {
+            GlobalReferences.currentControlScheme = ControlScheme.mouseScheme;
+            camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
+            camera.transform.position = new Vector3(0, 0, -10);
+            canvas = Make.Canvas();
+            canvas.renderMode = RenderMode.ScreenSpaceCamera;
+            canvas.worldCamera = camera;
+            var rt = (RectTransform)canvas.transform;
+            rt.position = Vector3.zero;
+            rt.localScale = new Vector3(0.01f, 0.01f, 1f);
+            rt.sizeDelta = new Vector2(1778, 1000);
+
+            sound = new GameObject("SoundManager", typeof(AudioSource)).AddComponent<SoundManager>();
+            sound.efxSource = sound.GetComponent<AudioSource>();
+            sound.sfx = Sfx();
+            playerInput = Make.PlayerInput();
+
+            exploreTimer = Ui("ExploreMeter", canvas.transform, new Vector2(700, 400), new Vector2(100, 20)).AddComponent<EventTimer>();
+            exploreTimer.innerBar = Ui("Bar", exploreTimer.transform, Vector2.zero, new Vector2(100, 20), typeof(Image)).GetComponent<Image>();
+            exploreTimer.pulser = exploreTimer.gameObject.AddComponent<BrightnessPulser>();
+            exploreTimer.pulser.graphic = exploreTimer.innerBar;
+            exploreTimer.playingFromStart = false;
+            exploreTimer.onTokenEarnedSfx = new AudioClip { name = "tokenEarned" };
+            var tokenApplied = ScriptableObject.CreateInstance<GameEvent>();
+            var token = Ui("Token", null, Vector2.zero, new Vector2(10, 10), typeof(Image));
+            token.AddComponent<TokenMover>().onTokenAppliedEvent = tokenApplied;
+            exploreTimer.tokenEffect = Ui("TokenEffect", canvas.transform, Vector2.zero, Vector2.zero).AddComponent<TokenEffect>();
+            exploreTimer.tokenEffect.tokenPrefab = Host.Prefab(token);
+            exploreTimer.tokenEffect.target = exploreTimer.transform;
+            exploreTimer.tokenEffect.parent = (RectTransform)canvas.transform;
+            var listener = exploreTimer.gameObject.AddComponent<GameEventListener>();
+            listener.Event = tokenApplied;
+            listener.Response = new UnityEngine.Events.UnityEvent();
+            listener.Response.AddListener(exploreTimer.OnTokenApplied);
+
+            // The desk's own start-of-day work is another job's; here it only lends its input and meter.
+            desk = new GameObject("Desk").AddComponent<Desk>();
+            desk.enabled = false;
+            desk.playerInput = playerInput;
+            desk.exploreTimer = exploreTimer;
+
+            var drag = Ui("DragCanvas", canvas.transform, Vector2.zero, rt.sizeDelta);
+            dragCanvas = drag.AddComponent<DragCanvas>();
+            dragCanvas.returningToShelfContainer = Ui("Returning", drag.transform, Vector2.zero, rt.sizeDelta).transform;
+            dragCanvas.draggingContainer = Ui("Dragging", drag.transform, Vector2.zero, rt.sizeDelta).transform;
+        }
+
+        /// <summary>The shelves (400 by 60 each, one above the other) and the plants they can hold.</summary>
+        public Shop WithShelves(params PlantData[] plantData)
+        {
+            plants = ScriptableObject.CreateInstance<AllPlantData>();
+            plants.plants = plantData;
+            plants.elixirs = plantData.OfType<ElixirData>().ToList();
+            var root = Ui("PlantShelving", canvas.transform, new Vector2(-300, 0), new Vector2(500, 600));
+            root.transform.SetAsFirstSibling();
+            shelving = root.AddComponent<PlantShelving>();
+            shelving.allPlantData = plants;
+            shelving.plantPrefab = PlantPrefab();
+            shelving.plantContainer = (RectTransform)Ui("Plants", root.transform, Vector2.zero, new Vector2(500, 600)).transform;
+            shelving.shelves = Enumerable.Range(0, 3).Select(i =>
+            {
+                var shelf = Ui("Shelf" + i, root.transform, new Vector2(0, 200 - 200 * i), new Vector2(400, 60), typeof(Image));
+                var container = Ui("Container", shelf.transform, Vector2.zero, new Vector2(400, 60));
+                var s = shelf.AddComponent<PlantShelf>();
+                s.container = container.transform;
+                return s;
+            }).ToArray();
+            return this;
+        }
+
+        /// <summary>The reward collector that hands out plants, with the new-plant popup prefab.</summary>
+        public Shop WithRewards()
+        {
+            var popup = Ui("NewPlantAcquired", null, Vector2.zero, new Vector2(400, 300));
+            var acquired = popup.AddComponent<NewPlantAcquired>();
+            acquired.text_PlantName = Ui("Name", popup.transform, Vector2.zero, new Vector2(300, 40), typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            acquired.plantContainer = Ui("Plant", popup.transform, Vector2.zero, new Vector2(200, 200)).transform;
+            acquired.button_OK = Ui("OK", popup.transform, new Vector2(0, -120), new Vector2(100, 40), typeof(Image), typeof(Button)).GetComponent<Button>();
+            acquired.entryAnim = popup.AddComponent<SimpleEntryAnimFade>();
+            rewardCollector = new GameObject("RewardCollector").AddComponent<RewardCollector>();
+            rewardCollector.newPlantDisplayPrefab = Host.Prefab(popup);
+            rewardCollector.plantShelving = shelving;
+            rewardCollector.allPlants = plants;
+            return this;
+        }
+
+        /// <summary>A plant slot that takes plants (not elixirs), at a canvas position.</summary>
+        public PlantSlot Slot(Vector2 position) => Host.Build(() =>
+        {
+            var go = Ui("PlantSlot", canvas.transform, position, new Vector2(100, 100));
+            var slot = go.AddComponent<PlantSlot>();
+            slot.visibleElements = Ui("Visible", go.transform, Vector2.zero, new Vector2(100, 100), typeof(Image));
+            slot.plantImages = Ui("PlantImages", slot.visibleElements.transform, Vector2.zero, new Vector2(100, 100));
+            slot.elixirImages = Ui("ElixirImages", slot.visibleElements.transform, Vector2.zero, new Vector2(100, 100));
+            slot.visibleElementsIndividual = new[] { (RectTransform)slot.visibleElements.transform };
+            return slot;
+        });
+
+        public IEnumerable<Plant> PlantsOn(PlantShelf shelf) => shelf.container.GetComponentsInChildren<Plant>();
+    }
+}
