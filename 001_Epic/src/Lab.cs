@@ -130,8 +130,9 @@ public class Lab : MonoBehaviour
 
             rewardCollector.CollectPlant(elixirToReceive);
             // Slots are emptied after the reward is read, since the identify step above uses their
-            // plants.
+            // plants. The buttons were hidden on the click, so Update must not hide them again.
             EmptyAllSlots();
+            canShowButtons = false;
 
             SteamAchievements.AwardAchievement("MasterBrewer");
             onPlantIdentified.Raise();

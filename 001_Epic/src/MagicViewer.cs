@@ -126,8 +126,7 @@ public class MagicViewer : MonoBehaviour
         SoundManager.Instance.PlaySingle(SoundManager.Instance.sfx.useRightPlant, 1f, false);
         resetHintActionEvent.Raise();
 
-        DeskItem deskItem = GetComponent<DeskItem>();
-        if (deskItem != null)
+        foreach (DeskItem deskItem in FindObjectsOfType<DeskItem>(true))
         {
             deskItem.OnActivatedMagicViewer();
         }

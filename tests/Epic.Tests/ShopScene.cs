@@ -177,6 +177,114 @@ namespace Epic.Tests
             return slot;
         });
 
+        public AllItems items;
+        public AllCharacterVisits visits;
+        public StorageArea drawerStorage, archiveStorage;
+
+        /// <summary>A desk item prefab: an image that takes the pointer, with a tick for done leads.</summary>
+        public static T Item<T>(int id, DeskItemType type, string gridRef = "") where T : ItemData
+        {
+            var data = ScriptableObject.CreateInstance<T>();
+            data.name = type + "" + id;
+            data.itemID = id;
+            data.leadsToGridRef = gridRef;
+            var go = Ui(data.name, null, Vector2.zero, new Vector2(100, 140), typeof(Image));
+            var item = go.AddComponent<DeskItem>();
+            item.itemType = type;
+            item.itemData = data;
+            item.tickImages = new Sprite[0];
+            item.tickImage = Ui("Tick", go.transform, Vector2.zero, new Vector2(30, 30), typeof(Image)).GetComponent<Image>();
+            data.itemPrefab = Host.Prefab(go);
+            return data;
+        }
+
+        static StorageArea Storage(string name, Transform parent, Vector2 position, DeskDrawer drawer)
+        {
+            var go = Ui(name, parent, position, new Vector2(600, 200));
+            var storage = go.AddComponent<StorageArea>();
+            storage.deskDrawer = drawer;
+            storage.notPermittedItems = new List<DeskItemType>();
+            Ui("HitArea", go.transform, Vector2.zero, new Vector2(600, 200), typeof(Image)).AddComponent<StorageAreaHitArea>().storageArea = storage;
+            storage.tray_Notes = Ui("Notes", go.transform, new Vector2(-200, 0), new Vector2(150, 100)).AddComponent<DeskItemTray>();
+            storage.tray_Letters = Ui("Letters", go.transform, new Vector2(0, 0), new Vector2(150, 100)).AddComponent<DeskItemTray>();
+            storage.tray_Misc = Ui("Misc", go.transform, new Vector2(200, 0), new Vector2(150, 100)).AddComponent<DeskItemTray>();
+            return storage;
+        }
+
+        static DeskDrawer Drawer(string name, Transform parent, float closedY, float openY)
+        {
+            var drawer = Ui(name, parent, new Vector2(0, closedY), new Vector2(640, 240)).AddComponent<DeskDrawer>();
+            drawer.closedYPos = closedY;
+            drawer.openYPos = openY;
+            return drawer;
+        }
+
+        /// <summary>The desk: its areas, drawer with trays, secret drawer, archive, inspector and
+        /// letter renderer, and the day that gives its start-of-day items.</summary>
+        public Shop WithDesk(ItemData[] allItems, params StartOfDayItem[] startOfDay)
+        {
+            items = ScriptableObject.CreateInstance<AllItems>();
+            items.items = allItems;
+            visits = ScriptableObject.CreateInstance<AllCharacterVisits>();
+            visits.days = new[] { new Day { dayNo = 1, date = "Monday", visits = new VisitData[0], itemsToReceiveAtStartOfDay = startOfDay } };
+
+            var deskGO = desk.gameObject;
+            deskGO.AddComponent<RectTransform>();
+            deskGO.transform.SetParent(canvas.transform, false);
+            ((RectTransform)deskGO.transform).sizeDelta = ((RectTransform)canvas.transform).sizeDelta;
+            desk.enabled = true;
+            desk.allItems = items;
+            desk.allCharacterVisits = visits;
+            desk.deskCamera = camera;
+            desk.raycaster = canvas.GetComponent<GraphicRaycaster>();
+            desk.onMouseExitItemEvent = ScriptableObject.CreateInstance<GameEvent>();
+            desk.lhs = (RectTransform)Ui("LHS", deskGO.transform, Vector2.zero, new Vector2(1200, 800)).transform;
+            desk.hidingCanvas = (RectTransform)Ui("Desk", deskGO.transform, Vector2.zero, new Vector2(1200, 800)).transform;
+            desk.deskBounds = (RectTransform)Ui("Bounds", deskGO.transform, Vector2.zero, new Vector2(1200, 800)).transform;
+            desk.rhs = (RectTransform)Ui("RHS", deskGO.transform, new Vector2(700, 0), new Vector2(300, 800)).transform;
+            desk.drawerTutorial = Ui("DrawerTutorial", deskGO.transform, Vector2.zero, Vector2.zero);
+            desk.drawer = Drawer("Drawer", deskGO.transform, -700, -300);
+            drawerStorage = desk.drawerStorageArea = Storage("DrawerStorage", desk.drawer.transform, Vector2.zero, desk.drawer);
+            desk.secretDrawer = Drawer("SecretDrawer", deskGO.transform, -700, -450);
+            var archive = Ui("Archive", deskGO.transform, new Vector2(650, 350), new Vector2(120, 120), typeof(Image));
+            desk.archive = archive.AddComponent<OverflowStorageToggle>();
+            archiveStorage = desk.archive.overflowStorage = Storage("ArchiveStorage", deskGO.transform, new Vector2(400, 350), null);
+            archiveStorage.archiveStorage = true;
+            desk.itemAreas = new List<ItemArea>
+            {
+                new ItemArea { transform = desk.hidingCanvas, areaType = StorageAreaType.Desk },
+                new ItemArea { transform = drawerStorage.transform, areaType = StorageAreaType.Drawer },
+                new ItemArea { transform = archiveStorage.transform, areaType = StorageAreaType.Archive },
+                new ItemArea { transform = desk.lhs, areaType = StorageAreaType.Desk },
+            };
+            var inspect = Ui("ItemInspect", deskGO.transform, Vector2.zero, new Vector2(1778, 1000));
+            desk.itemInspect = inspect.AddComponent<ItemInspect>();
+            desk.itemInspect.backdrop = Ui("Backdrop", inspect.transform, Vector2.zero, new Vector2(1778, 1000), typeof(Image), typeof(Button)).GetComponent<Button>();
+            desk.itemInspect.inspectContainer = (RectTransform)Ui("Container", inspect.transform, Vector2.zero, new Vector2(10, 10)).transform;
+
+            var letters = new GameObject("LetterTextureCreator").AddComponent<LetterTextureCreator>();
+            letters.cam = new GameObject("LetterCamera", typeof(Camera)).GetComponent<Camera>();
+            letters.cam.transform.SetParent(letters.transform);
+            letters.renderTexture = new RenderTexture(512, 720, 24);
+            letters.letterTemplate = LetterTemplate("Letter", letters.transform);
+            letters.letterTemplate_BryersClue = LetterTemplate("BryersClue", letters.transform);
+            desk.letterTextureCreator = letters;
+            desk.pageTextureCreator = new GameObject("PageTextureCreator").AddComponent<PageTextureCreator>();
+            return this;
+        }
+
+        static LetterTemplate LetterTemplate(string name, Transform parent)
+        {
+            var go = Ui(name, parent, Vector2.zero, new Vector2(512, 720));
+            var template = go.AddComponent<LetterTemplate>();
+            template.letterText = Ui("Text", go.transform, Vector2.zero, new Vector2(400, 600), typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            template.paperImage = go.AddComponent<Image>();
+            template.sketchImage = Ui("Sketch", go.transform, Vector2.zero, new Vector2(100, 100), typeof(Image)).GetComponent<Image>();
+            return template;
+        }
+
+        public IEnumerable<DeskItem> ItemsIn(Transform area) => area.GetComponentsInChildren<DeskItem>().Where(i => i.transform.parent == area);
+
         public IEnumerable<Plant> PlantsOn(PlantShelf shelf) => shelf.container.GetComponentsInChildren<Plant>();
     }
 }
