@@ -58,6 +58,8 @@ public class Envelope : MonoBehaviour
         DeskItem item = Instantiate(envelopeData.letter.itemPrefab, globalEndPos, transform.rotation, transform.parent).GetComponent<DeskItem>();
         item.SetItemData(envelopeData.letter);
         item.Ready();
+        // Saves where the letter landed, as Desk does for the items it adds.
+        item.SetTargetPos(item.transform.localPosition);
         anim.SetActive(false);
     }
 }

@@ -118,5 +118,129 @@ namespace Epic.Tests
             shop.desk.OnVisitedGridRef("C7", true);
             Assert.True(item.tickImage.gameObject.activeSelf);
         }
+    
+        static Sprite Art(string name) => Sprite.Create(new Texture2D(64, 64) { name = name }, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
+
+        /// <summary>Clicks an item: press and release without moving.</summary>
+        static void ClickItem(DeskItem item)
+        {
+            Host.PointerDown(item.gameObject);
+            Host.PerformAction("Click");
+            Host.Step();
+            Host.ReleaseAction("Click");
+            Host.Step();
+        }
+
+        [Fact]
+        public void J29_TheSecretCodeOpensTheSecretDrawerOnce()
+        {
+            Make.FreshPlayer();
+            PlayerData.NewGame();
+            var shop = Host.Build(() =>
+            {
+                var s = new Shop().WithDesk(new ItemData[0]);
+                new GameObject("SteamManager").AddComponent<SteamManager>();
+                var anims = new GameObject("ButtonAnims").AddComponent<ButtonAnims>();
+                anims.anims = Enumerable.Range(0, 5).Select(i => new ButtonAnim
+                {
+                    imageSequenceDown = new[] { Art("down" + i) }, imageSequenceUp = new[] { Art("up" + i) },
+                    imageSequenceDown_Magic = new[] { Art("downMagic" + i) }, imageSequenceUp_Magic = new[] { Art("upMagic" + i) },
+                    image_Complete = Art("complete" + i),
+                }).ToArray();
+                var checker = Shop.Ui("Code", s.desk.transform, new Vector2(0, -350), new Vector2(500, 100)).AddComponent<ButtonSequenceChecker>();
+                checker.secretDrawer = s.desk.secretDrawer;
+                checker.buttons = Enumerable.Range(0, 5).Select(i =>
+                {
+                    var b = Shop.Ui("Button" + i, checker.transform, new Vector2(-200 + 100 * i, 0), new Vector2(80, 80), typeof(Image), typeof(Button)).AddComponent<AnimatedButton>();
+                    b.button = b.GetComponent<Button>();
+                    b.buttonAnims = anims;
+                    b.buttonIndex = i;
+                    b.image = b.GetComponent<Image>();
+                    b.image_Magic = Shop.Ui("Magic", b.transform, Vector2.zero, new Vector2(80, 80), typeof(Image)).GetComponent<Image>();
+                    return b;
+                }).ToList();
+                return s;
+            });
+            Host.Run(1f);
+            var buttons = Object.FindObjectOfType<ButtonSequenceChecker>().buttons;
+            int[] code = { 2, 3, 0, 5, 1 };
+
+            for (int press = 0; press < 6; press++) Host.Click(buttons[2].gameObject);
+            Assert.Equal(0, buttons[2].GetValue());
+            for (int i = 0; i < 5; i++)
+                for (int press = 0; press < code[i] - (i == 4 ? 1 : 0); press++) Host.Click(buttons[i].gameObject);
+            Host.Run(0.5f);
+            Assert.False(shop.desk.secretDrawer.isOpen);
+            Assert.Equal("upMagic1", buttons[1].image_Magic.sprite.texture.name);
+
+            Host.Click(buttons[4].gameObject);
+            Assert.True(shop.desk.secretDrawer.isOpen);
+            Assert.True(Host.SteamAchieved("Secrets"));
+            Assert.Equal("complete4", buttons[4].image.sprite.texture.name);
+            Assert.True(PlayerData.instance.TriggerIsSet(NamedTrigger.SecretDrawerOpened));
+            Host.Run(3f);
+            Assert.Equal(10, shop.exploreTimer.currentTokens);
+        }
+
+        [Fact]
+        public void J31_OpeningAnEnvelopeGivesItsLetterWhereItLandsAndItsTokens()
+        {
+            var dataPath = Make.FreshPlayer();
+            PlayerData.NewGame();
+            var letter = Shop.Item<LetterData>(11, DeskItemType.Letter);
+            letter.paper = Art("paper");
+            letter.phrase_letterText = "letter_aunt";
+            var envelope = Shop.Item<EnvelopeData>(10, DeskItemType.Letter);
+            envelope.letter = letter;
+            envelope.exploreTokensToEarn = 3;
+            var styles = ScriptableObject.CreateInstance<EnvelopeStyles>();
+            styles.envelopes = new[] { new EnvelopeStyles.EnvelopeStyle { back = Art("back"), middle = Art("middle"), top1 = Art("top1"), top2 = Art("top2") } };
+            var prefab = envelope.itemPrefab;
+            var env = prefab.AddComponent<Envelope>();
+            env.envelopeStyleData = styles;
+            env.image_Middle = Shop.Ui("Middle", prefab.transform, Vector2.zero, new Vector2(100, 70), typeof(Image)).GetComponent<Image>();
+            env.image_Top = Shop.Ui("Top", prefab.transform, Vector2.zero, new Vector2(100, 70), typeof(Image)).GetComponent<Image>();
+            var animGO = new GameObject("EnvelopeAnim");
+            var anim = animGO.AddComponent<LetterOpenAnim>();
+            anim.envelopeStyleData = styles;
+            anim.envelopeAnim = new GameObject("Envelope", typeof(Animator)).GetComponent<Animator>();
+            anim.letterAnim = new GameObject("Letter", typeof(Animator)).GetComponent<Animator>();
+            anim.envelopeAnim.transform.SetParent(animGO.transform);
+            anim.letterAnim.transform.SetParent(animGO.transform);
+            Renderer R<T>(string name) where T : Renderer { var r = new GameObject(name).AddComponent<T>(); r.transform.SetParent(animGO.transform); r.material = new Material((Shader)null); return r; }
+            anim.paperRenderer = (SkinnedMeshRenderer)R<SkinnedMeshRenderer>("Paper");
+            anim.paperBackRenderer = (SkinnedMeshRenderer)R<SkinnedMeshRenderer>("PaperBack");
+            anim.envelopeRenderer_Back = (MeshRenderer)R<MeshRenderer>("Back");
+            anim.envelopeRenderer_Middle = (MeshRenderer)R<MeshRenderer>("Middle");
+            anim.envelopeRenderer_Top1 = (SkinnedMeshRenderer)R<SkinnedMeshRenderer>("Top1");
+            anim.envelopeRenderer_Top2 = (SkinnedMeshRenderer)R<SkinnedMeshRenderer>("Top2");
+            env.envelopeAnimPrefab = Host.Prefab(animGO);
+
+            var shop = DeskShop(new ItemData[] { envelope, letter }, new StartOfDayItem { itemData = envelope });
+            var envelopeItem = shop.ItemsIn(shop.desk.hidingCanvas).Single();
+            Assert.Same(styles.envelopes[0].middle, envelopeItem.GetComponent<Envelope>().image_Middle.sprite);
+
+            ClickItem(envelopeItem);
+            Assert.False(envelopeItem.gameObject.activeSelf);
+            var opening = Object.FindObjectOfType<LetterOpenAnim>();
+            Assert.True(opening.envelopeAnim.GetBool("Open"));
+            Host.Run(4f);
+            Assert.True(opening.letterAnim.GetBool("Open"));
+            Assert.True(PlayerData.instance.ItemHasBeenUsed(10));
+            Assert.True(PlayerData.instance.ItemIsOwned(11));
+            var letterItem = shop.ItemsIn(shop.desk.hidingCanvas).Single(i => i.GetItemID() == 11);
+            Assert.Equal(512, letterItem.GetComponent<Image>().sprite.texture.width);
+            Assert.Equal("letter_aunt", shop.desk.letterTextureCreator.letterTemplate.letterText.text);
+            Assert.Equal(3, shop.exploreTimer.currentTokens);
+
+            var landed = letterItem.transform.localPosition;
+            PlayerData.Autosave();
+            Host.Reset();
+            Host.PersistentDataPath = dataPath;
+            PlayerData.NewGame();
+            PlayerData.LoadLatestAutosave();
+            shop = DeskShop(new ItemData[] { envelope, letter });
+            Assert.Equal(landed, shop.ItemsIn(shop.desk.hidingCanvas).Single(i => i.GetItemID() == 11).transform.localPosition);
+        }
     }
 }

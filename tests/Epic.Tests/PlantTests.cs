@@ -11,21 +11,11 @@ namespace Epic.Tests
     {
         static PlantData Fern => Shop.Plant<PlantData>(1, "Fern");
 
-        static GameObject Pot(Plant plant) => plant.GetComponentInChildren<Image>().gameObject;
+        static GameObject Pot(Plant plant) => Shop.Pot(plant);
 
         static Vector2 Screen(Shop shop, Vector2 canvasPos) => shop.camera.WorldToScreenPoint(canvasPos / 100f);
 
-        /// <summary>Presses on the plant, holds the click, moves the pointer there, lets go.</summary>
-        static void Drag(Plant plant, Vector2 screenTo, float holdSeconds = 0.1f)
-        {
-            Host.PointerDown(Pot(plant));
-            Host.PerformAction("Click");
-            Host.Step();
-            Host.MovePointer(screenTo);
-            Host.Run(holdSeconds);
-            Host.ReleaseAction("Click");
-            Host.Run(0.6f);
-        }
+        static void Drag(Plant plant, Vector2 screenTo, float holdSeconds = 0.1f) => Shop.DragPlant(plant, screenTo, holdSeconds);
 
         static Shop SavedShop(params PlantData[] plants)
         {

@@ -96,23 +96,7 @@ namespace Epic.Tests
             sound.sfx = Sfx();
             playerInput = Make.PlayerInput();
 
-            exploreTimer = Ui("ExploreMeter", canvas.transform, new Vector2(700, 400), new Vector2(100, 20)).AddComponent<EventTimer>();
-            exploreTimer.innerBar = Ui("Bar", exploreTimer.transform, Vector2.zero, new Vector2(100, 20), typeof(Image)).GetComponent<Image>();
-            exploreTimer.pulser = exploreTimer.gameObject.AddComponent<BrightnessPulser>();
-            exploreTimer.pulser.graphic = exploreTimer.innerBar;
-            exploreTimer.playingFromStart = false;
-            exploreTimer.onTokenEarnedSfx = new AudioClip { name = "tokenEarned" };
-            var tokenApplied = ScriptableObject.CreateInstance<GameEvent>();
-            var token = Ui("Token", null, Vector2.zero, new Vector2(10, 10), typeof(Image));
-            token.AddComponent<TokenMover>().onTokenAppliedEvent = tokenApplied;
-            exploreTimer.tokenEffect = Ui("TokenEffect", canvas.transform, Vector2.zero, Vector2.zero).AddComponent<TokenEffect>();
-            exploreTimer.tokenEffect.tokenPrefab = Host.Prefab(token);
-            exploreTimer.tokenEffect.target = exploreTimer.transform;
-            exploreTimer.tokenEffect.parent = (RectTransform)canvas.transform;
-            var listener = exploreTimer.gameObject.AddComponent<GameEventListener>();
-            listener.Event = tokenApplied;
-            listener.Response = new UnityEngine.Events.UnityEvent();
-            listener.Response.AddListener(exploreTimer.OnTokenApplied);
+            exploreTimer = Meter("ExploreMeter", new Vector2(700, 400));
 
             // The desk's own start-of-day work is another job's; here it only lends its input and meter.
             desk = new GameObject("Desk").AddComponent<Desk>();
@@ -125,6 +109,53 @@ namespace Epic.Tests
             dragCanvas.returningToShelfContainer = Ui("Returning", drag.transform, Vector2.zero, rt.sizeDelta).transform;
             dragCanvas.draggingContainer = Ui("Dragging", drag.transform, Vector2.zero, rt.sizeDelta).transform;
         }
+
+        /// <summary>A token meter whose tokens fly to it and count when they land.</summary>
+        EventTimer Meter(string name, Vector2 position)
+        {
+            var meter = Ui(name, canvas.transform, position, new Vector2(100, 20)).AddComponent<EventTimer>();
+            meter.innerBar = Ui("Bar", meter.transform, Vector2.zero, new Vector2(100, 20), typeof(Image)).GetComponent<Image>();
+            meter.pulser = meter.gameObject.AddComponent<BrightnessPulser>();
+            meter.pulser.graphic = meter.innerBar;
+            meter.playingFromStart = false;
+            meter.onTokenEarnedSfx = new AudioClip { name = name + "Token" };
+            var tokenApplied = ScriptableObject.CreateInstance<GameEvent>();
+            var token = Ui("Token", null, Vector2.zero, new Vector2(10, 10), typeof(Image));
+            token.AddComponent<TokenMover>().onTokenAppliedEvent = tokenApplied;
+            meter.tokenEffect = Ui("TokenEffect", canvas.transform, Vector2.zero, Vector2.zero).AddComponent<TokenEffect>();
+            meter.tokenEffect.tokenPrefab = Host.Prefab(token);
+            meter.tokenEffect.target = meter.transform;
+            meter.tokenEffect.parent = (RectTransform)canvas.transform;
+            var listener = meter.gameObject.AddComponent<GameEventListener>();
+            listener.Event = tokenApplied;
+            listener.Response = new UnityEngine.Events.UnityEvent();
+            listener.Response.AddListener(meter.OnTokenApplied);
+            return meter;
+        }
+
+        public EventTimer dreadTimer;
+        public NarrationHandler narration;
+        public WrongPlantHandler wrongPlantHandler;
+
+        /// <summary>Narration captions, the dread meter and the wrong-plant handler.</summary>
+        public Shop WithStory()
+        {
+            dreadTimer = Meter("DreadMeter", new Vector2(700, 300));
+            narration = Ui("Narration", canvas.transform, new Vector2(0, -400), new Vector2(800, 60)).AddComponent<NarrationHandler>();
+            narration.container = narration.transform;
+            var caption = Ui("Caption", null, Vector2.zero, new Vector2(800, 60));
+            var line = caption.AddComponent<Narration>();
+            line.container = Ui("Container", caption.transform, Vector2.zero, new Vector2(800, 60));
+            line.objectsToFade = new[] { (RectTransform)Ui("Backing", line.container.transform, Vector2.zero, new Vector2(800, 60), typeof(Image)).transform };
+            line.text_Narration = Ui("Text", line.container.transform, Vector2.zero, new Vector2(800, 60), typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            narration.narrationPrefab = Host.Prefab(caption);
+            wrongPlantHandler = new GameObject("WrongPlantHandler").AddComponent<WrongPlantHandler>();
+            wrongPlantHandler.dreadTimer = dreadTimer;
+            return this;
+        }
+
+        /// <summary>The narration lines on screen now.</summary>
+        public string[] Captions => narration.GetComponentsInChildren<Narration>().Select(n => n.text_Narration.text).ToArray();
 
         /// <summary>The shelves (400 by 60 each, one above the other) and the plants they can hold.</summary>
         public Shop WithShelves(params PlantData[] plantData)
@@ -284,6 +315,34 @@ namespace Epic.Tests
         }
 
         public IEnumerable<DeskItem> ItemsIn(Transform area) => area.GetComponentsInChildren<DeskItem>().Where(i => i.transform.parent == area);
+
+        /// <summary>The plant's pot: the image the pointer takes it by.</summary>
+        public static GameObject Pot(Plant plant) => plant.GetComponentInChildren<Image>().gameObject;
+
+        /// <summary>Presses on the plant, holds the click, moves the pointer there, lets go.</summary>
+        public static void DragPlant(Plant plant, Vector2 screenTo, float holdSeconds = 0.1f)
+        {
+            Host.PointerDown(Pot(plant));
+            Host.PerformAction("Click");
+            Host.Step();
+            Host.MovePointer(screenTo);
+            Host.Run(holdSeconds);
+            Host.ReleaseAction("Click");
+            Host.Run(0.6f);
+        }
+
+        /// <summary>The plants on the shelves, rebuilt from the save, by plant.</summary>
+        public Plant PlantOf(PlantData data) => shelving.shelves.SelectMany(PlantsOn).Concat(Object.FindObjectsOfType<Plant>()).First(p => p.plantData == data);
+
+        /// <summary>Owned plants placed on shelf 0, 100 apart from the left.</summary>
+        public static void OwnPlants(params PlantData[] plants)
+        {
+            for (int i = 0; i < plants.Length; i++)
+            {
+                PlayerData.instance.OnPlantCollected(plants[i].plantID);
+                PlayerData.instance.UpdatePlantInfo(plants[i].plantID, 0, new Vector2(-150 + 100 * i, 0));
+            }
+        }
 
         public IEnumerable<Plant> PlantsOn(PlantShelf shelf) => shelf.container.GetComponentsInChildren<Plant>();
     }
