@@ -16,6 +16,24 @@ public abstract class EntryAnimBase : MonoBehaviour
     /// </summary>
     float shown = 1f;
     int tweenID;
+    bool captured;
+
+    void Awake()
+    {
+        EnsureCaptured();
+    }
+
+    /// <summary>
+    /// The in state is read once: on Awake, or on the first use if the element was never active.
+    /// </summary>
+    void EnsureCaptured()
+    {
+        if (!captured)
+        {
+            captured = true;
+            CaptureInState();
+        }
+    }
 
     public void AnimateIn(Action onComplete = null)
     {
@@ -45,9 +63,12 @@ public abstract class EntryAnimBase : MonoBehaviour
 
     void SetShown(float value)
     {
+        EnsureCaptured();
         shown = value;
         Apply(value);
     }
+
+    protected abstract void CaptureInState();
 
     protected abstract void Apply(float shown);
 }

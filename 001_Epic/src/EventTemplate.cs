@@ -52,7 +52,7 @@ public class EventTemplate : MonoBehaviour
         SetActive(false);
     }
 
-    void SetActive(bool active)
+    protected void SetActive(bool active)
     {
         gameObject.SetActive(active);
         for (int i = 0; i < associatedObjects.Length; i++)
@@ -291,6 +291,7 @@ public class EventTemplate : MonoBehaviour
 
     public virtual void ShowPlantIdentified(Plant plant, EventOption option)
     {
+        Instantiate(identifiedPlantDisplayPrefab).GetComponent<SuccessfulIdentificationPopup>().Init(plant, option);
     }
 
     public virtual void OnUsedWrongPlant()

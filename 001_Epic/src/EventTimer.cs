@@ -142,6 +142,7 @@ public class EventTimer : MonoBehaviour {
 
     public void End()
     {
+        dayEnded = true;
     }
 
 }

@@ -1,21 +1,34 @@
 using System;
+using Spine;
+using Spine.Unity;
 using UnityEngine;
 
 /// <summary>
-/// The map unfolding on the desk, folding away, and zooming in for exploring.
+/// The map unfolding on the desk and folding away (Spine animations, then onAnimComplete), and the
+/// zoom into the map for exploring.
 /// </summary>
 public class MapFoldAnim : MonoBehaviour
 {
+    public SkeletonGraphic skeletonGraphic;
+    [SpineAnimation] public string foldAnim;
+    [SpineAnimation] public string unfoldAnim;
+    public Transform zoomTarget;
+    public float zoomScale = 1.5f;
+    public float zoomTime = 0.5f;
+
     public event Action onAnimComplete;
 
     public void Fold()
     {
-        onAnimComplete?.Invoke();
+        Play(foldAnim);
+        LeanTween.scale(zoomTarget.gameObject, Vector3.one, zoomTime).setEase(LeanTweenType.easeInOutCubic);
+        SoundManager.Instance.PlaySingle(SoundManager.Instance.sfx.mapClose);
     }
 
     public void Unfold()
     {
-        onAnimComplete?.Invoke();
+        Play(unfoldAnim);
+        SoundManager.Instance.PlaySingle(SoundManager.Instance.sfx.mapOpen);
     }
 
     public void ZoomIn()
@@ -25,6 +38,17 @@ public class MapFoldAnim : MonoBehaviour
 
     public void ZoomIn(Action onDone)
     {
-        onDone?.Invoke();
+        LeanTween.scale(zoomTarget.gameObject, Vector3.one * zoomScale, zoomTime).setEase(LeanTweenType.easeInOutCubic).setOnComplete(onDone);
+    }
+
+    void Play(string anim)
+    {
+        skeletonGraphic.AnimationState.SetAnimation(0, anim, false).Complete += OnComplete;
+    }
+
+    void OnComplete(TrackEntry trackEntry)
+    {
+        trackEntry.Complete -= OnComplete;
+        onAnimComplete?.Invoke();
     }
 }

@@ -7,7 +7,7 @@ public class SimpleEntryAnimFade : EntryAnimBase
 {
     CanvasGroup canvasGroup;
 
-    void Awake()
+    protected override void CaptureInState()
     {
         canvasGroup = GetComponent<CanvasGroup>();
         if (canvasGroup == null)

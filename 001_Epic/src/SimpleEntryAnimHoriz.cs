@@ -8,7 +8,7 @@ public class SimpleEntryAnimHoriz : EntryAnimBase
     public float offset = 100f;
     Vector3 inPos;
 
-    void Awake()
+    protected override void CaptureInState()
     {
         inPos = transform.localPosition;
     }

@@ -90,6 +90,25 @@ namespace UnityHost
             ExecuteEvents.ExecuteHierarchy(target, PointerData(target, button), ExecuteEvents.pointerClickHandler);
         }
 
+        /// <summary>The top-most UI object under a screen point, as the input module's raycast finds it.</summary>
+        public static GameObject ObjectAt(Vector2 screenPosition)
+        {
+            var results = new System.Collections.Generic.List<RaycastResult>();
+            EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = screenPosition }, results);
+            return results.Count > 0 ? results[0].gameObject : null;
+        }
+
+        /// <summary>Moves the pointer to a screen point and presses on whatever is top-most there.</summary>
+        public static GameObject PointerDownAt(Vector2 screenPosition, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
+        {
+            MovePointer(screenPosition);
+            var target = ObjectAt(screenPosition);
+            var data = PointerData(target, button);
+            data.position = screenPosition;
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            return target;
+        }
+
         static GameObject Selected => EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
 
         /// <summary>The submit button: the "Submit" actions, then the UI module's submit to the selected object.</summary>

@@ -56,6 +56,9 @@ namespace Epic.Tests
         public static string FreshPlayer()
         {
             UnityHost.Host.Reset();
+            // The game's own statics outlive a scene, as they do in the player.
+            ModeTracker.ChangeMode(Mode.Normal);
+            GlobalReferences.settingsAreEnabled = false;
             var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "epic-tests", System.Guid.NewGuid().ToString("N"));
             UnityHost.Host.PersistentDataPath = path;
             return path;

@@ -193,6 +193,8 @@ namespace Epic.Tests
             rewardCollector.newPlantDisplayPrefab = Host.Prefab(popup);
             rewardCollector.plantShelving = shelving;
             rewardCollector.allPlants = plants;
+            rewardCollector.exploreTimer = exploreTimer;
+            rewardCollector.desk = desk;
             return this;
         }
 
@@ -315,6 +317,153 @@ namespace Epic.Tests
         }
 
         public IEnumerable<DeskItem> ItemsIn(Transform area) => area.GetComponentsInChildren<DeskItem>().Where(i => i.transform.parent == area);
+
+        static TMPro.TextMeshProUGUI Text(string name, Transform parent) => Ui(name, parent, Vector2.zero, new Vector2(300, 40), typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        static Button Button(string name, Transform parent, Vector2 position) => Ui(name, parent, position, new Vector2(120, 40), typeof(Image), typeof(Button)).GetComponent<Button>();
+
+        /// <summary>The popup that shows a plant just identified; its Collect button collects the rewards.</summary>
+        GameObject IdentifiedPopup()
+        {
+            var go = Ui("SuccessfulIdentification", null, Vector2.zero, new Vector2(600, 400));
+            var popup = go.AddComponent<SuccessfulIdentificationPopup>();
+            popup.mainContainer = Ui("Main", go.transform, Vector2.zero, new Vector2(600, 400));
+            popup.text_PlantName = Text("PlantName", popup.mainContainer.transform);
+            popup.text_Identified = Text("Identified", popup.mainContainer.transform);
+            var collect = Button("Collect", popup.mainContainer.transform, new Vector2(0, -150));
+            collect.onClick.AddListener(popup.OnClickCollect);
+            popup.button_Collect = collect.gameObject;
+            popup.text_Collect = Text("CollectText", collect.transform);
+            popup.text_Collect_Switch = Text("CollectTextSwitch", collect.transform);
+            popup.rewardsText = Ui("RewardsText", popup.mainContainer.transform, Vector2.zero, Vector2.zero);
+            popup.rewardsSection = RewardSection(popup.mainContainer.transform);
+            popup.image_RT = Ui("RT", go.transform, Vector2.zero, new Vector2(600, 400), typeof(RawImage)).GetComponent<RawImage>();
+            popup.image_RT.material = new Material((Shader)null);
+            popup.plantSection = Ui("PlantSection", go.transform, Vector2.zero, new Vector2(200, 200));
+            popup.plantContainer = popup.plantSection.transform;
+            return Host.Prefab(go);
+        }
+
+        static RewardSection RewardSection(Transform parent)
+        {
+            var section = Ui("Rewards", parent, new Vector2(0, -80), new Vector2(300, 60)).AddComponent<RewardSection>();
+            section.rewardContainer = (RectTransform)section.transform;
+            GameObject Icon(string n) => Host.Prefab(Ui(n, null, Vector2.zero, new Vector2(40, 40), typeof(Image)));
+            section.rewardPrefab_Clue = Icon("ClueIcon");
+            section.rewardPrefab_Plant = Icon("PlantIcon");
+            section.rewardPrefab_BookEntry = Icon("PageIcon");
+            section.rewardPrefab_Letter = Icon("LetterIcon");
+            section.rewardPrefab_Note = Icon("NoteIcon");
+            section.rewardPrefab_Item = Icon("ItemIcon");
+            return section;
+        }
+
+        /// <summary>An event panel (a visitor's or a place's): title, plant labels, buttons, plant slot and rewards.</summary>
+        public T EventPanel<T>(string name, Vector2 position) where T : EventTemplate
+        {
+            var go = Ui(name, canvas.transform, position, new Vector2(500, 400));
+            var panel = go.AddComponent<T>();
+            panel.resetHintActionEvent = ScriptableObject.CreateInstance<GameEvent>();
+            panel.onPlantIdentified = ScriptableObject.CreateInstance<GameEvent>();
+            panel.text_Title = Text("Title", go.transform);
+            panel.wrongPlantHandler = wrongPlantHandler;
+            panel.labelsSection = Ui("Labels", go.transform, new Vector2(0, 120), new Vector2(300, 40)).AddComponent<LabelsSection>();
+            PlantLabel Label(string n, Vector2 p) { var l = Ui(n, panel.labelsSection.transform, p, new Vector2(140, 40)).AddComponent<PlantLabel>(); l.text_Label = Text("Text", l.transform); return l; }
+            panel.labelsSection.plantLabel1 = Label("Label1", new Vector2(-80, 0));
+            panel.labelsSection.plantLabel2 = Label("Label2", new Vector2(80, 0));
+            panel.labelsSection.orLabel = Ui("Or", panel.labelsSection.transform, Vector2.zero, Vector2.zero);
+            panel.button_OK = Button("OK", go.transform, new Vector2(-180, -170));
+            panel.button_Collect = Button("Collect", go.transform, new Vector2(-60, -170));
+            panel.button_Leave = Button("Leave", go.transform, new Vector2(60, -170));
+            panel.button_UsePlant = Button("UsePlant", go.transform, new Vector2(180, -170));
+            panel.text_UsePlant = Text("UseText", panel.button_UsePlant.transform);
+            panel.text_UsePlant.gameObject.AddComponent<NormeRio.Localization.Localizers.TMProTextLocalizer>();
+            panel.plantSlot = Slot(position + new Vector2(0, -20));
+            panel.backgroundPlantSlot = Ui("SlotBackground", go.transform, Vector2.zero, Vector2.zero);
+            panel.backgroundNoPlantSlot = Ui("NoSlotBackground", go.transform, Vector2.zero, Vector2.zero);
+            panel.rewardSection = RewardSection(go.transform);
+            panel.identifiedPlantDisplayPrefab = IdentifiedPopup();
+            panel.rewardCollector = rewardCollector;
+            panel.associatedObjects = new[] { panel.plantSlot.gameObject };
+            return panel;
+        }
+
+        public MapOnDesk mapOnDesk;
+        public Map map;
+        public MapEvent mapEvent;
+        public ExploreAction exploreAction;
+
+        /// <summary>The map on the desk, its explore button and its events' panel (needs the desk, rewards and story).</summary>
+        public Shop WithMap(AllMapEntries entries)
+        {
+            mapEvent = EventPanel<MapEvent>("MapEvent", new Vector2(-400, 0));
+            var item = Ui("Map", desk.hidingCanvas, new Vector2(200, 0), new Vector2(1100, 566));
+            var deskItem = item.AddComponent<DeskItem>();
+            deskItem.itemType = DeskItemType.Map;
+            mapOnDesk = item.AddComponent<MapOnDesk>();
+            mapOnDesk.playerInput = playerInput;
+            mapOnDesk.mapEvent = mapEvent;
+            mapOnDesk.foldedMap = Ui("Folded", item.transform, Vector2.zero, new Vector2(200, 150), typeof(Image));
+            mapOnDesk.openedMap = Ui("Opened", item.transform, Vector2.zero, new Vector2(1100, 566), typeof(Image));
+            var animGO = Ui("MapAnim", item.transform, Vector2.zero, new Vector2(1100, 566), typeof(Spine.Unity.SkeletonGraphic));
+            mapOnDesk.mapAnim = animGO.AddComponent<MapFoldAnim>();
+            mapOnDesk.mapAnim.skeletonGraphic = animGO.GetComponent<Spine.Unity.SkeletonGraphic>();
+            mapOnDesk.mapAnim.foldAnim = "fold";
+            mapOnDesk.mapAnim.unfoldAnim = "unfold";
+            Host.DefineAnimation(mapOnDesk.mapAnim.skeletonGraphic, "fold", 0.5f);
+            Host.DefineAnimation(mapOnDesk.mapAnim.skeletonGraphic, "unfold", 0.5f);
+            mapOnDesk.mapAnim.zoomTarget = item.transform;
+            mapOnDesk.mapAnim.zoomScale = 1f;
+            mapOnDesk.plantsIdentifiedCounter = Ui("Counter", canvas.transform, Vector2.zero, Vector2.zero).AddComponent<PlantsIdentifiedCounter>();
+            mapOnDesk.plantsIdentifiedCounter.allVisits = visits;
+            mapOnDesk.plantsIdentifiedCounter.allPlants = plants;
+            mapOnDesk.plantsIdentifiedCounter.text_Count = Text("Count", mapOnDesk.plantsIdentifiedCounter.transform);
+            var inspect = Ui("CloserInspection", canvas.transform, Vector2.zero, new Vector2(300, 300)).AddComponent<ExaminePlantPopup>();
+            inspect.text_Info = Text("Info", inspect.transform);
+            inspect.plantSlot = Slot(new Vector2(0, 300));
+            inspect.anim = inspect.gameObject.AddComponent<SimpleEntryAnimFade>();
+            inspect.playerInput = playerInput;
+            inspect.itemInspect = desk.itemInspect.backdrop.gameObject;
+            inspect.bios = Ui("Bios", canvas.transform, Vector2.zero, Vector2.zero);
+            inspect.bios.SetActive(false);
+            mapOnDesk.closerInspection = inspect;
+            mapOnDesk.button_BackFromExplore = Ui("Back", canvas.transform, new Vector2(-700, 400), new Vector2(100, 40));
+            mapOnDesk.exploreItemArea = Ui("ExploreItems", canvas.transform, new Vector2(0, -420), new Vector2(1600, 150));
+            mapOnDesk.exploreItemStorageArea = mapOnDesk.exploreItemArea.AddComponent<StorageArea>();
+            mapOnDesk.exploreItemStorageArea.notPermittedItems = new List<DeskItemType>();
+            mapOnDesk.exploreItemStorageArea.tray_Misc = Ui("Tray", mapOnDesk.exploreItemArea.transform, Vector2.zero, new Vector2(1500, 100)).AddComponent<DeskItemTray>();
+            mapOnDesk.exploreItemStorageArea.tray_Letters = mapOnDesk.exploreItemStorageArea.tray_Notes = mapOnDesk.exploreItemStorageArea.tray_Misc;
+            mapOnDesk.exploreItemAreaAnim = mapOnDesk.exploreItemArea.AddComponent<SimpleEntryAnimVert>();
+            mapOnDesk.exploreBackButtonAnim = mapOnDesk.button_BackFromExplore.AddComponent<SimpleEntryAnimFade>();
+            mapOnDesk.leftSideUI = Ui("LeftSide", canvas.transform, Vector2.zero, Vector2.zero).AddComponent<SimpleEntryAnimHoriz>();
+            mapOnDesk.storageAreaEdgeTracker = mapOnDesk.exploreItemArea.AddComponent<ScreenEdgeTracker>();
+            mapOnDesk.storageAreaEdgeTracker.cam = camera;
+            mapOnDesk.storageAreaEdgeTracker.enabled = false;
+
+            map = mapOnDesk.openedMap.AddComponent<Map>();
+            map.cam = camera;
+            map.mapEventObject = mapEvent;
+            map.currentIndicator = Ui("Indicator", mapOnDesk.openedMap.transform, Vector2.zero, new Vector2(33, 33));
+            map.mapTooltip = Ui("MapTooltip", canvas.transform, Vector2.zero, new Vector2(200, 40)).AddComponent<MapTooltip>();
+            map.mapTooltip.text_Tooltip = Text("Text", map.mapTooltip.transform);
+            map.mapTooltip.anim = map.mapTooltip.gameObject.AddComponent<SimpleEntryAnimFade>();
+            map.gridRefTooltip = Text("GridRef", canvas.transform);
+            map.mapDeskItem = deskItem;
+            map.mapOnDesk = mapOnDesk;
+            map.exploreEventTimer = exploreTimer;
+            map.mapData = entries;
+            map.cameraController = new GameObject("CameraController").AddComponent<CameraController>();
+            map.cameraController.cameras = new CameraSizeHandler[0];
+            map.cameraController.camera_Desk = camera;
+            map.cameraController.PPV = new GameObject("PPV").AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessVolume>();
+            map.cameraController.deskRT = (RectTransform)desk.transform;
+
+            exploreAction = Ui("Explore", canvas.transform, new Vector2(700, 350), new Vector2(100, 40), typeof(Image), typeof(Button)).AddComponent<ExploreAction>();
+            exploreAction.button = exploreAction.GetComponent<Button>();
+            exploreAction.eventTimer = exploreTimer;
+            exploreAction.map = mapOnDesk;
+            exploreAction.mapEvent = mapEvent;
+            return this;
+        }
 
         /// <summary>The plant's pot: the image the pointer takes it by.</summary>
         public static GameObject Pot(Plant plant) => plant.GetComponentInChildren<Image>().gameObject;
