@@ -1,16 +1,26 @@
 using System.Linq;
 
 /// <summary>
-/// The panel of a customer's visit: their name, request and options.
+/// The panel of a customer's visit: their name, what they say, their request and its options. When
+/// they leave, the visit is over and the day's visit loop goes on.
 /// </summary>
 public class CharacterEvent : EventTemplate
 {
+    public SpeechBubble speechBubble;
+    public CharacterVisitHandler characterVisitHandler;
+
     VisitData currentVisit;
 
     public void DisplayEvent(VisitData visit)
     {
         currentVisit = visit;
         DisplayEvent(visit.character.fullName, visit.options);
+        nameCanBeActive = true;
+        buttonsCanBeActive = true;
+        if (visit.visitDialogue != null && visit.visitDialogue.lines.Length > 0)
+        {
+            speechBubble.DisplaySpeech(visit.visitDialogue.lines[0].phrase_line, visit);
+        }
     }
 
     /// <summary>
@@ -19,5 +29,40 @@ public class CharacterEvent : EventTemplate
     public PlantData CurrentVisitPlantRequired()
     {
         return currentVisit?.options.FirstOrDefault(o => o.optionType == EventOptionType.PlantRequired)?.plantRequired;
+    }
+
+    public bool CurrentVisitorExists()
+    {
+        return currentVisit != null;
+    }
+
+    /// <summary>
+    /// The visitor answers with the option's outcome dialogue.
+    /// </summary>
+    public override void OnUsedRightPlant(Plant plant, EventOption option)
+    {
+        base.OnUsedRightPlant(plant, option);
+        if (option.outcomeDialogue != null && option.outcomeDialogue.Length > 0)
+        {
+            speechBubble.DisplaySpeech(option.outcomeDialogue[0].phrase_line, currentVisit);
+        }
+    }
+
+    public override void OnUsedWrongPlant()
+    {
+        plantSlot.ReleaseCurrentPlant();
+        wrongPlantHandler.OnWrongPlantUsed(plantSlot, currentVisit.options.Where(o => o.optionType == EventOptionType.PlantRequired).ToArray(), "");
+    }
+
+    /// <summary>
+    /// The visitor leaves: the visit is done, so the next one starts after it.
+    /// </summary>
+    public override void Exit(bool dismissed = false)
+    {
+        base.Exit(dismissed);
+        SetActive(false);
+        currentVisit = null;
+        PlayerData.instance.prevVisitIndex = PlayerData.instance.currentVisitIndex;
+        characterVisitHandler.OnCharacterLeft();
     }
 }

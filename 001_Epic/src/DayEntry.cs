@@ -41,8 +41,9 @@ public class DayEntry : MonoBehaviour
 		if (PlayerData.instance.hasStartedGame)
 		{
 			zoomTooltip.SetActive(false);
-			// Returning players skip the zoom tooltip and the intro closes itself.
-			LeanTween.delayedCall( 3f, AnimateOut );
+			// Returning players skip the zoom tooltip and the intro closes itself, through the same
+			// one-close guard as OK.
+			LeanTween.delayedCall( 3f, OnClickOK );
 		}
 	}
 

@@ -134,10 +134,7 @@ namespace Epic.Tests
                 glass.cam.cullingMask = 1;
                 glass.magicViewerLayer = 8;
                 var broughtToTop = Event();
-                var listener = glass.gameObject.AddComponent<GameEventListener>();
-                listener.Event = broughtToTop;
-                listener.Response = new UnityEngine.Events.UnityEvent();
-                listener.Response.AddListener(glass.OnMagnifyingGlassBroughtToTop);
+                Make.Listen(glass.gameObject, broughtToTop, glass.OnMagnifyingGlassBroughtToTop);
                 var glassItem = Shop.Ui("GlassItem", s.desk.hidingCanvas, new Vector2(-300, 0), new Vector2(80, 80), typeof(Image)).AddComponent<DeskItem>();
                 glassItem.itemType = DeskItemType.Misc;
                 glassItem.onBroughtToTop = broughtToTop;

@@ -52,6 +52,16 @@ namespace Epic.Tests
             return input;
         }
 
+        /// <summary>A listener that a scene wires from a GameEvent to a method.</summary>
+        public static GameEventListener Listen(GameObject on, GameEvent gameEvent, UnityEngine.Events.UnityAction response) => UnityHost.Host.Build(() =>
+        {
+            var listener = on.AddComponent<GameEventListener>();
+            listener.Event = gameEvent;
+            listener.Response = new UnityEngine.Events.UnityEvent();
+            listener.Response.AddListener(response);
+            return listener;
+        });
+
         /// <summary>A fresh player whose saves and PlayerPrefs go to a new temporary folder.</summary>
         public static string FreshPlayer()
         {

@@ -36,16 +36,8 @@ namespace Epic.Tests
                 handler.exploreTimer = timer;
                 timer.onEarnedTokenEvent = ScriptableObject.CreateInstance<GameEvent>();
                 timer.onReadyEvent = ScriptableObject.CreateInstance<GameEvent>();
-                GameEventListener Listen(GameEvent e, UnityEngine.Events.UnityAction a)
-                {
-                    var l = timer.gameObject.AddComponent<GameEventListener>();
-                    l.Event = e;
-                    l.Response = new UnityEngine.Events.UnityEvent();
-                    l.Response.AddListener(a);
-                    return l;
-                }
-                Listen(timer.onEarnedTokenEvent, handler.OnEarnedExploreTokens);
-                Listen(timer.onReadyEvent, () => ready++);
+                Make.Listen(timer.gameObject, timer.onEarnedTokenEvent, handler.OnEarnedExploreTokens);
+                Make.Listen(timer.gameObject, timer.onReadyEvent, () => ready++);
                 var tracker = new GameObject("TokenTracker").AddComponent<TokenTracker>();
                 tracker.explore = timer;
                 tracker.dread = timer;

@@ -126,10 +126,7 @@ namespace Epic.Tests
             meter.tokenEffect.tokenPrefab = Host.Prefab(token);
             meter.tokenEffect.target = meter.transform;
             meter.tokenEffect.parent = (RectTransform)canvas.transform;
-            var listener = meter.gameObject.AddComponent<GameEventListener>();
-            listener.Event = tokenApplied;
-            listener.Response = new UnityEngine.Events.UnityEvent();
-            listener.Response.AddListener(meter.OnTokenApplied);
+            Make.Listen(meter.gameObject, tokenApplied, meter.OnTokenApplied);
             return meter;
         }
 
@@ -464,6 +461,71 @@ namespace Epic.Tests
             exploreAction.mapEvent = mapEvent;
             return this;
         }
+
+        public CharacterVisitHandler visitHandler;
+        public CharacterEvent characterEvent;
+
+        /// <summary>A day of the shop: its visits, and the items given at its start.</summary>
+        public static Day Day(int dayNo, params VisitData[] visits) => new Day
+        {
+            dayNo = dayNo, date = "Monday", visits = visits, itemsToReceiveAtStartOfDay = new StartOfDayItem[0],
+            dayColour = ScriptableObject.CreateInstance<DayColour>(),
+        };
+
+        /// <summary>The customers' visits: the bell, the visit panel with its speech bubble, the day-end
+        /// button and sign (needs the shelves, rewards, story and desk).</summary>
+        public Shop WithVisits(params Day[] days)
+        {
+            visits.days = days;
+            characterEvent = EventPanel<CharacterEvent>("CharacterEvent", new Vector2(-400, 0));
+            characterEvent.speechBubble = Ui("Speech", characterEvent.transform, new Vector2(0, 250), new Vector2(400, 100)).AddComponent<SpeechBubble>();
+            characterEvent.speechBubble.text = Text("Text", characterEvent.speechBubble.transform);
+            shelving.characterEvent = characterEvent;
+            var go = new GameObject("CharacterVisitHandler");
+            visitHandler = go.AddComponent<CharacterVisitHandler>();
+            characterEvent.characterVisitHandler = visitHandler;
+            visitHandler.characterEventObject = characterEvent;
+            visitHandler.allCharacterVisits = visits;
+            visitHandler.allPlants = plants;
+            visitHandler.exploreTimer = exploreTimer;
+            visitHandler.onDayEnded = ScriptableObject.CreateInstance<GameEvent>();
+            visitHandler.onLoudNoise = ScriptableObject.CreateInstance<GameEvent>();
+            visitHandler.characterInfoButton = Ui("Info", characterEvent.transform, new Vector2(200, 150), new Vector2(40, 40)).AddComponent<CharacterInfoButton>();
+            visitHandler.characterInfoButton_Main = Ui("Bios", canvas.transform, new Vector2(-700, -400), new Vector2(60, 60)).AddComponent<CharacterInfoButton>();
+            visitHandler.characterInfoButton_Main.gameObject.SetActive(false);
+            visitHandler.fadeToBlack = Ui("FadeToBlack", canvas.transform, Vector2.zero, ((RectTransform)canvas.transform).sizeDelta, typeof(Image)).AddComponent<SimpleEntryAnimFade>();
+            visitHandler.endOfDaySign = Ui("EndOfDaySign", canvas.transform, new Vector2(0, 300), new Vector2(200, 100));
+            visitHandler.button_NextPlease = Button("Bell", canvas.transform, new Vector2(-600, -300));
+            visitHandler.bell_skeletonGraphic = Ui("BellAnim", visitHandler.button_NextPlease.transform, Vector2.zero, new Vector2(50, 50), typeof(Spine.Unity.SkeletonGraphic)).GetComponent<Spine.Unity.SkeletonGraphic>();
+            visitHandler.bellRingAnim = "ring";
+            visitHandler.bellWaitingAnim = "waiting";
+            visitHandler.button_EndDay = Button("EndDay", visitHandler.endOfDaySign.transform, Vector2.zero);
+            visitHandler.drawerTutorial = desk.drawerTutorial;
+            return this;
+        }
+
+        /// <summary>A customer who says a line and asks for a plant (or nothing), with its rewards.</summary>
+        public static VisitData Visit(string who, PlantData asks, EventReward rewards, params Trigger[] requiredTriggers)
+        {
+            var visit = ScriptableObject.CreateInstance<VisitData>();
+            visit.character = ScriptableObject.CreateInstance<CharacterData>();
+            visit.character.phrase_firstName = "name_" + who;
+            visit.character.outcomes = new CharacterOutcome[0];
+            visit.requiredTriggers = requiredTriggers;
+            visit.visitDialogue = new VisitDialogue { lines = new[] { new CharacterDialogue { phrase_line = "hello_" + who } } };
+            visit.options = new[]
+            {
+                new EventOption
+                {
+                    optionType = asks != null ? EventOptionType.PlantRequired : EventOptionType.NoRequirement, plantRequired = asks,
+                    rewards = rewards, triggersToSet = new NamedTrigger[0],
+                    outcomeDialogue = new[] { new CharacterDialogue { phrase_line = "thanks_" + who } },
+                },
+            };
+            return visit;
+        }
+
+        public static EventReward Reward(params PlantData[] plants) => new EventReward { plants = plants, plant_BookPages = new PlantData[0], deskItems = new ItemData[0] };
 
         /// <summary>The plant's pot: the image the pointer takes it by.</summary>
         public static GameObject Pot(Plant plant) => plant.GetComponentInChildren<Image>().gameObject;

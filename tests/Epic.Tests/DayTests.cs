@@ -1,0 +1,125 @@
+using System.Linq;
+using UnityEngine;
+using UnityHost;
+
+namespace Epic.Tests
+{
+    using Xunit;
+
+    public class DayTests
+    {
+        static Shop DayShop(PlantData[] plants, params Day[] days)
+        {
+            var shop = Host.Build(() => new Shop().WithShelves(plants).WithRewards().WithStory().WithDesk(new ItemData[0]).WithVisits(days));
+            Host.Run(1f);
+            return shop;
+        }
+
+        static void HandOver(Shop shop, PlantData plant)
+        {
+            Shop.DragPlant(shop.PlantOf(plant), Host.ScreenPositionOf(shop.characterEvent.plantSlot.visibleElements));
+            Host.Click(shop.characterEvent.button_UsePlant.gameObject);
+        }
+
+        [Fact]
+        public void J13_TheBellBringsEachVisitInTurn_TheRightPlantIsRewarded_AndTheDayEndsWhenNoneIsLeft()
+        {
+            Make.FreshPlayer();
+            PlayerData.NewGame();
+            var fern = Shop.Plant<PlantData>(1, "Fern");
+            var moss = Shop.Plant<PlantData>(2, "Moss");
+            var rue = Shop.Plant<PlantData>(3, "Rue");
+            Shop.OwnPlants(fern, moss);
+            var notYet = new Trigger { triggerType = TriggerType.NamedTrigger, namedTrigger = NamedTrigger.BurbidgeKilled };
+            var shop = DayShop(new[] { fern, moss, rue }, Shop.Day(1,
+                Shop.Visit("skipped", fern, Shop.Reward(), notYet),
+                Shop.Visit("ada", fern, Shop.Reward(rue)),
+                Shop.Visit("bo", moss, Shop.Reward())));
+            int dayEnded = 0;
+            Make.Listen(shop.visitHandler.gameObject, shop.visitHandler.onDayEnded, () => dayEnded++);
+
+            Host.Click(shop.visitHandler.button_NextPlease.gameObject);
+            Assert.Contains(Host.SoundsPlayed, s => s.clip == "deskBell");
+            Assert.True(shop.characterEvent.gameObject.activeSelf);
+            Assert.Equal("name_ada", shop.characterEvent.text_Title.text.Trim());
+            Assert.Equal("hello_ada", shop.characterEvent.speechBubble.text.text);
+            Assert.Equal(1, PlayerData.instance.currentVisitIndex);
+
+            HandOver(shop, moss);
+            Host.Run(3f);
+            Assert.Equal(3, shop.dreadTimer.currentTokens);
+            Assert.True(shop.characterEvent.gameObject.activeSelf);
+
+            HandOver(shop, fern);
+            Assert.True(PlayerData.instance.PlantHasBeenIdentified(fern));
+            Assert.Equal("thanks_ada", shop.characterEvent.speechBubble.text.text);
+            Host.Click(shop.characterEvent.button_OK.gameObject);
+            Assert.False(shop.characterEvent.gameObject.activeSelf);
+            var popup = Object.FindObjectOfType<SuccessfulIdentificationPopup>();
+            Host.Run(3f);
+            Host.Click(popup.button_Collect);
+            Host.Run(1f);
+            Assert.True(PlayerData.instance.PlantIsOwned(rue));
+            Assert.Equal(1, PlayerData.instance.prevVisitIndex);
+            Assert.Equal(0, dayEnded);
+
+            Host.Click(shop.visitHandler.button_NextPlease.gameObject);
+            Assert.Equal("name_bo", shop.characterEvent.text_Title.text.Trim());
+            Host.Click(shop.characterEvent.button_Leave.gameObject);
+            Assert.False(shop.characterEvent.gameObject.activeSelf);
+            Assert.Equal(1, dayEnded);
+            Assert.True(shop.visitHandler.endOfDaySign.activeSelf);
+            Assert.True(shop.visitHandler.DayHasEnded());
+
+            Host.Click(shop.visitHandler.button_NextPlease.gameObject);
+            Assert.False(shop.characterEvent.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void J16_PostGameAsksForEachPlantNotYetIdentifiedThenTheFinalVisit()
+        {
+            Make.FreshPlayer();
+            PlayerData.NewGame();
+            var fern = Shop.Plant<PlantData>(1, "Fern");
+            var moss = Shop.Plant<PlantData>(2, "Moss");
+            var can = Shop.Plant<ShelfItemData>(50, "WateringCan");
+            Shop.OwnPlants(fern, moss);
+            var day = Shop.Day(9);
+            day.isPostGame = true;
+            var shop = Host.Build(() =>
+            {
+                var s = new Shop().WithShelves(fern, moss, can).WithRewards().WithStory().WithDesk(new ItemData[0]).WithVisits(day);
+                s.visits.postGameVisitTemplate = Shop.Visit("simone", null, Shop.Reward());
+                s.visits.postGameVisitTemplate.options[0].optionType = EventOptionType.PlantRequired;
+                s.visits.finalPostGameVisit = Shop.Visit("final", null, Shop.Reward());
+                var counter = Shop.Ui("Counter", s.canvas.transform, Vector2.zero, new Vector2(100, 40)).AddComponent<PlantsIdentifiedCounter>();
+                counter.allVisits = s.visits;
+                counter.allPlants = s.plants;
+                counter.text_Count = Shop.Ui("Text", counter.transform, Vector2.zero, new Vector2(100, 40), typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+                return s;
+            });
+            Host.Run(1f);
+            var count = Object.FindObjectOfType<PlantsIdentifiedCounter>();
+            Assert.Equal("0/2", count.text_Count.text);
+
+            Host.Click(shop.visitHandler.button_NextPlease.gameObject);
+            Assert.Same(fern, shop.characterEvent.CurrentVisitPlantRequired());
+            Assert.StartsWith("dialogue_simone_postgame_line", shop.characterEvent.speechBubble.text.text);
+            HandOver(shop, fern);
+            Host.Click(shop.characterEvent.button_OK.gameObject);
+            count.UpdateDisplay();
+            Assert.Equal("1/2", count.text_Count.text);
+
+            Host.Click(shop.visitHandler.button_NextPlease.gameObject);
+            Assert.Same(moss, shop.characterEvent.CurrentVisitPlantRequired());
+            HandOver(shop, moss);
+            Host.Click(shop.characterEvent.button_OK.gameObject);
+
+            Host.Click(shop.visitHandler.button_NextPlease.gameObject);
+            Assert.Equal("name_final", shop.characterEvent.text_Title.text.Trim());
+            Assert.True(PlayerData.instance.postGameFinished);
+            Host.Click(shop.characterEvent.button_OK.gameObject);
+            Assert.True(shop.visitHandler.endOfDaySign.activeSelf);
+        }
+    }
+}
