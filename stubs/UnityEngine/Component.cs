@@ -12,8 +12,9 @@ namespace UnityEngine
         internal GameObject go;
         internal bool awoken, enableNotified, started;
 
-        public GameObject gameObject => go;
-        public Transform transform => go?.transform;
+        /// <summary>As in Unity, a destroyed component's object cannot be reached.</summary>
+        public GameObject gameObject => destroyed ? throw new MissingReferenceException(GetType().Name) : go;
+        public Transform transform => destroyed ? throw new MissingReferenceException(GetType().Name) : go?.transform;
         public override string name { get => go?.name ?? ""; set { if (go != null) go.name = value; } }
         public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string t) => go.CompareTag(t);
@@ -27,6 +28,12 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string type)
+            : base($"The object of type '{type}' has been destroyed but you are still trying to access it.") { }
     }
 
     public class Behaviour : Component

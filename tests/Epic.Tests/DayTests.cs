@@ -121,5 +121,80 @@ namespace Epic.Tests
             Host.Click(shop.characterEvent.button_OK.gameObject);
             Assert.True(shop.visitHandler.endOfDaySign.activeSelf);
         }
+    
+        static DayEntry DayIntro(Shop shop)
+        {
+            var intro = Shop.Ui("DayEntry", shop.canvas.transform, Vector2.zero, new Vector2(800, 400)).AddComponent<DayEntry>();
+            intro.playerInput = shop.playerInput;
+            intro.zoomTooltip = Shop.Ui("ZoomTooltip", intro.transform, Vector2.zero, Vector2.zero);
+            intro.fadeAnimations = new EntryAnimBase[] { Shop.Ui("Panel", intro.transform, Vector2.zero, new Vector2(800, 300)).AddComponent<SimpleEntryAnimFade>() };
+            intro.fadeAnimations_ZoomTooltip = new EntryAnimBase[] { intro.zoomTooltip.AddComponent<SimpleEntryAnimFade>() };
+            intro.fadeAnimations_ZoomTooltip_Standalone = new EntryAnimBase[0];
+            intro.fadeAnimations_ZoomTooltip_Switch = new EntryAnimBase[0];
+            var ok = Shop.Ui("OK", intro.fadeAnimations[0].transform, new Vector2(0, -100), new Vector2(100, 40), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
+            ok.onClick.AddListener(intro.OnClickOK);
+            return intro;
+        }
+
+        [Fact]
+        public void J12_TheDayStartsWithItsIntroColoursStartingDataAndUnappliedRewards()
+        {
+            Make.FreshPlayer();
+            PlayerData.NewGame();
+            var fern = Shop.Plant<PlantData>(1, "Fern");
+            var rue = Shop.Plant<PlantData>(2, "Rue");
+            PlayerData.instance.AddPendingRewards(new EventOption { rewards = Shop.Reward(rue), triggersToSet = new[] { NamedTrigger.BurbidgeKilled } });
+            var start = ScriptableObject.CreateInstance<StartingData>();
+            start.startingPlants = new[] { fern };
+            start.startingNamedTriggers = new[] { NamedTrigger.SecretDrawerOpened };
+            var day = Shop.Day(1);
+            day.isRaining = true;
+            day.dayColour.colour = new Color(0.9f, 0.8f, 0.7f);
+            DayEntry intro = null;
+            DayColourHandler colours = null;
+            var shop = Host.Build(() =>
+            {
+                var s = new Shop().WithShelves(fern, rue).WithDesk(new ItemData[0]);
+                s.visits.days = new[] { day };
+                var setter = new GameObject("SetStartingData").AddComponent<SetStartingData>();
+                setter.allPlantData = s.plants;
+                setter.startingData = start;
+                intro = DayIntro(s);
+                colours = new GameObject("DayColours").AddComponent<DayColourHandler>();
+                colours.allVisits = s.visits;
+                colours.plantColourImages = new[] { Shop.Ui("Plant", s.canvas.transform, Vector2.zero, Vector2.zero, typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>() };
+                colours.dayColourImages = new[] { Shop.Ui("Sky", s.canvas.transform, Vector2.zero, Vector2.zero, typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>() };
+                colours.rainObjects = new[] { new GameObject("Rain") };
+                return s;
+            });
+            Host.Run(1f);
+            Assert.True(PlayerData.instance.PlantIsOwned(fern) && PlayerData.instance.PlantIsOwned(rue));
+            Assert.True(PlayerData.instance.TriggerIsSet(NamedTrigger.BurbidgeKilled) && PlayerData.instance.TriggerIsSet(NamedTrigger.SecretDrawerOpened));
+            Assert.Null(PlayerData.instance.pendingRewards);
+            Assert.Equal(new Color(34 / 255f, 47 / 255f, 58 / 255f), colours.plantColourImages[0].color);
+            Assert.Equal(day.dayColour.colour, colours.dayColourImages[0].color);
+            Assert.True(colours.rainObjects[0].activeSelf);
+            Assert.Contains(Host.SoundsPlayed, p => p.clip == "rainAmbience");
+
+            Host.Run(4f);
+            Assert.NotNull(intro.fadeAnimations[0]);
+            Host.Click(intro.GetComponentInChildren<UnityEngine.UI.Button>().gameObject);
+            Host.Run(1f);
+            Assert.True(intro.fadeAnimations[0] == null && intro.fadeAnimations_ZoomTooltip[0] == null);
+            Assert.True(PlayerData.instance.hasStartedGame);
+
+            // A returning player's intro closes by itself; a later Submit finds nothing to close.
+            PlayerData.Autosave();
+            Host.Reset();
+            PlayerData.NewGame();
+            PlayerData.LoadLatestAutosave();
+            shop = Host.Build(() => { var s = new Shop(); intro = DayIntro(s); return s; });
+            Host.Run(1f);
+            Assert.False(intro.zoomTooltip.activeSelf);
+            Host.Run(3f);
+            Assert.True(intro.fadeAnimations[0] == null);
+            Host.PerformAction("Submit");
+            Host.Run(1f);
+        }
     }
 }
