@@ -44,6 +44,9 @@ namespace Epic.Tests
             Assert.Equal("name_ada", shop.characterEvent.text_Title.text.Trim());
             Assert.Equal("hello_ada", shop.characterEvent.speechBubble.text.text);
             Assert.Equal(1, PlayerData.instance.currentVisitIndex);
+            Host.Step();
+            var container = shop.characterEvent.GetComponent<ButtonContainerActiveHandler>();
+            Assert.True(container.buttonContainer.activeSelf && container.nameDisplay.activeSelf);
 
             HandOver(shop, moss);
             Host.Run(3f);
@@ -195,6 +198,148 @@ namespace Epic.Tests
             Assert.True(intro.fadeAnimations[0] == null);
             Host.PerformAction("Submit");
             Host.Run(1f);
+        }
+    
+        [Fact]
+        public void J11_TheDateLineAndThePrologueOfEachDaySoFar()
+        {
+            Make.FreshPlayer();
+            PlayerData.NewGame();
+            PlayerData.instance.SetStartDay(2);
+            var visits = ScriptableObject.CreateInstance<AllCharacterVisits>();
+            visits.days = new[] { Shop.Day(1), Shop.Day(2), Shop.Day(3) };
+            visits.days[1].date = "Tuesday";
+            visits.phrases_prologue = new[] { "prologue_1", "prologue_2", "prologue_3" };
+            var (date, prologue) = Host.Build(() =>
+            {
+                var canvas = Make.Canvas();
+                var d = Make.Ui("Date", canvas.transform, typeof(TMPro.TextMeshProUGUI)).AddComponent<DateDisplay>();
+                d.days = visits;
+                var p = Make.Ui("Prologue", canvas.transform).AddComponent<PrologueDisplay>();
+                p.allVisits = visits;
+                p.text_Story = Make.Ui("Story", p.transform, typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+                p.moonButtonsContainer = Make.Ui("Moons", p.transform);
+                p.vertLine = Make.Ui("Line", p.transform);
+                p.moons = new Sprite[3];
+                p.moonButtons = Enumerable.Range(0, 3).Select(i =>
+                {
+                    var moon = Make.Ui("Moon" + i, p.moonButtonsContainer.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
+                    moon.transform.localPosition = new Vector3(100 * i, 0);
+                    return moon;
+                }).ToArray();
+                return (d, p);
+            });
+            Host.Step();
+            Assert.Equal("day\ntuesday", date.GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("prologue_2", prologue.text_Story.text);
+            Assert.False(prologue.moonButtons[2].activeSelf);
+
+            Host.Click(prologue.moonButtons[0]);
+            Host.Run(1f);
+            Assert.Equal("prologue_1", prologue.text_Story.text);
+            Assert.Equal(prologue.moonButtons[0].transform.position.x, prologue.vertLine.transform.position.x, 3);
+            Host.Press(Host.AddDevice<UnityEngine.InputSystem.Gamepad>().rightShoulder);
+            Host.Run(1f);
+            Assert.Equal("prologue_2", prologue.text_Story.text);
+        }
+
+        [Fact]
+        public void J15_EndingTheDaySavesDealsTheCluecardAndStartsTheNextDay()
+        {
+            var dataPath = Make.FreshPlayer();
+            PlayerData.NewGame();
+            var clue = Shop.Item<ClueData>(30, DeskItemType.Clue);
+            clue.image_Back = Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), Vector2.zero);
+            var day1 = Shop.Day(1, Shop.Visit("ada", null, Shop.Reward()));
+            day1.clueAtEndOfDay = clue;
+            var day2 = Shop.Day(2);
+            PlayerData.instance.prevVisitIndex = 0;
+            Shop MainScene()
+            {
+                var s = new Shop().WithShelves().WithRewards().WithStory().WithDesk(new ItemData[0]).WithVisits(day1, day2);
+                new GameObject("LoadingScreen").AddComponent<LoadingScreen>();
+                return s;
+            }
+            EndOfDay endOfDay = null;
+            AllCharacterVisits days = null;
+            Host.RegisterScene("EndOfDay", () =>
+            {
+                var canvas = Make.Canvas();
+                var input = Make.PlayerInput();
+                endOfDay = Make.Ui("EndOfDay", canvas.transform).AddComponent<EndOfDay>();
+                endOfDay.playerInput = input;
+                endOfDay.allVisits = days;
+                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+                endOfDay.fadeAnim = Make.Ui("Fade", canvas.transform, typeof(UnityEngine.UI.Image)).AddComponent<SimpleEntryAnimFade>();
+                endOfDay.prologueDisplay = Make.Ui("Prologue", canvas.transform);
+                endOfDay.event_trySelectButton = ScriptableObject.CreateInstance<GameEventWithObject>();
+                endOfDay.anim_button_ContinueSwitch = Make.Ui("ContinueSwitch", canvas.transform).AddComponent<SimpleEntryAnimFade>();
+                var startButton = Make.Ui("StartNewDay", canvas.transform, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
+                startButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(endOfDay.OnClickStartNewDay);
+                endOfDay.button_StartNewDay = Make.Ui("StartNewDaySwitch", canvas.transform).AddComponent<SwitchableGameObject>()
+                    .Set("playerInput", input)
+                    .Set("gameObjects", new[] { new GaneObjectWithControlScheme { obj = startButton, controlScheme = SystemSpecificControlScheme.MouseAndKeyboard } });
+                var card = new GameObject("Card").AddComponent<CardAnimation>();
+                card.cluecardTextureCreator = new GameObject("Cluecards").AddComponent<CluecardTextureCreator>();
+                card.cluecardTextureCreator.cam = new GameObject("ClueCamera", typeof(Camera)).GetComponent<Camera>();
+                card.cluecardTextureCreator.renderTexture = new RenderTexture(300, 420, 24);
+                SkinnedMeshRenderer R(string n) { var r = new GameObject(n).AddComponent<SkinnedMeshRenderer>(); r.material = new Material((Shader)null); return r; }
+                card.image_Front = R("Front"); card.image_Back = R("Back"); card.image_Front_Reflection = R("FrontReflection"); card.image_Back_Reflection = R("BackReflection");
+                card.anim = new GameObject("CardAnim").AddComponent<Animator>();
+                card.anim_Reflection = new GameObject("ReflectionAnim").AddComponent<Animator>();
+                endOfDay.cardAnim = card;
+            });
+            Host.RegisterScene("Main", () => MainScene());
+            var shop = Host.Build(MainScene);
+            days = shop.visits;
+            Host.Run(1f);
+            Assert.True(shop.visitHandler.endOfDaySign.activeSelf);
+
+            Host.Click(shop.visitHandler.button_EndDay.gameObject);
+            Assert.True(Host.RunUntil(() => Host.ActiveScene == "EndOfDay", 5f));
+            Assert.Equal("EndOfDay", PlayerData.instance.currentScene);
+            long id = PlayerData.instance.gameID;
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dataPath, "Day1_End_" + id + ".gd")));
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dataPath, "Autosave_" + id + ".gd")));
+            Host.Run(1f);
+            Assert.Equal(64, endOfDay.cardAnim.image_Back.material.GetTexture("_MainTex").width);
+
+            Host.PerformAction("Click");
+            Host.ReleaseAction("Click");
+            Assert.True(endOfDay.cardAnim.anim.GetBool("Deal"));
+            Assert.True(PlayerData.instance.ItemIsOwned(30));
+            Assert.True(endOfDay.prologueDisplay.activeSelf);
+            Host.Run(0.6f);
+            Host.Click(GameObject.Find("StartNewDay"));
+            Assert.True(Host.RunUntil(() => Host.ActiveScene == "Main", 5f));
+            Assert.Equal(1, PlayerData.instance.currentDayIndex);
+            Assert.Equal("Main", PlayerData.instance.currentScene);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dataPath, "Day2_" + id + ".gd")));
+        }
+    
+        [Fact]
+        public void J17_NarrationLinesShowForTheirTimeOnceEach_ThenClear()
+        {
+            Make.FreshPlayer();
+            var shop = Host.Build(() => new Shop().WithStory());
+            NarrationHandler.AddNarration("The rain has stopped.");
+            NarrationHandler.AddNarration("The rain has stopped.");
+            NarrationHandler.AddNarration(new string('a', 60));
+            Host.Step();
+            Assert.Equal(new[] { "The rain has stopped." }, shop.Captions);
+            Host.Step();
+            Assert.Equal(2, shop.Captions.Length);
+
+            NarrationHandler.AddNarration(new string('a', 60));
+            Host.Run(4.5f);
+            Assert.Equal(2, shop.Captions.Length);
+            Host.Run(1.8f);
+            Assert.Equal(new[] { new string('a', 60) }, shop.Captions);
+            Host.Run(1f);
+            Assert.Empty(shop.Captions);
+            NarrationHandler.AddNarration(new string('a', 60));
+            Host.Step();
+            Assert.Single(shop.Captions);
         }
     }
 }

@@ -501,6 +501,13 @@ namespace Epic.Tests
             visitHandler.bellWaitingAnim = "waiting";
             visitHandler.button_EndDay = Button("EndDay", visitHandler.endOfDaySign.transform, Vector2.zero);
             visitHandler.drawerTutorial = desk.drawerTutorial;
+            var buttons = characterEvent.gameObject.AddComponent<ButtonContainerActiveHandler>();
+            buttons.associatedEvent = characterEvent;
+            buttons.plantSlot = characterEvent.plantSlot;
+            buttons.buttonContainer = Ui("ButtonContainer", canvas.transform, new Vector2(-400, -250), new Vector2(400, 60));
+            buttons.nameDisplay = Ui("NameDisplay", canvas.transform, new Vector2(-400, 250), new Vector2(300, 60));
+            buttons.nameAnimation = buttons.nameDisplay.AddComponent<SimpleEntryAnimVert>();
+            buttons.animations = buttons.exitAnimations = new EntryAnimBase[] { buttons.buttonContainer.AddComponent<SimpleEntryAnimVert>() };
             return this;
         }
 
