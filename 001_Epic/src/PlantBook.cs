@@ -166,8 +166,8 @@ public class PlantBook : MonoBehaviour
         // contents pages on spread 3, this gives 3*2-4 = 2.
         int leftPageIndex = currentPageNo * 2;
         leftPageIndex -= totalContentsPages;
-        // With no owned plant there, moving forward closes the book.
-        if (PlayerData.instance.GetOwnedBookPagePlantIndexAt(leftPageIndex) == -1 && leftPageIndex >= totalContentsPages)
+        // With no owned plant there, past the contents, moving forward closes the book.
+        if (PlayerData.instance.GetOwnedBookPagePlantIndexAt(leftPageIndex) == -1 && leftPageIndex >= 0)
         {
             //No more left page (but right page will be empty still)
             Close();
