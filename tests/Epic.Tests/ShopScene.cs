@@ -299,7 +299,6 @@ namespace Epic.Tests
             letters.letterTemplate = LetterTemplate("Letter", letters.transform);
             letters.letterTemplate_BryersClue = LetterTemplate("BryersClue", letters.transform);
             desk.letterTextureCreator = letters;
-            desk.pageTextureCreator = new GameObject("PageTextureCreator").AddComponent<PageTextureCreator>();
             return this;
         }
 
@@ -533,6 +532,101 @@ namespace Epic.Tests
         }
 
         public static EventReward Reward(params PlantData[] plants) => new EventReward { plants = plants, plant_BookPages = new PlantData[0], deskItems = new ItemData[0] };
+
+        public PlantBook book;
+
+        static PlantBookPage BookPage(string name, Transform parent)
+        {
+            var page = Ui(name, parent, Vector2.zero, new Vector2(400, 560)).AddComponent<PlantBookPage>();
+            page.sketch = Ui("Sketch", page.transform, Vector2.zero, new Vector2(200, 200), typeof(Image)).GetComponent<Image>();
+            page.text_PlantName = Text("Name", page.transform);
+            page.text_PlantName_Latin = Text("Latin", page.transform);
+            page.text_PlantInfo1 = Text("Info1", page.transform);
+            page.text_PlantInfo2 = Text("Info2", page.transform);
+            page.tick = Ui("Tick", page.transform, Vector2.zero, new Vector2(30, 30), typeof(Image)).GetComponent<Image>();
+            page.ticks = new[] { new Sprite(), new Sprite() };
+            return page;
+        }
+
+        static Renderer Page(string name, Transform parent)
+        {
+            var r = new GameObject(name).AddComponent<MeshRenderer>();
+            r.transform.SetParent(parent);
+            r.material = new Material((Shader)null);
+            return r;
+        }
+
+        /// <summary>The plant book on the desk, with its page renderer and contents pages holding
+        /// two entries each (needs the desk and rewards).</summary>
+        public Shop WithBook()
+        {
+            var creator = new GameObject("PageTextureCreator").AddComponent<PageTextureCreator>();
+            creator.cam = new GameObject("PageCamera", typeof(Camera)).GetComponent<Camera>();
+            creator.cam.transform.SetParent(creator.transform);
+            creator.renderTexture = new RenderTexture(400, 560, 24);
+            creator.pageLeft = BookPage("PageLeft", creator.transform);
+            creator.pageRight = BookPage("PageRight", creator.transform);
+            creator.simplePageLeft = Ui("SimplePage", creator.transform, Vector2.zero, new Vector2(400, 560)).AddComponent<SimpleBookPage>();
+            creator.simplePageLeft.text_Title = Text("Title", creator.simplePageLeft.transform);
+            creator.simplePageLeft.text_Body = Text("Body", creator.simplePageLeft.transform);
+            desk.pageTextureCreator = creator;
+            rewardCollector.pageTextureCreator = creator;
+
+            var go = Ui("PlantBook", desk.hidingCanvas, new Vector2(-300, 0), new Vector2(800, 560));
+            var deskItem = go.AddComponent<DeskItem>();
+            deskItem.itemType = DeskItemType.PlantBook;
+            book = go.AddComponent<PlantBook>();
+            rewardCollector.plantBook = book;
+            book.pageTextureCreator = creator;
+            book.allPlantData = plants;
+            book.contentsCamera = new GameObject("ContentsCamera", typeof(Camera)).GetComponent<Camera>();
+            book.contentsPageRT = new RenderTexture(400, 560, 24);
+            book.contentsPageLitMaterial = new Material((Shader)null) { name = "Lit" };
+            book.contentsPageUnlitMaterial = new Material((Shader)null) { name = "Unlit" };
+            book.closedBook = Ui("Closed", go.transform, Vector2.zero, new Vector2(400, 560), typeof(Image));
+            book.openBook = Ui("Open", go.transform, Vector2.zero, new Vector2(800, 560));
+            book.bookPageLeft = Ui("Left", book.openBook.transform, new Vector2(-200, 0), new Vector2(400, 560), typeof(Image)).GetComponent<Image>();
+            book.bookPageRight = Ui("Right", book.openBook.transform, new Vector2(200, 0), new Vector2(400, 560), typeof(Image)).GetComponent<Image>();
+            book.btn_Close = Button("Close", book.openBook.transform, new Vector2(350, 250));
+            book.btn_Contents = Button("Contents", book.openBook.transform, new Vector2(-350, 250));
+            book.turnLeftButton = Ui("TurnLeft", book.openBook.transform, new Vector2(-380, -250), new Vector2(40, 40), typeof(Image));
+            book.turnRightButton = Ui("TurnRight", book.openBook.transform, new Vector2(380, -250), new Vector2(40, 40), typeof(Image));
+            book.turnLeftButton_Gamepad = Ui("TurnLeftPad", book.openBook.transform, Vector2.zero, Vector2.zero);
+            book.turnRightButton_Gamepad = Ui("TurnRightPad", book.openBook.transform, Vector2.zero, Vector2.zero);
+            var entry = Ui("ContentsEntry", null, Vector2.zero, new Vector2(200, 30), typeof(Image), typeof(Button));
+            var contentsButton = entry.AddComponent<ContentsButton>();
+            contentsButton.button = entry.GetComponent<Button>();
+            contentsButton.text_PlantName = Text("Name", entry.transform);
+            ContentsPage Contents(string name, float x)
+            {
+                var c = Ui(name, book.openBook.transform, new Vector2(x, 0), new Vector2(400, 560)).AddComponent<ContentsPage>();
+                c.renderers = new MaskableGraphic[] { c.gameObject.AddComponent<Image>() };
+                c.columns = new[] { (RectTransform)Ui("Column", c.transform, new Vector2(0, 200), new Vector2(200, 300)).transform };
+                c.buttonsPerColumn = 2;
+                c.contentsButtonPrefab = Host.Prefab(entry);
+                return c;
+            }
+            book.contentsLeft = Contents("ContentsLeft", -200);
+            book.contentsRight = Contents("ContentsRight", 200);
+            book.bookAnim = Ui("BookAnim", go.transform, Vector2.zero, Vector2.zero, typeof(Animator)).AddComponent<BookAnim>();
+            book.bookAnim.animator = book.bookAnim.GetComponent<Animator>();
+            book.bookAnim.pageLeft = Page("AnimLeft", book.bookAnim.transform);
+            book.bookAnim.pageRight = Page("AnimRight", book.bookAnim.transform);
+            book.pageAnim = Ui("PageAnim", go.transform, Vector2.zero, Vector2.zero, typeof(Animator)).AddComponent<PageAnim>();
+            book.pageAnim.animator = book.pageAnim.GetComponent<Animator>();
+            book.pageAnim.underLeft = Page("UnderLeft", book.pageAnim.transform);
+            book.pageAnim.underRight = Page("UnderRight", book.pageAnim.transform);
+            book.pageAnim.turningFront = Page("Front", book.pageAnim.transform);
+            book.pageAnim.turningBack = Page("Back", book.pageAnim.transform);
+
+            var newPage = Ui("NewPage", null, Vector2.zero, new Vector2(400, 560));
+            var np = newPage.AddComponent<NewPage>();
+            np.image_Page = newPage.AddComponent<Image>();
+            np.tooltipTextAnim = Ui("Tooltip", newPage.transform, Vector2.zero, Vector2.zero).AddComponent<SimpleEntryAnimFade>();
+            rewardCollector.newPagePrefab = Host.Prefab(newPage);
+            rewardCollector.topCanvas = canvas.transform;
+            return this;
+        }
 
         /// <summary>The plant's pot: the image the pointer takes it by.</summary>
         public static GameObject Pot(Plant plant) => plant.GetComponentInChildren<Image>().gameObject;
