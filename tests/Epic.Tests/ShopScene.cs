@@ -413,15 +413,7 @@ namespace Epic.Tests
             mapOnDesk.plantsIdentifiedCounter.allVisits = visits;
             mapOnDesk.plantsIdentifiedCounter.allPlants = plants;
             mapOnDesk.plantsIdentifiedCounter.text_Count = Text("Count", mapOnDesk.plantsIdentifiedCounter.transform);
-            var inspect = Ui("CloserInspection", canvas.transform, Vector2.zero, new Vector2(300, 300)).AddComponent<ExaminePlantPopup>();
-            inspect.text_Info = Text("Info", inspect.transform);
-            inspect.plantSlot = Slot(new Vector2(0, 300));
-            inspect.anim = inspect.gameObject.AddComponent<SimpleEntryAnimFade>();
-            inspect.playerInput = playerInput;
-            inspect.itemInspect = desk.itemInspect.backdrop.gameObject;
-            inspect.bios = Ui("Bios", canvas.transform, Vector2.zero, Vector2.zero);
-            inspect.bios.SetActive(false);
-            mapOnDesk.closerInspection = inspect;
+            mapOnDesk.closerInspection = CloserInspection();
             mapOnDesk.button_BackFromExplore = Ui("Back", canvas.transform, new Vector2(-700, 400), new Vector2(100, 40));
             mapOnDesk.exploreItemArea = Ui("ExploreItems", canvas.transform, new Vector2(0, -420), new Vector2(1600, 150));
             mapOnDesk.exploreItemStorageArea = mapOnDesk.exploreItemArea.AddComponent<StorageArea>();
@@ -625,6 +617,60 @@ namespace Epic.Tests
             np.tooltipTextAnim = Ui("Tooltip", newPage.transform, Vector2.zero, Vector2.zero).AddComponent<SimpleEntryAnimFade>();
             rewardCollector.newPagePrefab = Host.Prefab(newPage);
             rewardCollector.topCanvas = canvas.transform;
+            return this;
+        }
+
+        ExaminePlantPopup closerInspection;
+
+        /// <summary>The close-up popup that examines a plant (needs the desk).</summary>
+        public ExaminePlantPopup CloserInspection()
+        {
+            if (closerInspection != null) return closerInspection;
+            var inspect = Ui("CloserInspection", canvas.transform, Vector2.zero, new Vector2(300, 300)).AddComponent<ExaminePlantPopup>();
+            inspect.text_Info = Text("Info", inspect.transform);
+            inspect.plantSlot = Slot(new Vector2(0, 300));
+            inspect.anim = inspect.gameObject.AddComponent<SimpleEntryAnimFade>();
+            inspect.playerInput = playerInput;
+            inspect.itemInspect = desk.itemInspect.backdrop.gameObject;
+            inspect.bios = Ui("Bios", canvas.transform, Vector2.zero, Vector2.zero);
+            inspect.bios.SetActive(false);
+            shelving.closerInspection = closerInspection = inspect;
+            return inspect;
+        }
+
+        public PlantLabels labels;
+        public PlantLabelPopup labelPopup;
+
+        /// <summary>The labels desk item with its naming popup and slot (needs the desk and shelves).</summary>
+        public Shop WithLabels()
+        {
+            var go = Ui("Labels", desk.hidingCanvas, new Vector2(400, -200), new Vector2(80, 40), typeof(Image));
+            var item = go.AddComponent<DeskItem>();
+            item.itemType = DeskItemType.Labels;
+            labels = go.AddComponent<PlantLabels>();
+            labels.deskItem = item;
+            labels.closerInspection = CloserInspection();
+            labels.plantSlot = Slot(new Vector2(500, 200));
+            var mini = labels.plantSlot.gameObject.AddComponent<PlantSlotMini>();
+            mini.visible = Ui("MiniVisible", mini.transform, Vector2.zero, Vector2.zero);
+            mini.plantImages = Ui("MiniPlants", mini.transform, Vector2.zero, Vector2.zero);
+            mini.elixirImages = Ui("MiniElixirs", mini.transform, Vector2.zero, Vector2.zero);
+            mini.plantSlot = labels.plantSlot;
+            var popupGO = Ui("LabelPopup", canvas.transform, new Vector2(500, 300), new Vector2(300, 200));
+            labels.deskItemPopup = popupGO.AddComponent<DeskItemPopup>();
+            labels.deskItemPopup.anims = new EntryAnimBase[] { popupGO.AddComponent<SimpleEntryAnimFade>() };
+            labelPopup = popupGO.AddComponent<PlantLabelPopup>();
+            labelPopup.cam = camera;
+            labelPopup.playerInput = playerInput;
+            labelPopup.background = Ui("Background", popupGO.transform, Vector2.zero, new Vector2(300, 200)).transform;
+            labelPopup.container = Ui("Container", popupGO.transform, Vector2.zero, new Vector2(300, 200)).transform;
+            labelPopup.text_Input = Ui("Input", labelPopup.container, new Vector2(0, 50), new Vector2(200, 40), typeof(Image), typeof(TMP_InputField)).GetComponent<TMP_InputField>();
+            labelPopup.button_Done = Button("Done", labelPopup.container, new Vector2(0, -60));
+            labelPopup.colourButtons = Enumerable.Range(0, 3).Select(i => Button("Colour" + i, labelPopup.container, new Vector2(-60 + 60 * i, 0))).ToArray();
+            labelPopup.colouredLabels = new[] { new Sprite(), new Sprite(), new Sprite() };
+            labelPopup.image_Label = Ui("Label", labelPopup.container, Vector2.zero, new Vector2(100, 30), typeof(Image)).GetComponent<Image>();
+            labelPopup.plantSlot = labels.plantSlot;
+            labelPopup.plantSlotMini = mini;
             return this;
         }
 
