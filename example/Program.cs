@@ -1,31 +1,27 @@
-// The start: what Unity's player does at launch. It builds the boot scene's objects as the scene
-// file holds them, loads it, and runs frames until the game has reached its title scene.
+// The start: what Unity's player does at launch. It loads the boot scene, runs frames until the
+// game reaches its title menu, and prints what the menu shows.
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityHost;
 
 static class Program
 {
     static int Main()
     {
-        Host.RegisterScene("InitialLoad", () =>
-        {
-            var loaderPrefab = new GameObject("SceneLoader");
-            var bar = new GameObject("LoadingBar").AddComponent<LoadingBar>();
-            bar.transform.SetParent(loaderPrefab.transform);
-            bar.img_Bar = new GameObject("Bar", typeof(Image)).GetComponent<Image>();
-            bar.img_Bar.transform.SetParent(bar.transform);
-            loaderPrefab.AddComponent<SceneLoader>().loadingBar = bar;
-            Host.Prefab(loaderPrefab);
-
-            new GameObject("InitialLoad").AddComponent<InitialLoad>().sceneLoaderPrefab = loaderPrefab;
-        });
-        Host.RegisterScene("Titles", () => { });
+        var assets = GameAssets.Empty();
+        Scenes.Register(assets);
+        TitleScene titles = null;
+        Host.RegisterScene("Titles", () => titles = Scenes.Titles(assets));
 
         Host.LoadScene("InitialLoad");
         bool reached = Host.RunUntil(() => Host.ActiveScene == "Titles", 10f);
+        Host.Run(6f);
         Console.WriteLine("Active scene: " + Host.ActiveScene);
+        if (titles == null) return 1;
+        var menu = titles.introScreen;
+        Console.WriteLine("Menu shown: " + menu.bottomContainer.activeInHierarchy);
+        Console.WriteLine("Continue offered: " + menu.btnContinue.gameObject.activeSelf);
+        Console.WriteLine("Version: " + titles.version.text);
         return reached ? 0 : 1;
     }
 }

@@ -1,26 +1,8 @@
 using System.Linq;
-using System.Reflection;
 using Xunit;
 
 // The engine stand-in is one player per process: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-namespace Epic.Tests
-{
-    /// <summary>Sets a component's private [SerializeField] field as a scene file would.</summary>
-    static class SceneFields
-    {
-        public static T Set<T>(this T target, string field, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return target; }
-            }
-            throw new System.MissingFieldException(target.GetType().Name, field);
-        }
-    }
-}
 
 namespace Epic.Tests
 {
@@ -32,25 +14,10 @@ namespace Epic.Tests
     static class Make
     {
         /// <summary>A UI object (RectTransform) with the given components, under a parent.</summary>
-        public static GameObject Ui(string name, Transform parent = null, params System.Type[] components)
-        {
-            var go = new GameObject(name, components.Prepend(typeof(RectTransform)).ToArray());
-            if (parent != null) go.transform.SetParent(parent, false);
-            return go;
-        }
+        public static GameObject Ui(string name, Transform parent = null, params System.Type[] components) => Scenes.Ui(name, parent, components);
 
         /// <summary>The game's PlayerInput: its control schemes and the actions that the game reads by name.</summary>
-        public static UnityEngine.InputSystem.PlayerInput PlayerInput()
-        {
-            var asset = ScriptableObject.CreateInstance<UnityEngine.InputSystem.InputActionAsset>();
-            asset.controlSchemes.Add(new UnityEngine.InputSystem.InputControlScheme("Keyboard&Mouse", "Keyboard", "Mouse"));
-            asset.controlSchemes.Add(new UnityEngine.InputSystem.InputControlScheme("Gamepad", "Gamepad"));
-            asset.controlSchemes.Add(new UnityEngine.InputSystem.InputControlScheme("Touch", "Touch"));
-            asset.actionMaps.Add(new UnityEngine.InputSystem.InputActionMap("Player", "Click", "Cancel", "Submit", "Enter", "Esc", "HoldForZoom"));
-            var input = new GameObject("PlayerInput").AddComponent<UnityEngine.InputSystem.PlayerInput>();
-            input.actions = asset;
-            return input;
-        }
+        public static UnityEngine.InputSystem.PlayerInput PlayerInput() => Scenes.Input();
 
         /// <summary>A listener that a scene wires from a GameEvent to a method.</summary>
         public static GameEventListener Listen(GameObject on, GameEvent gameEvent, UnityEngine.Events.UnityAction response) => UnityHost.Host.Build(() =>
