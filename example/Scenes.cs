@@ -134,8 +134,8 @@ public static class Scenes
         screen.allVisits = assets.visits;
         screen.allMapEntries = assets.map;
         screen.ritualEndingEntry = new EndingEntry { plantsRequired = new PlantData[0] };
-        screen.swiftsnareUsedTrigger = new Trigger();
-        screen.ritualCompletedTrigger = new Trigger();
+        screen.swiftsnareUsedTrigger = new Trigger { triggerType = TriggerType.NamedTrigger, namedTrigger = NamedTrigger.SwiftsnareGivenToFaye };
+        screen.ritualCompletedTrigger = new Trigger { triggerType = TriggerType.NamedTrigger, namedTrigger = NamedTrigger.Ending_Main_Started };
         var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
         profile.AddSettings<Bloom>().intensity.Override(4f);
         screen.runtimeBloom = menu.AddComponent<RuntimeBloom>();
@@ -160,6 +160,7 @@ public static class Scenes
         screen.fadeAnim = Fade<SimpleEntryAnimFade>("Fade", canvas);
         screen.event_trySelectButton = trySelect;
         var menuGroup = screen.bottomContainer.AddComponent<CanvasGroupManager>();
+        menuGroup.canvasGroup = screen.bottomContainer.GetComponent<CanvasGroup>();
 
         screen.intro = IntroStory(canvas);
         scene.intro = screen.intro.GetComponent<Intro>();
@@ -205,10 +206,11 @@ public static class Scenes
         var selector = go.AddComponent<SaveGameSelector>();
         selector.introScreen = screen;
         selector.canvasGroup_SaveGame = go.AddComponent<CanvasGroupManager>();
+        selector.canvasGroup_SaveGame.canvasGroup = go.GetComponent<CanvasGroup>();
         selector.canvasGroup_MainMenu = menuGroup;
         var scroll = Ui("Scroll", go.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
         scroll.verticalScrollbar = Ui("Scrollbar", scroll.transform, typeof(Scrollbar)).GetComponent<Scrollbar>();
-        selector.container = (RectTransform)Ui("Container", scroll.transform).transform;
+        selector.container = (RectTransform)Ui("Container", scroll.transform, typeof(VerticalLayoutGroup)).transform;
         scroll.content = selector.container;
         selector.anims = new EntryAnimBase[] { go.AddComponent<SimpleEntryAnimFade>() };
         selector.btn_ClickableBackground = Button("Background", go.transform);
@@ -219,6 +221,7 @@ public static class Scenes
         selector.event_trySelectButton = trySelect;
 
         var entry = Ui("SaveGame", null);
+        ((RectTransform)entry.transform).sizeDelta = new Vector2(400, 60);
         var select = entry.AddComponent<SaveGameSelect>();
         select.allVisits = assets.visits;
         select.text_Day = Text("Day", entry.transform);
@@ -227,7 +230,7 @@ public static class Scenes
         select.btn_DeleteSave = Button("Delete", entry.transform);
         select.areYouSurePopupPrefab = AreYouSure();
         selector.saveGamePrefab = Host.Prefab(entry);
-        var group = Ui("Game", null);
+        var group = Ui("Game", null, typeof(VerticalLayoutGroup));
         group.AddComponent<SaveGameContainer>().text_Title = Text("Title", group.transform);
         selector.saveGameContainerPrefab = Host.Prefab(group);
         return selector;

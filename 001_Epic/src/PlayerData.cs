@@ -418,6 +418,8 @@ public class PlayerData
     public void SetPlantIdentified_OnlyUseForOldSaves(PlantData plantData)
     {
         SavedPlant plant = GetSavedPlant(plantData.plantID);
+        // Old saves list required plants whether owned or not; only owned ones can be identified.
+        if (plant == null) return;
 
         if (plantData is ElixirData == false && plant.identified == false)
         {

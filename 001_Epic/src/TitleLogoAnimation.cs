@@ -17,7 +17,6 @@ public class TitleLogoAnimation : MonoBehaviour
     {
         onComplete = _onComplete;
         skeletonGraphic.AnimationState.SetAnimation(0, animateInAnim, false).Complete += OnAnimatedIn;
-        SoundManager.Instance.PlaySingle(SoundManager.Instance.sfx.logoAppear);
     }
 
     void OnAnimatedIn(TrackEntry trackEntry)

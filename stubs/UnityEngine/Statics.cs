@@ -77,6 +77,6 @@ namespace UnityEngine
         internal static void RaiseLog(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
         internal static bool quitRequested;
         public static void Quit() => quitRequested = true;
-        internal static void Reset() { quitRequested = false; targetFrameRate = -1; }
+        internal static void Reset() { quitRequested = false; targetFrameRate = -1; version = "1.0"; platform = RuntimePlatform.LinuxPlayer; }
     }
 }

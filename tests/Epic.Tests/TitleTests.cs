@@ -1,0 +1,204 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityHost;
+
+namespace Epic.Tests
+{
+    using Xunit;
+
+    public class TitleTests
+    {
+        /// <summary>The boot scene's services, then the title scene, as the start loads them.</summary>
+        static TitleScene Titles(GameAssets assets)
+        {
+            TitleScene titles = null;
+            Scenes.Register(assets);
+            Host.RegisterScene("Titles", () => titles = Scenes.Titles(assets));
+            Host.RegisterScene("Main", () => new GameObject("Shop"));
+            Host.LoadScene("InitialLoad");
+            Host.RunUntil(() => Host.ActiveScene == "Titles", 5f);
+            Host.Run(6f);
+            return titles;
+        }
+
+        [Fact]
+        public void J02_TheSplashPlaysItsLogosThenLoadsTheTitles()
+        {
+            Make.FreshPlayer();
+            var assets = GameAssets.Empty();
+            Scenes.Register(assets);
+            Host.RegisterScene("Splash", () =>
+            {
+                Scenes.Boot(assets);
+                Object.FindObjectOfType<InitialLoad>().gameObject.SetActive(false);
+                var splash = new GameObject("Splash").AddComponent<SplashScreen>();
+                splash.logo_Iceberg = Scenes.Ui("Iceberg", null);
+                splash.icebergAnim = splash.logo_Iceberg.AddComponent<SimpleEntryAnimFade>();
+                splash.logoAnim_EldeLio = Scenes.Ui("Logo", null, typeof(Spine.Unity.SkeletonGraphic));
+                splash.skeletongGraphic_EldeLio = splash.logoAnim_EldeLio.GetComponent<Spine.Unity.SkeletonGraphic>();
+                splash.skeletongGraphic_EldeLio.startingAnimation = "logo";
+                splash.fadeAnim = Scenes.Ui("Fade", null).AddComponent<SimpleEntryAnimFade>();
+            });
+            Host.LoadScene("Splash");
+            Host.Run(2.1f);
+            Assert.True(GameObject.Find("Iceberg").activeSelf);
+            Assert.False(GameObject.Find("Logo") != null);
+            Assert.True(Host.RunUntil(() => Host.ActiveScene == "Titles", 8f));
+            Assert.True(Host.RunUntil(() => Object.FindObjectOfType<IntroScreen>().bottomContainer.activeSelf, 6f));
+        }
+
+        [Fact]
+        public void J02_TheLogoIntroDrawsTheLogoThenFadesTheBloom()
+        {
+            Make.FreshPlayer();
+            var assets = GameAssets.Empty();
+            var logo = Host.Build(() =>
+            {
+                var sound = new GameObject("SoundManager", typeof(AudioSource)).AddComponent<SoundManager>();
+                sound.efxSource = sound.GetComponent<AudioSource>();
+                sound.sfx = assets.sfx;
+                var l = new GameObject("LogoAnim").AddComponent<LogoAnim_FORSCREENCAPUSAGE>();
+                var profile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
+                profile.AddSettings<UnityEngine.Rendering.PostProcessing.Bloom>().intensity.Override(4f);
+                l.runtimeBloom = l.gameObject.AddComponent<RuntimeBloom>();
+                l.runtimeBloom.ppProfile = profile;
+                l.seedEntryAnim = Scenes.Ui("Seed", null).AddComponent<SimpleEntryAnimVert>();
+                var skeleton = Scenes.Ui("Logo", null, typeof(Spine.Unity.SkeletonGraphic));
+                l.logoAnim = skeleton.AddComponent<TitleLogoAnimation>();
+                l.logoAnim.skeletonGraphic = skeleton.GetComponent<Spine.Unity.SkeletonGraphic>();
+                l.logoAnim.animateInAnim = "logo";
+                return l;
+            });
+            Host.Run(1f);
+            Assert.False(logo.logoAnim.gameObject.activeSelf);
+            Host.Run(1.2f);
+            Assert.True(logo.logoAnim.gameObject.activeSelf);
+            Assert.Contains(Host.SoundsPlayed, s => s.clip == "logoAppear");
+            Host.Run(3.5f);
+            var bloom = logo.runtimeBloom.ppProfile.GetSetting<UnityEngine.Rendering.PostProcessing.Bloom>().intensity.value;
+            Assert.InRange(bloom, 0.01f, 3.99f);
+            Host.Run(3f);
+            Assert.Equal(0f, logo.runtimeBloom.ppProfile.GetSetting<UnityEngine.Rendering.PostProcessing.Bloom>().intensity.value);
+            Assert.False(logo.seedEntryAnim.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void J03_NewGamePlaysTheIntroStoryThenLoadsMain_ContinueIsOnlyOfferedWithSaves()
+        {
+            Make.FreshPlayer();
+            var titles = Titles(GameAssets.Empty());
+            var menu = titles.introScreen;
+            Assert.True(menu.bottomContainer.activeSelf);
+            Assert.False(menu.btnContinue.gameObject.activeSelf);
+            Assert.Equal("v 1.0st", titles.version.text);
+
+            PlayerData.NewGame();
+            long before = PlayerData.instance.gameID;
+            Host.Click(menu.btnNewGame.gameObject);
+            Assert.NotEqual(before, PlayerData.instance.gameID);
+            Assert.True(titles.intro.gameObject.activeSelf);
+            Assert.True(titles.intro.introScenes[0].activeSelf);
+            Host.Click(titles.intro.btn_Continue.gameObject);
+            Assert.True(titles.intro.introScenes[0].activeSelf);
+            foreach (var _ in titles.intro.introScenes)
+            {
+                Host.Run(6.1f);
+                Host.Submit();
+            }
+            Assert.True(Host.RunUntil(() => Host.ActiveScene == "Main", 3f));
+        }
+
+        [Fact]
+        public void J03_ContinueLoadsTheNewestAutosaveIntoItsScene_AndCreditsOpen()
+        {
+            Make.FreshPlayer();
+            PlayerData.NewGame();
+            PlayerData.Autosave();
+            System.Threading.Thread.Sleep(5);
+            PlayerData.NewGame();
+            long newest = PlayerData.instance.gameID;
+            PlayerData.instance.currentScene = "EndOfDay";
+            PlayerData.Autosave();
+            Host.RegisterScene("EndOfDay", () => new GameObject("EndOfDay"));
+            var titles = Titles(GameAssets.Empty());
+            Assert.True(titles.introScreen.btnContinue.gameObject.activeSelf);
+
+            Host.Click(titles.introScreen.btnCredits.gameObject);
+            Assert.True(titles.introScreen.credits.activeSelf);
+
+            PlayerData.NewGame();
+            Host.Click(titles.introScreen.btnContinue.gameObject);
+            Assert.Equal(newest, PlayerData.instance.gameID);
+            Assert.True(Host.RunUntil(() => Host.ActiveScene == "EndOfDay", 3f));
+        }
+
+        [Fact]
+        public void J03_AVersionZeroSaveIsUpgraded_PlantsUsedOnPastVisitsCountAsIdentified()
+        {
+            Make.FreshPlayer();
+            var assets = GameAssets.Empty();
+            var fern = Shop.Plant<PlantData>(1, "Fern");
+            var yew = Shop.Plant<PlantData>(2, "Yew");
+            assets.plants.plants = new[] { fern, yew };
+            assets.visits.days = new[] { Shop.Day(1, Shop.Visit("ada", fern, Shop.Reward()), Shop.Visit("bo", yew, Shop.Reward())), Shop.Day(2) };
+            PlayerData.NewGame();
+            PlayerData.instance.OnPlantCollected(1);
+            PlayerData.instance.NewDay();
+            PlayerData.instance.version = 0;
+            PlayerData.Autosave();
+            var titles = Titles(assets);
+
+            PlayerData.NewGame();
+            Host.Click(titles.introScreen.btnContinue.gameObject);
+            Assert.Equal(1, PlayerData.instance.version);
+            Assert.True(PlayerData.instance.PlantHasBeenIdentified(fern));
+            Assert.False(PlayerData.instance.PlantIsOwned(yew));
+            Assert.Equal(1, PlayerData.instance.totalPlantsIdentified);
+        }
+
+        [Fact]
+        public void J04_TheLoadScreenListsSavesNewestFirst_LoadsOne_AndDeletesOneOnlyWhenConfirmed()
+        {
+            var dataPath = Make.FreshPlayer();
+            var assets = GameAssets.Empty();
+            assets.visits.days = new[] { Shop.Day(1), Shop.Day(2) };
+            assets.translations.translations["game_number"] = new System.Collections.Generic.Dictionary<string, string> { ["en"] = "Game <GameNumber>" };
+            PlayerData.NewGame();
+            long first = PlayerData.instance.gameID;
+            PlayerData.SaveUserData();
+            System.Threading.Thread.Sleep(1100);
+            PlayerData.NewGame();
+            long second = PlayerData.instance.gameID;
+            PlayerData.instance.NewDay();
+            PlayerData.SaveUserData();
+            var titles = Titles(assets);
+
+            Host.Click(titles.introScreen.btnLoadGame.gameObject);
+            Host.Step(2);
+            var entries = titles.saveGames.container.GetComponentsInChildren<SaveGameSelect>();
+            Assert.Equal(2, entries.Length);
+            Assert.Equal(new[] { "Game 2", "Game 1" }, titles.saveGames.container.GetComponentsInChildren<SaveGameContainer>().Select(c => c.text_Title.text));
+            Assert.StartsWith("day", entries[0].text_Day.text);
+
+            Host.Click(entries[1].btn_DeleteSave.gameObject);
+            var popup = Object.FindObjectOfType<AreYouSurePopup>();
+            Assert.Equal("areyousure_deletesave", popup.text_Message.text);
+            Host.Click(popup.button_No.gameObject);
+            Host.Step();
+            Assert.True(File.Exists(Path.Combine(dataPath, "Day1_" + first + ".gd")));
+            Host.Click(entries[1].btn_DeleteSave.gameObject);
+            Host.Click(Object.FindObjectOfType<AreYouSurePopup>().button_Yes.gameObject);
+            Host.Step();
+            Assert.False(File.Exists(Path.Combine(dataPath, "Day1_" + first + ".gd")));
+            Assert.Single(titles.saveGames.container.GetComponentsInChildren<SaveGameSelect>());
+
+            PlayerData.NewGame();
+            Host.Click(entries[0].btn.gameObject);
+            Assert.Equal(second, PlayerData.instance.gameID);
+            Assert.Equal(1, PlayerData.instance.currentDayIndex);
+            Assert.True(Host.RunUntil(() => Host.ActiveScene == "Main", 3f));
+        }
+    }
+}
