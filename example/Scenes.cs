@@ -309,7 +309,7 @@ public static class Scenes
         zoom.colorNotSelected = Color.grey;
         settings.switchableSetting_Zoom = zoom;
 
-        var button = buttonObject.AddComponent<SettingsButton>();
+        var button = Ui("SettingsHandler", canvas).AddComponent<SettingsButton>();
         button.settings = settings;
         button.playerInput = input;
         button.event_OnSettingsOpened = ScriptableObject.CreateInstance<GameEvent>();

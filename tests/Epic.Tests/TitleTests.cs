@@ -200,5 +200,154 @@ namespace Epic.Tests
             Assert.Equal(1, PlayerData.instance.currentDayIndex);
             Assert.True(Host.RunUntil(() => Host.ActiveScene == "Main", 3f));
         }
+    
+        [Fact]
+        public void J06_SettingsAreStoredAndApplied_EscOpensAndCloses_QuitToMenuAsksAndAutosaves()
+        {
+            var dataPath = Make.FreshPlayer();
+            PlayerPrefs.SetInt(PlayerPrefSetting.MusicVol.ToString(), 40);
+            var assets = GameAssets.Empty();
+            TitleScene titles = null;
+            Scenes.Register(assets);
+            Host.RegisterScene("Titles", () => titles = Scenes.Titles(assets));
+            Host.RegisterScene("Main", () =>
+            {
+                var canvas = Scenes.Ui("Canvas", null, typeof(Canvas), typeof(GraphicRaycaster)).transform;
+                new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+                var button = Scenes.Ui("SettingsButton", canvas, typeof(Image), typeof(Button));
+                Scenes.Settings(canvas, button, Scenes.Input(), ScriptableObject.CreateInstance<GameEventWithObject>());
+            });
+            Host.LoadScene("InitialLoad");
+            Host.RunUntil(() => Host.ActiveScene == "Titles", 5f);
+            Host.Step();
+            var sound = SoundManager.Instance;
+            var settings = titles.settings;
+            Assert.False(settings.gameObject.activeSelf);
+            Assert.Equal("40%", settings.text_MusicVolDisplay.text);
+            Assert.False(settings.btn_MainMenu.gameObject.activeSelf);
+
+            Host.PerformAction("Esc");
+            Host.ReleaseAction("Esc");
+            Assert.True(settings.gameObject.activeSelf && GlobalReferences.settingsAreEnabled);
+            settings.slider_SFXVol.value = 50;
+            Assert.Equal(0.5f, sound.efxSource.volume);
+            Assert.Equal(50, PlayerPrefs.GetInt(PlayerPrefSetting.SFXVol.ToString()));
+            Assert.Contains(Host.SoundsPlayed, p => p.clip == "volumeBeep" && System.Math.Abs(p.pitch - 0.75f) < 1e-4);
+            Host.Click(settings.toggle_Windowed.gameObject);
+            Assert.NotEqual(FullScreenMode.Windowed, Screen.fullScreenMode);
+            var gameTab = settings.GetComponentsInChildren<TabSelector>()[1];
+            Host.Click(gameTab.gameObject);
+            Assert.True(gameTab.tab.activeSelf);
+            Assert.False(settings.GetComponent<SettingsTabs>().defaultTab.tab.activeSelf);
+            Host.Click(settings.toggle_Windowed.gameObject);
+            Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
+            Host.Click(settings.toggle_AutoLabel.gameObject);
+            Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefSetting.AutoLabel.ToString()));
+            Host.Click(settings.switchableSetting_Zoom.button_Right.gameObject);
+            Assert.Equal(1, ZoomToggle.GetZoomSettingValue());
+            Assert.Equal("zoom_toggle", settings.switchableSetting_Zoom.text_Display.text);
+            Host.Click(settings.switchableSetting_Zoom.button_Left.gameObject);
+            Host.Click(settings.switchableSetting_Zoom.button_Left.gameObject);
+            Assert.Equal(2, ZoomToggle.GetZoomSettingValue());
+
+            Host.PerformAction("Esc");
+            Host.ReleaseAction("Esc");
+            Host.Run(1f);
+            Assert.False(settings.gameObject.activeSelf || GlobalReferences.settingsAreEnabled);
+
+            Host.PerformAction("Esc");
+            Host.ReleaseAction("Esc");
+            Host.Click(gameTab.gameObject);
+            Host.Click(settings.toggle_SimplifiedText.gameObject);
+            Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefSetting.SimplifiedText.ToString()));
+            var before = titles;
+            Assert.True(Host.RunUntil(() => titles != before, 3f));
+
+            PlayerData.NewGame();
+            Host.LoadScene("Main");
+            Host.Step();
+            var inGame = Object.FindObjectOfType<SettingsOverlay>(true);
+            Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
+            Object.FindObjectOfType<SettingsButton>().OnClick();
+            Assert.True(inGame.btn_MainMenu.gameObject.activeSelf);
+            Host.Click(inGame.btn_MainMenu.gameObject);
+            var popup = Object.FindObjectOfType<AreYouSurePopup>();
+            Assert.Equal("areyousure_quit_mainmenu", popup.text_Message.text);
+            Host.Click(popup.button_Yes.gameObject);
+            Assert.True(File.Exists(Path.Combine(dataPath, "Autosave_" + PlayerData.instance.gameID + ".gd")));
+            Assert.True(Host.RunUntil(() => Host.ActiveScene == "Titles", 3f));
+        }
+
+        [Fact]
+        public void J07_SoundsPlayOnceAtTheirVolumes_LoopsFadeInAndOut()
+        {
+            Make.FreshPlayer();
+            var assets = GameAssets.Empty();
+            var sound = Host.Build(() =>
+            {
+                var s = new GameObject("SoundManager", typeof(AudioSource)).AddComponent<SoundManager>();
+                s.efxSource = s.GetComponent<AudioSource>();
+                s.sfx = assets.sfx;
+                return s;
+            });
+            sound.SetSFXVolume(0.8f);
+            sound.SetMusicVolume(1f);
+            sound.PlaySingle(assets.sfx.deskBell, 0.5f);
+            sound.PlaySingle(assets.sfx.deskBell, 0.5f);
+            Assert.Equal(1, Host.SoundsPlayed.Count(p => p.clip == "deskBell"));
+            Assert.Equal(0.4f, Host.SoundsPlayed.Single(p => p.clip == "deskBell").volume, 4);
+            sound.PlaySingle(assets.sfx.deskBell, 0.5f, true);
+            Assert.Equal(2, Host.SoundsPlayed.Count(p => p.clip == "deskBell"));
+            Host.Step(10);
+            sound.PlaySingle(assets.sfx.deskBell);
+            Assert.Equal(3, Host.SoundsPlayed.Count(p => p.clip == "deskBell"));
+            sound.PlaySingleWithPitch(assets.sfx.bookDrop, 1f, 1.2f);
+            Assert.Equal(1.2f, Host.SoundsPlayed.Last().pitch, 4);
+            sound.PlayRandom(assets.sfx.thunder);
+            Assert.Equal("thunder", Host.SoundsPlayed.Last().clip);
+
+            sound.PlayMusicLoop(assets.sfx.mainTheme, 1f);
+            var music = sound.GetComponents<AudioSource>().Single(a => a.clip == assets.sfx.mainTheme);
+            Assert.True(music.loop && music.isPlaying);
+            Host.Run(0.5f);
+            Assert.InRange(music.volume, 0.05f, 0.45f);
+            Host.Run(0.6f);
+            Assert.Equal(0.5f, music.volume, 3);
+            sound.PlayMusicLoop(assets.sfx.mainTheme);
+            Assert.Single(sound.GetComponents<AudioSource>(), a => a.clip == assets.sfx.mainTheme);
+            sound.StopAllMusic(1f);
+            Host.Run(1.1f);
+            Assert.False(music.isPlaying);
+
+            var rain = sound.PlaySFXLoop(assets.sfx.rainAmbience, 1f, 0.5f);
+            Host.Run(1.1f);
+            Assert.Equal(0.4f, rain.audioSource.volume, 3);
+            sound.SetSFXVolume(0.4f);
+            Assert.Equal(0.2f, rain.audioSource.volume, 3);
+            sound.StopSFXLoop(rain, 0.5f);
+            Host.Run(0.6f);
+            Assert.False(rain.audioSource.isPlaying);
+        }
+
+        [Fact]
+        public void J08_AMainMenuButtonGoesBackToTheTitlesBehindTheLoadingOverlay()
+        {
+            Make.FreshPlayer();
+            var assets = GameAssets.Empty();
+            Scenes.Register(assets);
+            Host.RegisterScene("Main", () => Scenes.Ui("Back", null, typeof(Image), typeof(Button)).AddComponent<MainMenuButton>());
+            Host.LoadScene("InitialLoad");
+            Host.RunUntil(() => Host.ActiveScene == "Titles", 5f);
+            var overlay = Object.FindObjectOfType<LoadingScreen>(true);
+            LoadingScreen.LoadScene("Main");
+            Assert.True(overlay.gameObject.activeSelf);
+            Assert.True(Host.RunUntil(() => Host.ActiveScene == "Main", 3f));
+            Host.Step();
+            Assert.False(overlay.gameObject.activeSelf);
+
+            Host.Click(Object.FindObjectOfType<MainMenuButton>().gameObject);
+            Assert.True(Host.RunUntil(() => Host.ActiveScene == "Titles", 3f));
+            Assert.Same(overlay, Object.FindObjectOfType<LoadingScreen>(true));
+        }
     }
 }
