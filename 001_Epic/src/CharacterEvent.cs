@@ -8,6 +8,7 @@ public class CharacterEvent : EventTemplate
 {
     public SpeechBubble speechBubble;
     public CharacterVisitHandler characterVisitHandler;
+    public EpilogueHandler epilogueHandler;
 
     VisitData currentVisit;
 
@@ -37,11 +38,16 @@ public class CharacterEvent : EventTemplate
     }
 
     /// <summary>
-    /// The visitor answers with the option's outcome dialogue.
+    /// The visitor answers with the option's outcome dialogue. On the epilogue day the plant given
+    /// is the final identification.
     /// </summary>
     public override void OnUsedRightPlant(Plant plant, EventOption option)
     {
         base.OnUsedRightPlant(plant, option);
+        if (characterVisitHandler.allCharacterVisits.GetCurrentDay().isEpilogue)
+        {
+            epilogueHandler.OnFinalPlantIdentified(plant.plantData);
+        }
         if (option.outcomeDialogue != null && option.outcomeDialogue.Length > 0)
         {
             speechBubble.DisplaySpeech(option.outcomeDialogue[0].phrase_line, currentVisit);

@@ -67,6 +67,7 @@ public class GameOver : MonoBehaviour
         tipText.text = NormeRio.Localization.LocalizationService.GetPhraseTranslation(tipPhrases[PlayerData.instance.currentTipIndex]);
         tipTextObj.SetActive(true);         
         PlayerData.instance.currentDreadTokens = 0f;
+        PlayerData.instance.gameOvered = false;
         PlayerData.instance.currentScene = "Main";
         PlayerData.instance.currentTipIndex++;
         if (PlayerData.instance.currentTipIndex >= tipPhrases.Length)

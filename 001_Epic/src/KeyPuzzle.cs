@@ -153,9 +153,9 @@ public class KeyPuzzle : MonoBehaviour
             {
                 // Ring distance wraps around so keys near both ends count as close.
                 int distance = Mathf.Abs(puzzleKeys[i].positionIndex - key.positionIndex);
-                if(distance>locks.Length * 0.5f)
+                if(distance>puzzleKeys.Count * 0.5f)
                 {
-                    distance =  locks.Length - distance;
+                    distance =  puzzleKeys.Count - distance;
                 }
 
                 // Neighbours bounce first: each step of distance adds 0.04 seconds, and an

@@ -16,6 +16,16 @@ public class TokenTracker : MonoBehaviour
     void Update()
     {
         Save();
+        // A full dread meter is a game over: the save is marked as failed and the GameOver scene
+        // loads.
+        if (dread.IsReady() && !PlayerData.instance.gameOvered)
+        {
+            PlayerData.instance.gameOvered = true;
+            PlayerData.instance.timesFailed++;
+            PlayerData.instance.currentScene = PlayerData.Scene_GameOver;
+            PlayerData.Autosave();
+            LoadingScreen.LoadScene(PlayerData.Scene_GameOver);
+        }
     }
 
     void Save()

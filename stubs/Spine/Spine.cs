@@ -175,6 +175,14 @@ namespace Spine
         public void SetToSetupPose() { SetBonesToSetupPose(); SetSlotsToSetupPose(); }
         public void SetBonesToSetupPose() { foreach (var b in bones.Values) { b.X = 0f; b.Y = 0f; } }
         public void SetSlotsToSetupPose() { }
+        public Skin Skin { get; private set; }
+        public void SetSkin(string skinName) { Skin = new Skin(skinName); }
+    }
+
+    public class Skin
+    {
+        public string Name { get; }
+        public Skin(string name) { Name = name; }
     }
 }
 

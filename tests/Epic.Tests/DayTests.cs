@@ -15,7 +15,7 @@ namespace Epic.Tests
             return shop;
         }
 
-        static void HandOver(Shop shop, PlantData plant)
+        internal static void HandOver(Shop shop, PlantData plant)
         {
             Shop.DragPlant(shop.PlantOf(plant), Host.ScreenPositionOf(shop.characterEvent.plantSlot.visibleElements));
             Host.Click(shop.characterEvent.button_UsePlant.gameObject);

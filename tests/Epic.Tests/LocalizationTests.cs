@@ -24,7 +24,7 @@ namespace Epic.Tests
         }
 
         /// <summary>The services object as the boot scene holds it.</summary>
-        static void Services(TranslationData data)
+        internal static void Services(TranslationData data)
         {
             var services = new GameObject("Services");
             var source = services.AddComponent<CSVTranslationHandler>();

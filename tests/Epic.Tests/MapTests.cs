@@ -40,7 +40,7 @@ namespace Epic.Tests
                 Make.Listen(timer.gameObject, timer.onReadyEvent, () => ready++);
                 var tracker = new GameObject("TokenTracker").AddComponent<TokenTracker>();
                 tracker.explore = timer;
-                tracker.dread = timer;
+                tracker.dread = s.WithStory().dreadTimer;
                 return s;
             });
             Host.Run(2f);

@@ -314,8 +314,8 @@ namespace Epic.Tests
 
         public IEnumerable<DeskItem> ItemsIn(Transform area) => area.GetComponentsInChildren<DeskItem>().Where(i => i.transform.parent == area);
 
-        static TMPro.TextMeshProUGUI Text(string name, Transform parent) => Ui(name, parent, Vector2.zero, new Vector2(300, 40), typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-        static Button Button(string name, Transform parent, Vector2 position) => Ui(name, parent, position, new Vector2(120, 40), typeof(Image), typeof(Button)).GetComponent<Button>();
+        public static TMPro.TextMeshProUGUI Text(string name, Transform parent) => Ui(name, parent, Vector2.zero, new Vector2(300, 40), typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        public static Button Button(string name, Transform parent, Vector2 position) => Ui(name, parent, position, new Vector2(120, 40), typeof(Image), typeof(Button)).GetComponent<Button>();
 
         /// <summary>The popup that shows a plant just identified; its Collect button collects the rewards.</summary>
         GameObject IdentifiedPopup()
