@@ -19,6 +19,9 @@ namespace Epic.Tests
             public AllCharacterVisits visits = ScriptableObject.CreateInstance<AllCharacterVisits>();
             public AllMapEntries map = ScriptableObject.CreateInstance<AllMapEntries>();
             public AllPlantData all = ScriptableObject.CreateInstance<AllPlantData>();
+            public EventReward drawer = Shop.Reward();
+
+            public Planner() => map.mapEntries = new MapEntry[0];
 
             static Text Text(string name, Transform parent) => Make.Ui(name, parent, typeof(Text)).GetComponent<Text>();
 
@@ -85,7 +88,7 @@ namespace Epic.Tests
                     editor.container = Make.Ui("Days", canvas).transform;
                     editor.prologuePrefab = prologue.gameObject;
                     editor.visitPrefab = visit.gameObject;
-                    editor.drawerRewards = Shop.Reward();
+                    editor.drawerRewards = drawer;
                     editor.magicViewerMapLocations = viewerLocations;
                     var sp = Make.Ui("StartingPlants", canvas, typeof(MyEditor_StartingPlants)).GetComponent<MyEditor_StartingPlants>();
                     sp.startingData = start; sp.plantPrefab = plant.gameObject; plants = sp.transform;
@@ -120,7 +123,6 @@ namespace Epic.Tests
             var moss = Shop.Plant<PlantData>(3, "Moss");
             var planner = new Planner();
             planner.all.plants = new[] { fern, rue, moss };
-            planner.map.mapEntries = new MapEntry[0];
             planner.start.startingPlants = planner.start.startingPages = new[] { fern };
             planner.start.startingItems = new ItemData[] { Shop.Item<ItemData>(7, DeskItemType.Letter) };
             planner.visits.prologue = new[] { "Rain over the shop", "A quiet day" };
@@ -162,6 +164,92 @@ namespace Epic.Tests
             Assert.Equal("Fern - large/1 | Starting Plant | Starting Page", Plant(needsMoss));
             Assert.Null(needsMoss.GetComponentInChildren<MyEditor_PlantSelector>());
             Assert.Single(needsMoss.container.Cast<Transform>());
+        }
+
+        static MapEntry Entry(Planner planner, string gridRef, EventReward rewards = null, PlantData asks = null)
+        {
+            var entry = ScriptableObject.CreateInstance<MapEntry>();
+            entry.gridRef = gridRef;
+            entry.entry.options = new[]
+            {
+                new EventOption { optionType = asks ? EventOptionType.PlantRequired : EventOptionType.NoRequirement, plantRequired = asks, rewards = rewards ?? Shop.Reward() },
+            };
+            planner.map.mapEntries = planner.map.mapEntries.Append(entry).ToArray();
+            return entry;
+        }
+
+        [Fact]
+        public void PlantsAndPagesFromMapChains_TheDrawer_TheViewerAndClues_AreTracedToWhereTheyAreObtained()
+        {
+            Make.FreshPlayer();
+            PlantData rue = Shop.Plant<PlantData>(2, "Rue"), moss = Shop.Plant<PlantData>(3, "Moss"), ivy = Shop.Plant<PlantData>(4, "Ivy"), sage = Shop.Plant<PlantData>(5, "Sage");
+            var planner = new Planner();
+            // B2 gives rue once it is continued; C3 lets the viewer be used and the viewer's D4 gives moss; E5 gives ivy's page.
+            Entry(planner, "B2").continuedEntry = Entry(planner, "B2b", Shop.Reward(rue));
+            Entry(planner, "C3").canUseMagicViewerAfter = true;
+            Entry(planner, "D4", Shop.Reward(moss));
+            Entry(planner, "E5", Pages(Shop.Reward(), ivy));
+            var envelope = Shop.Item<EnvelopeData>(8, DeskItemType.Letter);
+            envelope.letter = ScriptableObject.CreateInstance<LetterData>();
+            envelope.letter.leadsToGridRef = "B2";
+            var ada = Shop.Visit("ada", null, Shop.Reward());
+            ada.options[0].rewards.deskItems = new ItemData[] { envelope, Shop.Item<ItemData>(9, DeskItemType.Misc, "C3") };
+            ada.canOpenDrawerAfterVisit = true;
+            planner.drawer.plants = new[] { sage };
+            planner.visits.prologue = new string[0];
+            planner.visits.days = new[]
+            {
+                Shop.Day(1, ada, Shop.Visit("bo", rue, Shop.Reward()), Shop.Visit("cy", moss, Shop.Reward()), Shop.Visit("dee", sage, Shop.Reward()), Shop.Visit("fay", ivy, Shop.Reward())),
+                Shop.Day(2, Shop.Visit("eve", ivy, Shop.Reward())),
+            };
+            planner.visits.days[0].clueAtEndOfDay = Shop.Item<ClueData>(10, DeskItemType.Clue, "E5");
+            planner.Build("D4");
+
+            var rows = planner.Rows;
+            Assert.Equal(new[] { "Letter8/8 --> Map Event: B2", "Misc9/9 --> Map Event: C3" }, rows[0].GetComponentsInChildren<MyEditor_DeskItem>().Select(i => i.text_ItemName.text));
+            Assert.Equal("Sage - large/5", rows[0].GetComponentInChildren<MyEditor_Rewards>().GetComponentInChildren<MyEditor_Plant>().text_PlantName.text);
+            Assert.Equal(new[]
+            {
+                "Plant received on Day 1, Visit 1 (name_ada) --> Map Event: B2 | WARNING, page not found [red]",
+                "Plant received on Day 1, Visit 1 (name_ada) --> Map Event: C3 | WARNING, page not found [red]",
+                "Plant received on Day 1 (Secret drawer) | WARNING, page not found [red]",
+                "WARNING, plant not found [red] | WARNING, page received from clue in the future: Day 2 [red]",
+                "WARNING, plant not found [red] | Page received from Clue (Day 2)",
+            }, rows.Skip(1).Select(r => Plant(Required(r))).Select(s => s.Substring(s.IndexOf(" | ") + 3)));
+        }
+
+        [Fact]
+        public void AVisitRow_ListsItsTriggers_Choices_AnElixirsRecipe_AndThePlantsTheMapEventsOfItsRewardsNeed()
+        {
+            Make.FreshPlayer();
+            PlantData fern = Shop.Plant<PlantData>(1, "Fern"), rue = Shop.Plant<PlantData>(2, "Rue");
+            var tonic = Shop.Plant<ElixirData>(20, "Tonic");
+            tonic.recipe = new[] { fern, rue };
+            var planner = new Planner();
+            Entry(planner, "F6", null, rue);
+            planner.start.startingPlants = new[] { fern };
+            var ada = Shop.Visit("ada", tonic, Shop.Reward(),
+                new Trigger { triggerType = TriggerType.PlantOwned, plant = fern },
+                new Trigger { triggerType = TriggerType.NamedTrigger, namedTrigger = NamedTrigger.OfferingExpected, triggerMustNotBeSet = true });
+            ada.options[0].triggersToSet = new[] { NamedTrigger.OfferingIgnored };
+            var other = Shop.Visit("ada", null, Shop.Reward());
+            other.options[0].rewards.deskItems = new[] { Shop.Item<ItemData>(9, DeskItemType.Misc, "F6") };
+            ada.options = ada.options.Concat(other.options).ToArray();
+            planner.visits.prologue = new string[0];
+            planner.visits.days = new[] { Shop.Day(1, ada) };
+            planner.Build();
+
+            var row = planner.Rows[0].transform;
+            var labels = row.Cast<Transform>().Select(t => t.GetComponent<MyEditor_Label>()).Where(l => l).ToArray();
+            Assert.Equal(new[] { "Required Triggers:", "OfferingExpected: NOT SET", "CHOICE", "Option 1", "Trigger set: OfferingIgnored", "Option 2" }, labels.Select(l => l.text.text));
+            Assert.Equal(new[] { true, true, false, false, true, false }, labels.Select(l => l.img.color == MyEditor.triggerColour));
+            Assert.Equal(new[]
+            {
+                "Tonic - large/20 | WARNING, plant not found [red]", "Fern - large/1 | Starting Plant", "Rue - large/2 | WARNING, plant not found [red]",
+            }, row.Cast<Transform>().Select(t => t.GetComponent<MyEditor_Plant>()).Where(p => p).Select(p => Plant(p).Substring(0, Plant(p).LastIndexOf(" | "))));
+            var item = row.GetComponentInChildren<MyEditor_DeskItem>();
+            Assert.Equal("Misc9/9 --> Map Event: F6", item.text_ItemName.text);
+            Assert.Equal("Rue - large/2 | WARNING, plant not found [red] | WARNING, page not found [red]", Plant(item.GetComponentInChildren<MyEditor_Plant>()));
         }
     }
 }
