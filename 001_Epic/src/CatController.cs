@@ -178,6 +178,9 @@ public class CatController : MonoBehaviour
     private void ChangeState(CatState newState)
     {
         ChangeSpeed(1);
+        // Set first, so the first look of a walk takes the walking draw.
+        currentState = newState;
+
         if (newState == CatState.Sitting)
         {
             activeCat.skeleton.AnimationState.SetAnimation(0, activeCat.anim_Sitting, true).MixDuration = 0.5f;
@@ -211,8 +214,6 @@ public class CatController : MonoBehaviour
         // active.
         activeCat.touchArea_Sleeping.SetActive(newState == CatState.Sleeping);
         activeCat.touchArea_Sitting.SetActive(newState == CatState.Sitting);
-
-        currentState = newState;
 
         ResetTime();
     }

@@ -31,6 +31,12 @@ public class Cheat : MonoBehaviour
     private string getPlant_Gamepad = "XXYY";
     private string givePlant_Gamepad = "YYXX";
 
+    /// <summary>
+    /// Typed, or entered on the gamepad (L and R are the shoulder buttons), to activate the codes.
+    /// </summary>
+    private string activate = "EnableCheats";
+    private string activate_Gamepad = "LLRR";
+
     public Text text_CheatLog;
 
     public PlantShelving plantShelving;
@@ -91,6 +97,48 @@ public class Cheat : MonoBehaviour
 	
 	void Update () 
 	{
+        // Gamepad buttons are fed in by their Xbox letters.
+        var gamepad = Gamepad.current;
+        if (gamepad != null)
+        {
+            if (gamepad.buttonSouth.wasPressedThisFrame) OnGamepadInput("A");
+            if (gamepad.buttonEast.wasPressedThisFrame) OnGamepadInput("B");
+            if (gamepad.buttonWest.wasPressedThisFrame) OnGamepadInput("X");
+            if (gamepad.buttonNorth.wasPressedThisFrame) OnGamepadInput("Y");
+            if (gamepad.leftShoulder.wasPressedThisFrame) OnGamepadInput("L");
+            if (gamepad.rightShoulder.wasPressedThisFrame) OnGamepadInput("R");
+        }
+
+        if (!activated)
+        {
+            if (!inputString.EndsWith(activate) && !inputString.EndsWith(activate_Gamepad))
+            { return; }
+
+            ActivateCheats();
+        }
+
+        if (CodeEntered(allPlants, allPlants_Gamepad)) GiveAllPlants();
+        else if (CodeEntered(allPages, allPages_Gamepad)) GiveAllPages();
+        else if (CodeEntered(allItems, allItems_Gamepad)) GiveAllItems();
+        else if (CodeEntered(getPlant, getPlant_Gamepad)) GetPlant();
+        else if (CodeEntered(givePlant, givePlant_Gamepad)) GivePlant();
+        else if (CodeEntered(skipDay, skipDay_Gamepad)) SkipDay();
+
+        text_CheatLog.text = cheatLog;
+    }
+
+    /// <summary>
+    /// True when the input ends with the typed code or its gamepad string; the input is then
+    /// cleared, so each entry runs its code once.
+    /// </summary>
+    bool CodeEntered(string code, string gamepadCode)
+    {
+        if (inputString.EndsWith(code) || inputString.EndsWith(gamepadCode))
+        {
+            inputString = "";
+            return true;
+        }
+        return false;
     }
 
     void ActivateCheats()

@@ -19,8 +19,8 @@ public class GameObjectHider : MonoBehaviour
         {
             switch (type)
             {
-                // Only Default destroys the object. The Switch, Xbox and MacOS entries keep it.
-                case BuildType.Default:
+                // Only Standalone destroys the object. The Switch, Xbox and MacOS entries keep it.
+                case BuildType.Standalone:
                     Destroy(gameObject);
                     break;
 
