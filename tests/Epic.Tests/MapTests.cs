@@ -118,6 +118,7 @@ namespace Epic.Tests
             Assert.Equal("H17", PlayerData.instance.currentGridRef);
             Assert.True(shop.mapEvent.nameCanBeActive && shop.mapEvent.buttonsCanBeActive);
             Assert.True(Host.SteamAchieved("OnTheMap"));
+            Assert.Equal(1, Host.SteamStat("locationsVisited"));
             Assert.True(PlayerData.instance.ItemHasBeenUsed(3));
 
             Shop.DragPlant(shop.PlantOf(fern), Host.ScreenPositionOf(shop.mapEvent.plantSlot.visibleElements));
