@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using NormeRio.Localization;
 
 /// <summary>
 /// The panel of a customer's visit: their name, what they say, their request and its options. When
@@ -30,6 +32,18 @@ public class CharacterEvent : EventTemplate
     public PlantData CurrentVisitPlantRequired()
     {
         return currentVisit?.options.FirstOrDefault(o => o.optionType == EventOptionType.PlantRequired)?.plantRequired;
+    }
+
+    /// <summary>
+    /// The current visit's hints whose required triggers are met, translated, in the visit's order;
+    /// the hint button steps through them by level. Empty when no visitor is here.
+    /// </summary>
+    public List<string> GetValidHints(int level)
+    {
+        return (currentVisit?.hints ?? new Hint[0])
+            .Where(h => PlayerData.instance.TriggersSet(h.requiredTriggers))
+            .Select(h => LocalizationService.GetPhraseTranslation(h.phrase_hint))
+            .ToList();
     }
 
     public bool CurrentVisitorExists()

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// One tile of the map: its grid reference, its name, its event and the events that depend on
-/// triggers, and the entry that continues it once it has been explored.
+/// triggers, the hints for the plant it asks for, and the entry that continues it once it has
+/// been explored.
 /// </summary>
 [CreateAssetMenu]
 public class MapEntry : ScriptableObject
@@ -13,5 +14,6 @@ public class MapEntry : ScriptableObject
     public SingleMapEntry entry = new SingleMapEntry();
     public List<TriggerDependentMapEntry> triggerDependentEntries = new List<TriggerDependentMapEntry>();
     public MapEntry continuedEntry;
+    public Hint[] hints = new Hint[0];
     public bool canUseMagicViewerAfter;
 }

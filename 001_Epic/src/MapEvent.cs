@@ -30,11 +30,22 @@ public class MapEvent : EventTemplate
     }
 
     /// <summary>
-    /// The plant the current location asks for, or null when it asks for none.
+    /// The plant the current location asks for, or null when it asks for none or its event has
+    /// been left.
     /// </summary>
     public PlantData CurrentMapEntryPlantRequired()
     {
         return currentOptions?.FirstOrDefault(o => o.optionType == EventOptionType.PlantRequired)?.plantRequired;
+    }
+
+    /// <summary>
+    /// The first of the current location's hints whose required triggers are met, translated, or
+    /// "" when none is.
+    /// </summary>
+    public string GetHint()
+    {
+        Hint hint = currentMapEntry.hints.FirstOrDefault(h => PlayerData.instance.TriggersSet(h.requiredTriggers));
+        return hint != null ? LocalizationService.GetPhraseTranslation(hint.phrase_hint) : "";
     }
 
     public override void ResolveOption(EventOption option)
@@ -57,6 +68,7 @@ public class MapEvent : EventTemplate
     {
         base.Exit(dismissed);
         PlayerData.instance.currentGridRef = "";
+        currentOptions = null;
         SetActive(false);
     }
 }

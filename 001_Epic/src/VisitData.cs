@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One customer's visit: who comes, when (required triggers), what they say and the options of
-/// their request.
+/// One customer's visit: who comes, when (required triggers), what they say, the options of
+/// their request and the hints for it.
 /// </summary>
 [CreateAssetMenu]
 public class VisitData : ScriptableObject
@@ -12,6 +12,7 @@ public class VisitData : ScriptableObject
     public NamedTrigger[] preTriggersToSet = new NamedTrigger[0];
     public VisitDialogue visitDialogue;
     public EventOption[] options;
+    public Hint[] hints = new Hint[0];
     public bool finalVisit;
     public bool canOpenDrawerAfterVisit;
 }
