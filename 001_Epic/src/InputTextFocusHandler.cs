@@ -34,11 +34,12 @@ public class InputTextFocusHandler : MonoBehaviour
         }
     }
     /// <summary>
-    /// Opens the single-line on-screen keyboard, limited to 100 characters, only on the Steam Deck.
+    /// Opens the single-line on-screen keyboard, limited to 100 characters, only on the Steam Deck and once
+    /// Steam initialised.
     /// </summary>
     public void OnSelect()
     {
-        if (SteamUtils.IsSteamRunningOnSteamDeck())
+        if (SteamManager.Initialized && SteamUtils.IsSteamRunningOnSteamDeck())
         {
             SteamUtils.ShowGamepadTextInput(EGamepadTextInputMode.k_EGamepadTextInputModeNormal, EGamepadTextInputLineMode.k_EGamepadTextInputLineModeSingleLine, "Label", 100, "");
         }

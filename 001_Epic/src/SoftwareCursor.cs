@@ -282,6 +282,7 @@ public class SoftwareCursor : MonoBehaviour
     public void MoveVirtualMouse(Vector2 screenPos)
     {
         InputState.Change(virtualMouse.position, screenPos);
+        GlobalReferences.virtualMousePos = screenPos;
 
         AnchorCursor(screenPos);
     }

@@ -50,11 +50,15 @@ namespace Steamworks
         internal static string hostTypedText;
         static string enteredText = "";
 
-        public static bool IsSteamRunningOnSteamDeck() => onSteamDeck;
+        /// <summary>As Steamworks.NET does, a call before SteamAPI.Init throws.</summary>
+        static void TestIfAvailableClient() { if (!SteamAPI.IsRunning) throw new InvalidOperationException("Steamworks is not initialized."); }
+
+        public static bool IsSteamRunningOnSteamDeck() { TestIfAvailableClient(); return onSteamDeck; }
 
         /// <summary>Shows the keyboard; the host's typed text (null: dismissed) comes back through the callback.</summary>
         public static bool ShowGamepadTextInput(EGamepadTextInputMode mode, EGamepadTextInputLineMode lineMode, string description, uint maxChars, string existingText)
         {
+            TestIfAvailableClient();
             if (!onSteamDeck) return false;
             bool submitted = hostTypedText != null;
             enteredText = submitted ? (hostTypedText.Length > maxChars ? hostTypedText.Substring(0, (int)maxChars) : hostTypedText) : "";
@@ -65,6 +69,7 @@ namespace Steamworks
         /// <summary>The entered text, cut to fit a buffer of that many bytes with its terminating null.</summary>
         public static bool GetEnteredGamepadTextInput(out string text, uint cchText)
         {
+            TestIfAvailableClient();
             text = enteredText.Length < cchText ? enteredText : enteredText.Substring(0, (int)Math.Max(0, cchText - 1));
             return true;
         }

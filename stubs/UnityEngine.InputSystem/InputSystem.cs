@@ -223,6 +223,7 @@ namespace UnityEngine.InputSystem
             Keyboard.current = null; Mouse.current = null; Gamepad.current = null; Touchscreen.current = null;
             PlayerInput.all.Clear();
             InputAction.ResetAll();
+            EnhancedTouch.Touch.touches.Clear();
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): the player loop. It keeps the live objects, sends
-// Unity's messages by reflection (Awake, OnEnable, Start, Update, LateUpdate, OnDisable,
+// Unity's messages by reflection (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable,
 // OnDestroy), destroys at the end of the frame and loads scenes. The host drives it (UnityHost.Host).
 using System;
 using System.Collections;
@@ -25,6 +25,8 @@ namespace UnityEngine
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<(Object obj, float at)> timedDestroys = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        /// <summary>Game time not yet run through FixedUpdate steps of Time.fixedDeltaTime.</summary>
+        static float fixedTimeLeft;
 
         internal static MethodInfo FindMethod(Type type, string name, params Type[] parameters)
         {
@@ -180,6 +182,9 @@ namespace UnityEngine
                         mb.started = true;
                         CallMessage(mb, "Start");
                     }
+                for (fixedTimeLeft += Time.deltaTime; fixedTimeLeft >= Time.fixedDeltaTime; fixedTimeLeft -= Time.fixedDeltaTime)
+                    foreach (var c in live.ToArray())
+                        if (c is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) CallMessage(mb, "FixedUpdate");
                 foreach (var c in live.ToArray())
                     if (c is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) CallMessage(mb, "Update");
                 Coroutines.ResumeAfterUpdate();
@@ -232,6 +237,7 @@ namespace UnityEngine
             sceneNames.Clear();
             sceneNames[1] = ""; sceneNames[DontDestroyHandle] = "DontDestroyOnLoad";
             activeSceneHandle = 1;
+            fixedTimeLeft = 0f;
             Coroutines.Reset();
             Time.Reset();
             SceneManagement.SceneManager.Reset();

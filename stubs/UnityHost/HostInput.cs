@@ -18,6 +18,20 @@ namespace UnityHost
         public static void Tap(ButtonControl control) { Press(control); Step(); Release(control); }
         public static void SetStick(Vector2Control stick, Vector2 value) { stick.value = value; InputSystem.Changed(stick.device); }
 
+        /// <summary>Fingers on the touchscreen at these screen points (none: all lifted); a finger already down moves.</summary>
+        public static void SetTouches(params Vector2[] positions)
+        {
+            var screen = Touchscreen.current ?? AddDevice<Touchscreen>();
+            int down = UnityEngine.InputSystem.EnhancedTouch.Touch.touches.Count;
+            UnityEngine.InputSystem.EnhancedTouch.Touch.touches.Clear();
+            for (int i = 0; i < positions.Length; i++)
+                UnityEngine.InputSystem.EnhancedTouch.Touch.touches.Add(new UnityEngine.InputSystem.EnhancedTouch.Touch { screenPosition = positions[i],
+                    phase = i < down ? TouchPhase.Moved : TouchPhase.Began, finger = new UnityEngine.InputSystem.EnhancedTouch.Finger { index = i } });
+            if (positions.Length > 0) screen.position.value = positions[0];
+            screen.press.Set(positions.Length > 0);
+            InputSystem.Changed(screen);
+        }
+
         /// <summary>Moves the mouse to a screen position.</summary>
         public static void MovePointer(Vector2 screenPosition)
         {
