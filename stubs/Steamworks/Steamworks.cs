@@ -1,6 +1,7 @@
 // Stand-in for Steamworks.NET (Steamworks): an in-memory Steam client on this machine. Init
 // succeeds; stats and achievements are kept for the process; it is not a Steam Deck unless the
-// host says so, and the gamepad keyboard returns the text that the host typed.
+// host says so, and the gamepad keyboard returns the text that the host typed through the callback
+// that the next RunCallbacks delivers.
 using System;
 using System.Collections.Generic;
 
@@ -9,9 +10,11 @@ namespace Steamworks
     public static class SteamAPI
     {
         public static bool IsRunning { get; private set; }
+        /// <summary>Callbacks waiting for the next RunCallbacks.</summary>
+        internal static readonly List<Action> pending = new List<Action>();
         public static bool Init() { IsRunning = true; return true; }
-        public static void Shutdown() => IsRunning = false;
-        public static void RunCallbacks() { }
+        public static void Shutdown() { IsRunning = false; pending.Clear(); }
+        public static void RunCallbacks() { var due = pending.ToArray(); pending.Clear(); foreach (var callback in due) callback(); }
     }
 
     public static class SteamUserStats
@@ -55,14 +58,16 @@ namespace Steamworks
 
         public static bool IsSteamRunningOnSteamDeck() { TestIfAvailableClient(); return onSteamDeck; }
 
-        /// <summary>Shows the keyboard; the host's typed text (null: dismissed) comes back through the callback.</summary>
+        /// <summary>Shows the keyboard; the host's typed text (null: dismissed) comes back through the callback
+        /// at the next RunCallbacks.</summary>
         public static bool ShowGamepadTextInput(EGamepadTextInputMode mode, EGamepadTextInputLineMode lineMode, string description, uint maxChars, string existingText)
         {
             TestIfAvailableClient();
             if (!onSteamDeck) return false;
             bool submitted = hostTypedText != null;
             enteredText = submitted ? (hostTypedText.Length > maxChars ? hostTypedText.Substring(0, (int)maxChars) : hostTypedText) : "";
-            Callback<GamepadTextInputDismissed_t>.Raise(new GamepadTextInputDismissed_t { m_bSubmitted = submitted, m_unSubmittedText = (uint)enteredText.Length });
+            var dismissed = new GamepadTextInputDismissed_t { m_bSubmitted = submitted, m_unSubmittedText = (uint)enteredText.Length };
+            SteamAPI.pending.Add(() => Callback<GamepadTextInputDismissed_t>.Raise(dismissed));
             return true;
         }
 
