@@ -1,4 +1,4 @@
-// The host's side of the Unity stand-in: the player's hands. Devices, keys and buttons, the
+// The host's side of the Unity stand-in: the player's hands. Devices, keys and buttons, touches, the
 // pointer over UI objects, actions performed by name, and the UI module's submit, cancel and move.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -27,7 +28,7 @@ namespace Epic.Tests
         }
 
         [Fact]
-        public void J39_GamepadShowsAndDrivesTheVirtualCursorAndSwapsPrompts_MouseHidesIt_TouchLeadsIt()
+        public void J39_GamepadShowsAndDrivesTheVirtualCursorAndSwapsPrompts_TouchLeadsIt_MouseHidesIt()
         {
             Make.FreshPlayer();
             GlobalReferences.currentControlScheme = null;
@@ -40,12 +41,16 @@ namespace Epic.Tests
             Button shelf = null, drawer = null;
             Transform mover = null, follower = null;
             TextMeshProUGUI mouseTip = null;
+            var controlsChanged = ScriptableObject.CreateInstance<GameEvent>();
+            int changes = 0;
             Host.Build(() =>
             {
                 LocalizationTests.Services(Phrases(("tooltip_zoom", "Hold <ZoomInput> to zoom"), ("key_shift", "Shift")));
                 canvas = Make.Canvas();
                 var input = Make.PlayerInput();
                 companion = input.gameObject.AddComponent<PlayerInputCompanion>();
+                input.gameObject.AddComponent<PlayerInputEventFirer>().event_OnControlsChanged = controlsChanged;
+                Make.Listen(input.gameObject, controlsChanged, () => changes++);
                 cursor = Shop.Ui("Cursor", canvas.transform, Vector2.zero, new Vector2(32, 32), typeof(Image));
                 cursor.GetComponent<Image>().raycastTarget = false;
                 companion.softwareCursor = new GameObject("SoftwareCursor").AddComponent<SoftwareCursor>()
@@ -102,14 +107,6 @@ namespace Epic.Tests
             Assert.Same(shelf.gameObject, GlobalReferences.GetObjectUnderMouse());
             Assert.InRange(mover.position.x, 1500, 1650);
 
-            Host.MovePointer(new Vector2(300, 800));
-            Host.Step();
-            Assert.Equal(ControlScheme.mouseScheme, GlobalReferences.currentControlScheme);
-            Assert.True(Cursor.visible);
-            Assert.False(cursor.activeSelf);
-            Assert.Null(EventSystem.current.currentSelectedGameObject);
-            Assert.Equal(new Vector2(300 - 960, 800 - 540), (Vector2)mover.localPosition);
-
             Host.SetTouches(new Vector2(1500, 200));
             Host.Step();
             Assert.Equal(ControlScheme.touchScheme, GlobalReferences.currentControlScheme);
@@ -118,6 +115,16 @@ namespace Epic.Tests
             Assert.Equal(new Vector2(1500, 200), GlobalReferences.GetMousePos());
             Assert.Equal(new Vector2(1500, 200), (Vector2)mover.position);
             Assert.Same(drawer.gameObject, EventSystem.current.currentSelectedGameObject);
+
+            Host.SetTouches();
+            Host.MovePointer(new Vector2(300, 800));
+            Host.Step();
+            Assert.Equal(ControlScheme.mouseScheme, GlobalReferences.currentControlScheme);
+            Assert.True(Cursor.visible);
+            Assert.False(cursor.activeSelf);
+            Assert.Null(EventSystem.current.currentSelectedGameObject);
+            Assert.Equal(new Vector2(300 - 960, 800 - 540), (Vector2)mover.localPosition);
+            Assert.Equal(3, changes);
         }
 
         [Fact]
@@ -175,7 +182,7 @@ namespace Epic.Tests
             Assert.Same(pointing, Cursor.texture);
             Assert.Equal(MouseMode.Button, GlobalReferences.mouseMode);
             Host.PointerUp(items[1].gameObject);
-            Assert.Equal(new[] { "buttonOver", "buttonClick" }, System.Linq.Enumerable.Select(System.Linq.Enumerable.Skip(Host.SoundsPlayed, sounds), s => s.clip));
+            Assert.Equal(new[] { "buttonOver", "buttonClick" }, Host.SoundsPlayed.Skip(sounds).Select(s => s.clip));
             items[1].gameObject.SetActive(false);
             Assert.Null(Cursor.texture);
             Assert.Equal(MouseMode.Normal, GlobalReferences.mouseMode);
