@@ -1,6 +1,7 @@
 // Stand-in for Steamworks.NET (Steamworks): an in-memory Steam client on this machine. Init
 // succeeds; stats and achievements are kept for the process; it is not a Steam Deck unless the
-// host says so, and the gamepad keyboard returns the text that the host typed.
+// host says so, and the gamepad keyboard returns the text that the host typed through the callback
+// that the next RunCallbacks delivers.
 using System;
 using System.Collections.Generic;
 
@@ -9,9 +10,11 @@ namespace Steamworks
     public static class SteamAPI
     {
         public static bool IsRunning { get; private set; }
+        /// <summary>Callbacks waiting for the next RunCallbacks.</summary>
+        internal static readonly List<Action> pending = new List<Action>();
         public static bool Init() { IsRunning = true; return true; }
-        public static void Shutdown() => IsRunning = false;
-        public static void RunCallbacks() { }
+        public static void Shutdown() { IsRunning = false; pending.Clear(); }
+        public static void RunCallbacks() { var due = pending.ToArray(); pending.Clear(); foreach (var callback in due) callback(); }
     }
 
     public static class SteamUserStats
@@ -50,21 +53,28 @@ namespace Steamworks
         internal static string hostTypedText;
         static string enteredText = "";
 
-        public static bool IsSteamRunningOnSteamDeck() => onSteamDeck;
+        /// <summary>As Steamworks.NET does, a call before SteamAPI.Init throws.</summary>
+        static void TestIfAvailableClient() { if (!SteamAPI.IsRunning) throw new InvalidOperationException("Steamworks is not initialized."); }
 
-        /// <summary>Shows the keyboard; the host's typed text (null: dismissed) comes back through the callback.</summary>
+        public static bool IsSteamRunningOnSteamDeck() { TestIfAvailableClient(); return onSteamDeck; }
+
+        /// <summary>Shows the keyboard; the host's typed text (null: dismissed) comes back through the callback
+        /// at the next RunCallbacks.</summary>
         public static bool ShowGamepadTextInput(EGamepadTextInputMode mode, EGamepadTextInputLineMode lineMode, string description, uint maxChars, string existingText)
         {
+            TestIfAvailableClient();
             if (!onSteamDeck) return false;
             bool submitted = hostTypedText != null;
             enteredText = submitted ? (hostTypedText.Length > maxChars ? hostTypedText.Substring(0, (int)maxChars) : hostTypedText) : "";
-            Callback<GamepadTextInputDismissed_t>.Raise(new GamepadTextInputDismissed_t { m_bSubmitted = submitted, m_unSubmittedText = (uint)enteredText.Length });
+            var dismissed = new GamepadTextInputDismissed_t { m_bSubmitted = submitted, m_unSubmittedText = (uint)enteredText.Length };
+            SteamAPI.pending.Add(() => Callback<GamepadTextInputDismissed_t>.Raise(dismissed));
             return true;
         }
 
         /// <summary>The entered text, cut to fit a buffer of that many bytes with its terminating null.</summary>
         public static bool GetEnteredGamepadTextInput(out string text, uint cchText)
         {
+            TestIfAvailableClient();
             text = enteredText.Length < cchText ? enteredText : enteredText.Substring(0, (int)Math.Max(0, cchText - 1));
             return true;
         }
