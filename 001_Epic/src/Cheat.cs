@@ -111,7 +111,7 @@ public class Cheat : MonoBehaviour
 
         if (!activated)
         {
-            if (!inputString.EndsWith(activate) && !inputString.EndsWith(activate_Gamepad))
+            if (!CodeEntered(activate, activate_Gamepad))
             { return; }
 
             ActivateCheats();
