@@ -241,7 +241,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Raycasts the graphics under its canvas: each active, enabled graphic that takes
-    /// raycasts and whose screen rect holds the position. Later-drawn graphics come first.</summary>
+    /// raycasts and whose screen rect holds the position, top-most (drawn last) first.</summary>
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : UIBehaviour
     {
@@ -251,7 +251,7 @@ namespace UnityEngine.UI
             var cam = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera ?? Camera.main;
             var graphics = GetComponentsInChildren<Graphic>();
             var corners = new Vector3[4];
-            for (int i = 0; i < graphics.Length; i++)
+            for (int i = graphics.Length - 1; i >= 0; i--)
             {
                 var g = graphics[i];
                 if (!g.isActiveAndEnabled || !g.raycastTarget || !BlocksRaycasts(g.transform)) continue;

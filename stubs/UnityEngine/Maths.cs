@@ -334,6 +334,18 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        public static int GetMask(params string[] names) => 0;
+        // Unity's built-in layers; the project's own take the user slots from 8 on, in the order first named.
+        static readonly System.Collections.Generic.List<string> layers = new System.Collections.Generic.List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+
+        public static int GetMask(params string[] names)
+        {
+            int mask = 0;
+            foreach (var name in names)
+            {
+                if (!layers.Contains(name)) layers.Add(name);
+                mask |= 1 << layers.IndexOf(name);
+            }
+            return mask;
+        }
     }
 }

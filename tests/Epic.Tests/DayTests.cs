@@ -269,7 +269,9 @@ namespace Epic.Tests
                 endOfDay = Make.Ui("EndOfDay", canvas.transform).AddComponent<EndOfDay>();
                 endOfDay.playerInput = input;
                 endOfDay.allVisits = days;
-                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.transform.position = new Vector3(0, 0, -10);
+                new GameObject("Deck", typeof(BoxCollider));
+                new GameObject("GlobalReferences").AddComponent<GlobalReferences>().buttonCursor = new Texture2D(32, 32);
                 endOfDay.fadeAnim = Make.Ui("Fade", canvas.transform, typeof(UnityEngine.UI.Image)).AddComponent<SimpleEntryAnimFade>();
                 endOfDay.prologueDisplay = Make.Ui("Prologue", canvas.transform);
                 endOfDay.event_trySelectButton = ScriptableObject.CreateInstance<GameEventWithObject>();
@@ -304,8 +306,10 @@ namespace Epic.Tests
             Host.Run(1f);
             Assert.Equal(64, endOfDay.cardAnim.image_Back.material.GetTexture("_MainTex").width);
 
-            Host.PerformAction("Click");
-            Host.ReleaseAction("Click");
+            Host.MovePointer(new Vector2(Screen.width / 2f, Screen.height / 2f));
+            Host.Step();
+            Assert.Same(GlobalReferences.Instance.buttonCursor, Cursor.texture);
+            Host.Tap(UnityEngine.InputSystem.Mouse.current.leftButton);
             Assert.True(endOfDay.cardAnim.anim.GetBool("Deal"));
             Assert.True(PlayerData.instance.ItemIsOwned(30));
             Assert.True(endOfDay.prologueDisplay.activeSelf);
