@@ -40,6 +40,7 @@ public class PlantShelf : MonoBehaviour
     public void ReturnPlantToShelf(Plant plant, Vector3 prevPos)
     {
         AddPlant(plant, false, false);
+        PlayerData.instance.UpdatePlantInfo(plant.plantData.plantID, ID, prevPos);
     }
 
     public void AddPlant(Plant plant, bool reposition = true, bool setPositionsImmediately = false)
@@ -145,11 +146,12 @@ public class PlantShelf : MonoBehaviour
     }
 
     /// <summary>
-    /// While a dragged plant hovers over the shelf, the plants on it make room for it where it is.
+    /// While a dragged plant hovers over the shelf, the plants on it make room for it where it is;
+    /// none is made for the watering can, which is held over a plant to water it.
     /// </summary>
     public void ShuffleItemsToFit(Plant plant)
     {
-        if (plantsOnShelf.Contains(plant)) return;
+        if (plant.plantData.isWateringCan || plantsOnShelf.Contains(plant)) return;
         plantsOnShelf.Add(plant);
         ReshufflePositions(false, false, plant);
         plantsOnShelf.Remove(plant);

@@ -46,6 +46,8 @@ namespace Epic.Tests
             var saved = PlayerData.instance.GetSavedPlant(1);
             Assert.Equal(0, saved.shelfID);
             var shelfPos = plant.transform.localPosition;
+            // Dropped where nothing takes it, it goes back to its place on the shelf.
+            Drag(plant, new Vector2(5, 5));
             PlayerData.Autosave();
 
             Host.Reset();
@@ -120,7 +122,8 @@ namespace Epic.Tests
             Host.Run(3f);
             Assert.Equal(0, shop.exploreTimer.currentTokens);
 
-            Drag(canPlant, Host.ScreenPositionOf(Pot(fernPlant)), 4.2f);
+            // Over the left part of the pot: the shelf makes no room for the can.
+            Drag(canPlant, Host.ScreenPositionOf(Pot(fernPlant)) - new Vector2(15, 0), 4.2f);
             Assert.NotNull(fernPlant.transform.Find("Burst(Clone)"));
             Host.Run(3f);
             Assert.Equal(1, shop.exploreTimer.currentTokens);
