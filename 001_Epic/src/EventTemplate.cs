@@ -105,6 +105,7 @@ public class EventTemplate : MonoBehaviour
         rewardSection.gameObject.SetActive(false);
         labelsSection.UpdateDisplay(options);
 
+        button_Collect.gameObject.SetActive(false);
         button_Leave.gameObject.SetActive(false);
         button_UsePlant.gameObject.SetActive(false);
         plantSlot.gameObject.SetActive(false);

@@ -29,11 +29,13 @@ namespace Epic.Tests
             var fern = Shop.Plant<PlantData>(1, "Fern");
             var moss = Shop.Plant<PlantData>(2, "Moss");
             var rue = Shop.Plant<PlantData>(3, "Rue");
+            var ivy = Shop.Plant<PlantData>(4, "Ivy");
             Shop.OwnPlants(fern, moss);
             var notYet = new Trigger { triggerType = TriggerType.NamedTrigger, namedTrigger = NamedTrigger.BurbidgeKilled };
-            var shop = DayShop(new[] { fern, moss, rue }, Shop.Day(1,
+            var shop = DayShop(new[] { fern, moss, rue, ivy }, Shop.Day(1,
                 Shop.Visit("skipped", fern, Shop.Reward(), notYet),
                 Shop.Visit("ada", fern, Shop.Reward(rue)),
+                Shop.Visit("cy", null, Shop.Reward(ivy)),
                 Shop.Visit("bo", moss, Shop.Reward())));
             int dayEnded = 0;
             Make.Listen(shop.visitHandler.gameObject, shop.visitHandler.onDayEnded, () => dayEnded++);
@@ -66,8 +68,14 @@ namespace Epic.Tests
             Assert.Equal(1, PlayerData.instance.prevVisitIndex);
             Assert.Equal(0, dayEnded);
 
+            // A gift is collected; the next visitor's request offers no Collect.
+            Host.Click(shop.visitHandler.button_NextPlease.gameObject);
+            Host.Click(shop.characterEvent.button_Collect.gameObject);
+            Host.Run(3f);
+            Assert.True(PlayerData.instance.PlantIsOwned(ivy));
             Host.Click(shop.visitHandler.button_NextPlease.gameObject);
             Assert.Equal("name_bo", shop.characterEvent.text_Title.text.Trim());
+            Assert.False(shop.characterEvent.button_Collect.gameObject.activeSelf);
             Host.Click(shop.characterEvent.button_Leave.gameObject);
             Assert.False(shop.characterEvent.gameObject.activeSelf);
             Assert.Equal(1, dayEnded);
