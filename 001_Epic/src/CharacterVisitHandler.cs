@@ -44,6 +44,7 @@ public class CharacterVisitHandler : MonoBehaviour
 
     void Start()
     {
+        characterInfoButton_Main.gameObject.SetActive(PlayerData.instance.characterBiosAvailable);
         // An epilogue day hides the bell and starts its first visit after five seconds, with no
         // player input.
         if (allCharacterVisits.days[PlayerData.instance.currentDayIndex].isEpilogue)

@@ -31,6 +31,7 @@ namespace Epic.Tests
             var rue = Shop.Plant<PlantData>(3, "Rue");
             var ivy = Shop.Plant<PlantData>(4, "Ivy");
             Shop.OwnPlants(fern, moss);
+            PlayerData.instance.characterBiosAvailable = true; // a bio was shown on an earlier day
             var notYet = new Trigger { triggerType = TriggerType.NamedTrigger, namedTrigger = NamedTrigger.BurbidgeKilled };
             var shop = DayShop(new[] { fern, moss, rue, ivy }, Shop.Day(1,
                 Shop.Visit("skipped", fern, Shop.Reward(), notYet),
@@ -39,6 +40,7 @@ namespace Epic.Tests
                 Shop.Visit("bo", moss, Shop.Reward())));
             int dayEnded = 0;
             Make.Listen(shop.visitHandler.gameObject, shop.visitHandler.onDayEnded, () => dayEnded++);
+            Assert.True(shop.visitHandler.characterInfoButton_Main.gameObject.activeSelf);
 
             Host.Click(shop.visitHandler.button_NextPlease.gameObject);
             Assert.Contains(Host.SoundsPlayed, s => s.clip == "deskBell");
