@@ -67,7 +67,7 @@ public class SaveGameSelector : MonoBehaviour
             int i = 0;
             for (; i < saves.Count; i++)
             {
-                SaveGameSelect select = saveGameSelects[saves[i]];
+                saveGameSelects.TryGetValue(saves[i], out SaveGameSelect select);
                 if (select != null)
                 {
                     event_trySelectButton.Raise(select.btn.gameObject);

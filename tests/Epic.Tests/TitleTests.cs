@@ -167,12 +167,17 @@ namespace Epic.Tests
             assets.translations.translations["game_number"] = new System.Collections.Generic.Dictionary<string, string> { ["en"] = "Game <GameNumber>" };
             PlayerData.NewGame();
             long first = PlayerData.instance.gameID;
+            PlayerData.instance.NewDay();
             PlayerData.SaveUserData();
             System.Threading.Thread.Sleep(1100);
             PlayerData.NewGame();
             long second = PlayerData.instance.gameID;
             PlayerData.instance.NewDay();
+            // A day file and an autosave of the same second: the list shows one of them.
+            while (System.DateTime.Now.Millisecond > 800) System.Threading.Thread.Sleep(10);
             PlayerData.SaveUserData();
+            PlayerData.Autosave();
+            int SecondGameFiles() => Directory.GetFiles(dataPath, "*_" + second + ".gd").Length;
             var titles = Titles(assets);
 
             Host.Click(titles.introScreen.btnLoadGame.gameObject);
@@ -182,21 +187,27 @@ namespace Epic.Tests
             Assert.Equal(new[] { "Game 2", "Game 1" }, titles.saveGames.container.GetComponentsInChildren<SaveGameContainer>().Select(c => c.text_Title.text));
             Assert.StartsWith("day", entries[0].text_Day.text);
 
-            Host.Click(entries[1].btn_DeleteSave.gameObject);
+            Host.Click(entries[0].btn_DeleteSave.gameObject);
             var popup = Object.FindObjectOfType<AreYouSurePopup>();
             Assert.Equal("areyousure_deletesave", popup.text_Message.text);
             Host.Click(popup.button_No.gameObject);
             Host.Step();
-            Assert.True(File.Exists(Path.Combine(dataPath, "Day1_" + first + ".gd")));
-            Host.Click(entries[1].btn_DeleteSave.gameObject);
+            Assert.Equal(2, SecondGameFiles());
+            Host.Click(entries[0].btn_DeleteSave.gameObject);
             Host.Click(Object.FindObjectOfType<AreYouSurePopup>().button_Yes.gameObject);
             Host.Step();
-            Assert.False(File.Exists(Path.Combine(dataPath, "Day1_" + first + ".gd")));
+            Assert.Equal(1, SecondGameFiles());
             Assert.Single(titles.saveGames.container.GetComponentsInChildren<SaveGameSelect>());
 
+            // Back and open again: the newest save left without an entry is passed over.
+            Host.Click(titles.saveGames.backButton);
+            Host.Run(2f);
+            Host.Click(titles.introScreen.btnLoadGame.gameObject);
+            Host.Step(2);
+
             PlayerData.NewGame();
-            Host.Click(entries[0].btn.gameObject);
-            Assert.Equal(second, PlayerData.instance.gameID);
+            Host.Click(entries[1].btn.gameObject);
+            Assert.Equal(first, PlayerData.instance.gameID);
             Assert.Equal(1, PlayerData.instance.currentDayIndex);
             Assert.True(Host.RunUntil(() => Host.ActiveScene == "Main", 3f));
         }
