@@ -147,13 +147,15 @@ public class PlayerData
                     data = (PlayerData)bf.Deserialize(file);
                     if (data.version < GlobalReferences.minSaveVersion)
                     {
-                        data = new PlayerData();
+                        NewGame();
+                        data = instance;
                     }
 				}
             }
             else
 			{
-                data = new PlayerData();
+                NewGame();
+                data = instance;
             }
         }
 

@@ -43,6 +43,17 @@ namespace Epic.Tests
             PlayerData.LoadLatestAutosave();
             Assert.Equal(game.gameID, PlayerData.instance.gameID);
             Assert.True(PlayerData.instance.PlantIsOwned(7));
+
+            // A game-overed autosave falls back to its day file, or with none to a new game's data.
+            PlayerData.instance.gameOvered = true;
+            PlayerData.Autosave();
+            PlayerData.LoadLatestAutosave();
+            Assert.False(PlayerData.instance.gameOvered);
+            Assert.True(PlayerData.instance.PlantIsOwned(7));
+            System.IO.File.Delete(File(dataPath, "Day1_" + game.gameID + ".gd"));
+            PlayerData.LoadLatestAutosave();
+            Assert.Equal(GlobalReferences.version, PlayerData.instance.version);
+            Assert.False(PlayerData.instance.PlantIsOwned(7));
         }
 
         [Fact]
