@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,6 +11,14 @@ public class DefaultButtonSelector : MonoBehaviour
 
     private void OnEnable()
     {
+        StartCoroutine(SelectAtEndOfFrame());
+    }
+
+    private IEnumerator SelectAtEndOfFrame()
+    {
+        // By the end of the frame the button's own select handlers are enabled too, so it shows
+        // its selected feedback.
+        yield return new WaitForEndOfFrame();
         button.Select();
     }
 }

@@ -152,15 +152,20 @@ namespace Epic.Tests
                 }
                 for (int i = 0; i < items.Length; i++)
                     items[i].navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnDown = i < 3 ? items[i + 1] : null, selectOnUp = i > 0 ? items[i - 1] : null };
+                list.gameObject.AddComponent<DefaultButtonSelector>().button = items[0];
+                list.gameObject.SetActive(false);
             });
             Host.Step();
-            EventSystem.current.SetSelectedGameObject(items[0].gameObject);
+            // The list opens with its default button selected, and it sounds.
+            list.gameObject.SetActive(true);
+            Host.Step();
+            Assert.Same(items[0].gameObject, EventSystem.current.currentSelectedGameObject);
+            Assert.Contains(Host.SoundsPlayed, s => s == ("buttonOver", 0.4f, 1f));
             Host.Navigate(MoveDirection.Down);
             Host.Navigate(MoveDirection.Down);
             Assert.Same(items[2].gameObject, EventSystem.current.currentSelectedGameObject);
             Assert.Equal(new Vector2(0, 200), list.content.anchoredPosition);
             Assert.Equal(list.transform.position, items[2].transform.position);
-            Assert.Contains(Host.SoundsPlayed, s => s == ("buttonOver", 0.4f, 1f));
             Host.Navigate(MoveDirection.Down);
             Host.Navigate(MoveDirection.Down);
             Assert.Same(items[3].gameObject, EventSystem.current.currentSelectedGameObject);
