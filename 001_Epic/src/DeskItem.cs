@@ -341,6 +341,8 @@ public class DeskItem : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
         beingInspected = false;
         if (prevStorageArea != null)
         {
+            // Resets the target so the storage area's SetTargetPos call is not skipped as unchanged.
+            prevTargetPos = new Vector3(int.MaxValue, int.MaxValue, int.MaxValue);
             prevStorageArea.AddDeskItem(this, false);
         }
         else
@@ -810,7 +812,7 @@ public class DeskItem : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
             {
                 if (beingInspected)
                 {
-                    ReturnFromInspect();
+                    desk.itemInspect.Return();
                 }
                 GetComponent<Envelope>().Open();
             }

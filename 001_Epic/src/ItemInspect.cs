@@ -13,6 +13,7 @@ public class ItemInspect : MonoBehaviour
     public float time = 0.3f;
 
     DeskItem currentItem;
+    Vector3 returnPosition;
 
     void Awake()
     {
@@ -36,6 +37,7 @@ public class ItemInspect : MonoBehaviour
             Return();
         }
         currentItem = item;
+        returnPosition = item.transform.position;
         item.RemoveFromTray();
         item.RemoveFromStorage();
         backdrop.gameObject.SetActive(true);
@@ -59,5 +61,10 @@ public class ItemInspect : MonoBehaviour
         backdrop.gameObject.SetActive(false);
         LeanTween.cancel(item.gameObject);
         item.ReturnFromInspect();
+        // A stored item goes back to its tray; one from the main desk to where it lay.
+        if (item.currentStorageArea == null)
+        {
+            LeanTween.move(item.gameObject, returnPosition, time).setEase(LeanTweenType.easeOutCubic);
+        }
     }
 }

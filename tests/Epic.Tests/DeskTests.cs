@@ -98,7 +98,12 @@ namespace Epic.Tests
             Make.FreshPlayer();
             PlayerData.NewGame();
             var clue = Shop.Item<ClueData>(1, DeskItemType.Clue, "C7");
-            var shop = DeskShop(new ItemData[] { clue }, new StartOfDayItem { itemData = clue });
+            var stored = Shop.Item<ClueData>(2, DeskItemType.Clue);
+            PlayerData.instance.OnItemCollected(1);
+            PlayerData.instance.UpdateItemInfo(1, new Vector2(-200, 0), 0);
+            PlayerData.instance.OnItemCollected(2);
+            PlayerData.instance.UpdateItemInfo(2, Vector2.zero, 1);
+            var shop = DeskShop(new ItemData[] { clue, stored });
             var item = shop.ItemsIn(shop.desk.hidingCanvas).Single();
             var before = item.transform.position;
 
@@ -112,6 +117,18 @@ namespace Epic.Tests
             Assert.Same(shop.desk.hidingCanvas, item.transform.parent);
             Assert.Equal(1f, item.transform.localScale.x, 3);
             Assert.False(shop.desk.itemInspect.backdrop.gameObject.activeSelf);
+            Host.Run(0.4f);
+            Assert.Equal(before, item.transform.position);
+
+            // One inspected from the drawer goes back into its tray.
+            var inDrawer = shop.ItemsIn(shop.drawerStorage.transform).Single();
+            var trayPos = inDrawer.transform.localPosition;
+            Host.PointerDown(inDrawer.gameObject, PointerEventData.InputButton.Right);
+            Host.Run(0.4f);
+            Host.Click(shop.desk.itemInspect.backdrop.gameObject);
+            Host.Run(1.2f);
+            Assert.Same(shop.drawerStorage.transform, inDrawer.transform.parent);
+            Assert.Equal(trayPos, inDrawer.transform.localPosition);
 
             Assert.False(item.tickImage.gameObject.activeSelf);
             PlayerData.instance.TickOffArea("C7");
@@ -220,7 +237,11 @@ namespace Epic.Tests
             var envelopeItem = shop.ItemsIn(shop.desk.hidingCanvas).Single();
             Assert.Same(styles.envelopes[0].middle, envelopeItem.GetComponent<Envelope>().image_Middle.sprite);
 
+            // Clicked open while inspected: the close-up ends with it.
+            Host.PointerDown(envelopeItem.gameObject, PointerEventData.InputButton.Right);
+            Host.Run(0.4f);
             ClickItem(envelopeItem);
+            Assert.False(shop.desk.itemInspect.backdrop.gameObject.activeSelf);
             Assert.False(envelopeItem.gameObject.activeSelf);
             var opening = Object.FindObjectOfType<LetterOpenAnim>();
             Assert.True(opening.envelopeAnim.GetBool("Open"));
