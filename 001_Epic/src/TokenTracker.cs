@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Loads token counts once in Awake. Update then writes them back to PlayerData every frame.
+/// Loads token counts once in Awake. Update then writes them back to PlayerData every frame,
+/// and ends the game (the GameOver scene) when the dread meter fills.
 /// </summary>
 public class TokenTracker : MonoBehaviour
 {

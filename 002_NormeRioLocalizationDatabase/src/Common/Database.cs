@@ -11,14 +11,11 @@ namespace NormeRio.Common.Datum
     }
 
     /// <summary>
-    /// Items by id, in the order they were loaded.
+    /// Items by id.
     /// </summary>
     public class Database<T> where T : class, IDatum
     {
         readonly Dictionary<string, T> byId = new Dictionary<string, T>();
-        readonly List<T> items = new List<T>();
-
-        public IReadOnlyList<T> All => items;
 
         /// <summary>
         /// Loads the items; unless appending, what was loaded before is dropped. A later item with an
@@ -29,16 +26,10 @@ namespace NormeRio.Common.Datum
             if (!append)
             {
                 byId.Clear();
-                items.Clear();
             }
             foreach (var item in collection)
             {
-                if (byId.TryGetValue(item.Id, out var old))
-                {
-                    items.Remove(old);
-                }
                 byId[item.Id] = item;
-                items.Add(item);
             }
         }
 
