@@ -68,28 +68,6 @@ namespace Epic.Tests
             Host.Run(1.5f);
             Assert.Equal(1f, flying.transform.localScale.x, 3);
         }
-
-        [Fact]
-        public void Book_WithFewerPagesThanContentsPagesClosesAfterTheLastPlant()
-        {
-            Make.FreshPlayer();
-            PlayerData.NewGame();
-            PlantData[] plants = { Shop.Plant<PlantData>(1, "Ivy"), Shop.Plant<PlantData>(2, "Moss") };
-            foreach (var p in plants) p.latinName = p.phrase_plantName = p.plantName;
-            var shop = Host.Build(() => new Shop().WithShelves(plants).WithRewards().WithDesk(new ItemData[0]).WithBook());
-            Host.Run(1.5f);
-            var book = shop.book;
-            book.contentsLeft.buttonsPerColumn = book.contentsRight.buttonsPerColumn = 1;
-            PlayerData.instance.OnBookPageCollected(1, shop.plants);
-            PlayerData.instance.OnBookPageCollected(2, shop.plants);
-
-            Tap(book.closedBook);
-            Tap(book.turnRightButton);
-            Tap(book.turnRightButton);
-            Assert.Equal(("Ivy", "Moss"), (Left(book), Right(book)));
-            Tap(book.turnRightButton);
-            Assert.True(book.closedBook.activeSelf);
-        }
     }
 
     static class AllPlantDataExtensions

@@ -57,8 +57,10 @@ namespace Epic.Tests
             Assert.Equal(3, shop.dreadTimer.currentTokens);
             Assert.True(shop.characterEvent.gameObject.activeSelf);
 
+            PlayerPrefs.SetInt(PlayerPrefSetting.AutoLabel.ToString(), 1);
             HandOver(shop, fern);
             Assert.True(PlayerData.instance.PlantHasBeenIdentified(fern));
+            Assert.Equal("plant_1", shop.PlantOf(fern).text_Label.text);
             Assert.Equal("thanks_ada", shop.characterEvent.speechBubble.text.text);
             Host.Click(shop.characterEvent.button_OK.gameObject);
             Assert.False(shop.characterEvent.gameObject.activeSelf);

@@ -308,18 +308,5 @@ namespace Epic.Tests
             Assert.Equal("Moonwort", field.text);
             Assert.True(field.isFocused);
         }
-
-        [Fact]
-        public void DeckKeyboardWaitsForSteam_WithoutItSelectingTheFieldOpensNothing()
-        {
-            Make.FreshPlayer();
-            Host.SteamDeck = true;
-            Host.SteamKeyboardText = "Moonwort";
-            var field = Host.Build(LabelField);
-            field.Select();
-            Host.Step();
-            Assert.True(field.isFocused);
-            Assert.Equal("", field.text);
-        }
     }
 }

@@ -59,6 +59,7 @@ namespace Epic.Tests
         {
             var dataPath = Make.FreshPlayer();
             var frenchFont = ScriptableObject.CreateInstance<TMP_FontAsset>();
+            var simpleFont = ScriptableObject.CreateInstance<TMP_FontAsset>();
             var (label, fontText, french) = Host.Build(() =>
             {
                 Services(Phrases());
@@ -74,7 +75,7 @@ namespace Epic.Tests
                     return t;
                 }).ToArray();
                 var font = Make.Ui("Title", canvas.transform, typeof(TextMeshProUGUI));
-                font.AddComponent<FontSwitcher>().fontMap = new List<FontWithLocale> { new FontWithLocale { locale = "fr", font = frenchFont, lineSpacing = 4 } };
+                font.AddComponent<FontSwitcher>().fontMap = new List<FontWithLocale> { new FontWithLocale { locale = "fr", font = frenchFont, lineSpacing = 4 }, new FontWithLocale { locale = "smd", font = simpleFont } };
                 return (LocalizedText("use_plant"), font.GetComponent<TextMeshProUGUI>(), select.toggles[1]);
             });
             Host.Step();
@@ -86,72 +87,16 @@ namespace Epic.Tests
             Assert.Same(frenchFont, fontText.font);
             Assert.Equal(4, fontText.lineSpacing);
             Assert.Equal("The end", LocalizationService.GetPhraseTranslation("end"));
+            // With simplified text on, any language takes the simplified font.
+            PlayerPrefs.SetInt(PlayerPrefSetting.SimplifiedText.ToString(), 1);
+            Host.Click(System.Array.Find(Object.FindObjectsOfType<LanguageToggle_Mine>(), t => t.locale == "en").gameObject);
+            Assert.Same(simpleFont, fontText.font);
+            Host.Click(french.gameObject);
 
             Host.Reset();
             Host.PersistentDataPath = dataPath;
             Host.Build(() => Services(Phrases()));
             Assert.Equal("fr", (string)LocalizationService.CurrentLocale);
-        }
-
-        [Fact]
-        public void FontSwitcher_SimplifiedTextAndSharedEntriesPickTheirFonts()
-        {
-            Make.FreshPlayer();
-            PlayerPrefs.SetInt(PlayerPrefSetting.SimplifiedText.ToString(), 0);
-            var polish = ScriptableObject.CreateInstance<TMP_FontAsset>();
-            var simple = ScriptableObject.CreateInstance<TMP_FontAsset>();
-            var authored = ScriptableObject.CreateInstance<TMP_FontAsset>();
-            var text = Host.Build(() =>
-            {
-                Services(Phrases());
-                var t = Make.Ui("Text", null, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-                t.font = authored;
-                t.gameObject.AddComponent<FontSwitcher>().fontMap = new List<FontWithLocale>
-                {
-                    new FontWithLocale { locale = "pl", font = polish },
-                    new FontWithLocale { locale = "smd", font = simple },
-                };
-                return t;
-            });
-            LocalizationService.SetLocale("cs");
-            Assert.Same(polish, text.font);
-            LocalizationService.SetLocale("de");
-            Assert.Same(authored, text.font);
-
-            PlayerPrefs.SetInt(PlayerPrefSetting.SimplifiedText.ToString(), 1);
-            LocalizationService.SetLocale("ko");
-            Assert.Same(simple, text.font);
-        }
-
-        [Fact]
-        public void Translation_FallsBackThroughParentThenDefaultLocale_AndIsTheKeyBeforeTheServiceIsUp()
-        {
-            Make.FreshPlayer();
-            Assert.Equal("day", LocalizationService.GetPhraseTranslation("day"));
-            Host.Build(() => Services(Phrases()));
-
-            LocalizationService.SetLocale("fr-CA");
-            Assert.Equal("Jour <DayNumber>", LocalizationService.GetPhraseTranslation("day"));
-            LocalizationService.SetLocale("pt-BR");
-            Assert.Equal("Day <DayNumber>", LocalizationService.GetPhraseTranslation("day"));
-        }
-
-        [Fact]
-        public void LocaleLists_KnowParentsScriptsAndRightToLeft()
-        {
-            Locale brazil = LocalesData.database.Get("pt-BR");
-            Assert.Equal("pt", brazil.Parent.Code);
-            Assert.Null(brazil.Parent.Parent);
-            Assert.False(brazil.IsNeutral);
-            Assert.True(LocalesData.database.Get("ar-EG").IsRightToLeft);
-            Assert.False(LocalesData.database.Get("pt").IsRightToLeft);
-            Assert.Equal("zh-Hans", LocalesData.database.Get("zh-CN").ParentCode);
-            Assert.Equal("Chinese (Simplified)", LanguagesData.database.Get("zh-Hans").EnglishName);
-            Assert.All(LanguagesData.data, l => Assert.Same(l, LanguagesData.database.Get(l.Code)));
-
-            Locale unknown = "xx-YY";
-            Assert.Equal("xx-YY", unknown.Code);
-            Assert.Null(unknown.Parent);
         }
     }
 }

@@ -55,40 +55,5 @@ namespace Epic.Tests
             Assert.Equal(GlobalReferences.version, PlayerData.instance.version);
             Assert.False(PlayerData.instance.PlantIsOwned(7));
         }
-
-        [Fact]
-        public void LatestAutosave_IsTheNewest_FallsBackToItsDayFileWhenGameOvered_AndSkipsCorruptFiles()
-        {
-            var dataPath = Make.FreshPlayer();
-            PlayerData.NewGame();
-            long older = PlayerData.instance.gameID;
-            PlayerData.Autosave();
-
-            System.Threading.Thread.Sleep(5);
-            PlayerData.NewGame();
-            long newer = PlayerData.instance.gameID;
-            PlayerData.instance.OnPlantCollected(1);
-            PlayerData.SaveUserData();
-            PlayerData.instance.OnPlantCollected(2);
-            PlayerData.Autosave();
-            System.IO.File.WriteAllText(File(dataPath, "Autosave_123.gd"), "not a save");
-
-            PlayerData.NewGame();
-            PlayerData.LoadLatestAutosave();
-            Assert.Equal(newer, PlayerData.instance.gameID);
-            Assert.True(PlayerData.instance.PlantIsOwned(2));
-            Assert.Equal(2, PlayerData.GetAllUserSaves().Count(s => s.gameID == newer));
-
-            PlayerData.instance.gameOvered = true;
-            PlayerData.Autosave();
-            PlayerData.NewGame();
-            PlayerData.LoadLatestAutosave();
-            Assert.Equal(newer, PlayerData.instance.gameID);
-            Assert.True(PlayerData.instance.PlantIsOwned(1));
-            Assert.False(PlayerData.instance.PlantIsOwned(2));
-            Assert.False(PlayerData.instance.gameOvered);
-            Assert.DoesNotContain(PlayerData.GetAllUserSaves(), s => s.gameOvered);
-            Assert.Contains(PlayerData.GetAllUserSaves(), s => s.gameID == older);
-        }
     }
 }

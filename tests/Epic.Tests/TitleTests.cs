@@ -34,7 +34,7 @@ namespace Epic.Tests
                 Scenes.Boot(assets);
                 Object.FindObjectOfType<InitialLoad>().gameObject.SetActive(false);
                 var splash = new GameObject("Splash").AddComponent<SplashScreen>();
-                splash.logo_Iceberg = Scenes.Ui("Iceberg", null);
+                splash.logo_Iceberg = Scenes.Ui("FirstLogo", null);
                 splash.icebergAnim = splash.logo_Iceberg.AddComponent<SimpleEntryAnimFade>();
                 splash.logoAnim_EldeLio = Scenes.Ui("Logo", null, typeof(Spine.Unity.SkeletonGraphic));
                 splash.skeletongGraphic_EldeLio = splash.logoAnim_EldeLio.GetComponent<Spine.Unity.SkeletonGraphic>();
@@ -43,7 +43,7 @@ namespace Epic.Tests
             });
             Host.LoadScene("Splash");
             Host.Run(2.1f);
-            Assert.True(GameObject.Find("Iceberg").activeSelf);
+            Assert.True(GameObject.Find("FirstLogo").activeSelf);
             Assert.False(GameObject.Find("Logo") != null);
             Assert.True(Host.RunUntil(() => Host.ActiveScene == "Titles", 8f));
             Assert.True(Host.RunUntil(() => Object.FindObjectOfType<IntroScreen>().bottomContainer.activeSelf, 6f));

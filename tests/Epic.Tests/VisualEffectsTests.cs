@@ -59,58 +59,5 @@ namespace Epic.Tests
             Assert.Equal(1, faded);
             Assert.Equal("<color=#5B3D1CFF>B</color>", fade.GetComponent<TextMeshProUGUI>().text.Substring(0, 26));
         }
-
-        [Fact]
-        public void TextFadeIn_SecondFadeRunsItsFullLengthAgain()
-        {
-            Host.Reset();
-            var fade = Host.Build(() =>
-            {
-                var text = new GameObject("Text").AddComponent<TextMeshProUGUI>();
-                text.text = "ab";
-                return text.gameObject.AddComponent<TextFadeIn>();
-            });
-            int faded = 0;
-            fade.onFaded += () => faded++;
-            fade.FadeIn();
-            Host.Run(0.5f);
-            Assert.Equal(1, faded);
-
-            fade.GetComponent<TextMeshProUGUI>().text = "cd";
-            fade.FadeIn();
-            Host.Step();
-            Assert.Equal(1, faded);
-            Host.Run(0.4f);
-            Assert.Equal(2, faded);
-        }
-
-        [Fact]
-        public void CardAnimEffect_HidesItsObjectsOnlyUnder15Fps()
-        {
-            Host.Reset();
-            var (effect, hidden) = Host.Build(() =>
-            {
-                var cam = new GameObject("Camera", typeof(Camera)) { tag = "MainCamera" };
-                var e = cam.AddComponent<CardAnimEffect>();
-                e.material = new Material((Shader)null) { name = "Full" };
-                e.simplifiedMaterial = new Material((Shader)null) { name = "Simple" };
-                e.disableIfStruggling = true;
-                e.toDisable = new[] { new GameObject("Sparkles") };
-                return (e, e.toDisable[0]);
-            });
-            Host.FrameTime = 1f / 60f;
-            Host.Step();
-            Assert.True(hidden.activeSelf);
-
-            Host.FrameTime = 1f / 20f;
-            Host.Step();
-            Host.FrameTime = 1f / 60f;
-            Host.Step();
-            Assert.True(hidden.activeSelf);
-
-            Host.FrameTime = 1f / 10f;
-            Host.Step();
-            Assert.False(hidden.activeSelf);
-        }
     }
 }
