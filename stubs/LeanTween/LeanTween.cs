@@ -13,7 +13,7 @@ public class LTDescr
     public int id { get; internal set; }
     internal GameObject target;
     internal float time, delay, passed;
-    internal bool started, ignoreTimeScale, pingPong, completeOnRepeat, forward = true;
+    internal bool started, pingPong, completeOnRepeat, forward = true;
     internal int loopsLeft;
     internal LeanTweenType ease = LeanTweenType.linear;
     internal Func<Vector4> read;
@@ -24,7 +24,6 @@ public class LTDescr
 
     public LTDescr setEase(LeanTweenType type) { ease = type; return this; }
     public LTDescr setDelay(float seconds) { delay = seconds; return this; }
-    public LTDescr setIgnoreTimeScale(bool ignore) { ignoreTimeScale = ignore; return this; }
     public LTDescr setOnComplete(Action action) { onComplete = action; return this; }
     public LTDescr setOnCompleteOnRepeat(bool onRepeat) { completeOnRepeat = onRepeat; return this; }
     public LTDescr setOnUpdate(Action<float> action) { onUpdate = v => action(v.x); return this; }
@@ -37,7 +36,7 @@ public class LTDescr
     internal bool Step()
     {
         if (target is not null && !target) return true;
-        float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        float dt = Time.deltaTime;
         if (delay > 0f)
         {
             delay -= dt;

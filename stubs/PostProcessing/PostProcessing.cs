@@ -11,7 +11,6 @@ namespace UnityEngine.Rendering.PostProcessing
     public class PostProcessVolume : Behaviour
     {
         public float weight = 1f;
-        public PostProcessProfile profile;
     }
 
     public class PostProcessProfile : ScriptableObject
@@ -24,12 +23,11 @@ namespace UnityEngine.Rendering.PostProcessing
     [Serializable]
     public class ParameterOverride<T>
     {
-        public bool overrideState;
         public T value;
-        public void Override(T x) { overrideState = true; value = x; }
+        public void Override(T x) { value = x; }
     }
     [Serializable] public sealed class FloatParameter : ParameterOverride<float> { }
 
-    [Serializable] public abstract class PostProcessEffectSettings { public bool active = true; }
+    [Serializable] public abstract class PostProcessEffectSettings { }
     [Serializable] public sealed class Bloom : PostProcessEffectSettings { public FloatParameter intensity = new FloatParameter(); }
 }

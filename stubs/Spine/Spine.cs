@@ -45,23 +45,20 @@ namespace Spine
         public float Alpha { get; set; } = 1f;
         public float MixDuration { get; set; }
         public float TimeScale { get; set; } = 1f;
-        public float Delay { get; set; }
         public float TrackTime { get; set; }
-        public bool IsComplete => !Loop && TrackTime >= Animation.Duration;
-        public event TrackEntryDelegate Start, Complete, End;
+        public event TrackEntryDelegate Complete;
         public event TrackEntryEventDelegate Event;
-        internal bool completed, ended;
+        internal bool completed;
 
         /// <summary>Advances this entry, firing the events it passes and Complete at each end.</summary>
         internal void Advance(float delta, AnimationState state)
         {
-            if (Delay > 0f) { Delay -= delta; if (Delay > 0f) return; delta = -Delay; Delay = 0f; }
             float before = TrackTime, after = TrackTime + delta * TimeScale;
             TrackTime = after;
             float duration = Animation.Duration;
             if (duration <= 0f) duration = 0f;
             foreach (var e in Animation.events)
-                if (Passed(before, after, e.Time, duration)) { Event?.Invoke(this, e); state.RaiseEvent(this, e); }
+                if (Passed(before, after, e.Time, duration)) Event?.Invoke(this, e);
             if (Loop && duration > 0f)
             {
                 int loopsBefore = (int)(before / duration), loopsAfter = (int)(after / duration);
@@ -71,7 +68,6 @@ namespace Spine
             {
                 completed = true;
                 Complete?.Invoke(this); state.RaiseComplete(this);
-                Finish(state);
             }
         }
 
@@ -82,61 +78,33 @@ namespace Spine
                 if (before <= start + t && start + t < after) return true;
             return false;
         }
-
-        internal void Begin(AnimationState state) { Start?.Invoke(this); state.RaiseStart(this); }
-        internal void Finish(AnimationState state)
-        {
-            if (ended) return;
-            ended = true;
-            End?.Invoke(this); state.RaiseEnd(this);
-        }
     }
 
     public class AnimationState
     {
         readonly Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
-        readonly Dictionary<int, Queue<TrackEntry>> queued = new Dictionary<int, Queue<TrackEntry>>();
         internal SkeletonData data = new SkeletonData();
         public float TimeScale { get; set; } = 1f;
-        public event TrackEntry.TrackEntryDelegate Start, Complete, End;
-        public event TrackEntry.TrackEntryEventDelegate Event;
-        internal void RaiseStart(TrackEntry t) => Start?.Invoke(t);
+        public event TrackEntry.TrackEntryDelegate Complete;
         internal void RaiseComplete(TrackEntry t) => Complete?.Invoke(t);
-        internal void RaiseEnd(TrackEntry t) => End?.Invoke(t);
-        internal void RaiseEvent(TrackEntry t, Event e) => Event?.Invoke(t, e);
 
         public TrackEntry GetCurrent(int trackIndex) => tracks.TryGetValue(trackIndex, out var t) ? t : null;
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
             => Set(trackIndex, new TrackEntry { Animation = data.FindAnimation(animationName), TrackIndex = trackIndex, Loop = loop });
-        public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop)
-            => Set(trackIndex, new TrackEntry { Animation = animation, TrackIndex = trackIndex, Loop = loop });
         public TrackEntry SetEmptyAnimation(int trackIndex, float mixDuration)
             => Set(trackIndex, new TrackEntry { Animation = new Animation("<empty>", 0f), TrackIndex = trackIndex, MixDuration = mixDuration });
-
-        /// <summary>Plays after the current entry completes (plus the delay).</summary>
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            var entry = new TrackEntry { Animation = data.FindAnimation(animationName), TrackIndex = trackIndex, Loop = loop, Delay = delay };
-            var current = GetCurrent(trackIndex);
-            if (current == null || current.ended) return Set(trackIndex, entry);
-            if (!queued.TryGetValue(trackIndex, out var q)) queued[trackIndex] = q = new Queue<TrackEntry>();
-            q.Enqueue(entry);
-            return entry;
-        }
 
         TrackEntry Set(int trackIndex, TrackEntry entry)
         {
             ClearTrack(trackIndex);
             tracks[trackIndex] = entry;
-            entry.Begin(this);
             return entry;
         }
 
         public void ClearTrack(int trackIndex)
         {
-            if (tracks.TryGetValue(trackIndex, out var old)) { tracks.Remove(trackIndex); old.Finish(this); }
-            queued.Remove(trackIndex);
+            tracks.Remove(trackIndex);
         }
         public void ClearTracks() { foreach (var i in new List<int>(tracks.Keys)) ClearTrack(i); }
 
@@ -146,32 +114,23 @@ namespace Spine
             {
                 if (GetCurrent(entry.TrackIndex) != entry) continue;
                 entry.Advance(delta * TimeScale, this);
-                if ((entry.ended || entry.Loop && entry.completed) && queued.TryGetValue(entry.TrackIndex, out var q) && q.Count > 0 && GetCurrent(entry.TrackIndex) == entry)
-                {
-                    var next = q.Dequeue();
-                    tracks[entry.TrackIndex] = next;
-                    next.Begin(this);
-                }
             }
         }
     }
 
     public class Bone
     {
-        public string Name { get; }
         public float X { get; set; }
         public float Y { get; set; }
         public float WorldX => X;
         public float WorldY => Y;
-        public Bone(string name) { Name = name; }
     }
 
     public class Skeleton
     {
         readonly Dictionary<string, Bone> bones = new Dictionary<string, Bone>();
         public float ScaleX { get; set; } = 1f;
-        public float ScaleY { get; set; } = 1f;
-        public Bone FindBone(string boneName) { if (!bones.TryGetValue(boneName, out var b)) bones[boneName] = b = new Bone(boneName); return b; }
+        public Bone FindBone(string boneName) { if (!bones.TryGetValue(boneName, out var b)) bones[boneName] = b = new Bone(); return b; }
         public void SetToSetupPose() { SetBonesToSetupPose(); SetSlotsToSetupPose(); }
         public void SetBonesToSetupPose() { foreach (var b in bones.Values) { b.X = 0f; b.Y = 0f; } }
         public void SetSlotsToSetupPose() { }

@@ -22,7 +22,6 @@ namespace Steamworks
         internal static readonly Dictionary<string, int> stats = new Dictionary<string, int>();
         internal static readonly HashSet<string> achievements = new HashSet<string>();
         internal static bool statsReceived;
-        public static int StoreCount { get; private set; }
 
         public static bool RequestCurrentStats() { if (!SteamAPI.IsRunning) return false; statsReceived = true; return true; }
         public static bool GetStat(string name, out int data)
@@ -32,10 +31,9 @@ namespace Steamworks
         }
         public static bool SetStat(string name, int data) { if (!statsReceived) return false; stats[name] = data; return true; }
         public static bool SetAchievement(string name) { if (!statsReceived) return false; achievements.Add(name); return true; }
-        public static bool GetAchievement(string name, out bool achieved) { achieved = achievements.Contains(name); return statsReceived; }
-        public static bool StoreStats() { if (!statsReceived) return false; StoreCount++; return true; }
+        public static bool StoreStats() => statsReceived;
 
-        internal static void Reset() { stats.Clear(); achievements.Clear(); statsReceived = false; StoreCount = 0; SteamAPI.Shutdown(); }
+        internal static void Reset() { stats.Clear(); achievements.Clear(); statsReceived = false; SteamAPI.Shutdown(); }
     }
 
     public enum EGamepadTextInputMode { k_EGamepadTextInputModeNormal, k_EGamepadTextInputModePassword }
@@ -95,7 +93,6 @@ namespace Steamworks
             registered.Add(callback);
             return callback;
         }
-        public void Unregister() => registered.Remove(this);
         internal static void Raise(T param) { foreach (var c in registered.ToArray()) c.func(param); }
         internal static void Reset() => registered.Clear();
     }

@@ -13,13 +13,9 @@ namespace UnityEngine.InputSystem.EnhancedTouch
     {
         public static bool enabled { get; private set; }
         public static void Enable() => enabled = true;
-        public static void Disable() => enabled = false;
     }
 
-    public class Finger
-    {
-        public int index { get; internal set; }
-    }
+    public class Finger { }
 
     public struct Touch
     {

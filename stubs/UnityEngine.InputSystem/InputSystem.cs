@@ -10,7 +10,6 @@ namespace UnityEngine.InputSystem.Controls
 {
     public class InputControl
     {
-        public string name { get; internal set; }
         public string displayName { get; internal set; }
         public InputDevice device { get; internal set; }
     }
@@ -18,18 +17,16 @@ namespace UnityEngine.InputSystem.Controls
     public class ButtonControl : InputControl
     {
         internal bool pressed;
-        internal int pressedFrame = -1, releasedFrame = -1;
+        internal int pressedFrame = -1;
         public bool isPressed => pressed;
         public bool wasPressedThisFrame => pressedFrame == Time.frameCount;
-        public bool wasReleasedThisFrame => releasedFrame == Time.frameCount;
-        public float ReadValue() => pressed ? 1f : 0f;
         internal void Set(bool down)
         {
             if (pressed == down) return;
             pressed = down;
             // A press made between frames is seen by the next frame, as the Input System does.
             int frame = Time.frameCount + (Engine.inFrame ? 0 : 1);
-            if (down) pressedFrame = frame; else releasedFrame = frame;
+            if (down) pressedFrame = frame;
         }
     }
 
@@ -45,10 +42,10 @@ namespace UnityEngine.InputSystem.Controls
 
     public sealed class DpadControl : Vector2Control
     {
-        public ButtonControl up { get; } = new ButtonControl { name = "up" };
-        public ButtonControl down { get; } = new ButtonControl { name = "down" };
-        public ButtonControl left { get; } = new ButtonControl { name = "left" };
-        public ButtonControl right { get; } = new ButtonControl { name = "right" };
+        public ButtonControl up { get; } = new ButtonControl();
+        public ButtonControl down { get; } = new ButtonControl();
+        public ButtonControl left { get; } = new ButtonControl();
+        public ButtonControl right { get; } = new ButtonControl();
     }
 }
 
@@ -58,11 +55,8 @@ namespace UnityEngine.InputSystem
 
     public abstract class InputDevice
     {
-        public string name => GetType().Name;
         public bool added { get; internal set; }
-        public int deviceId { get; internal set; }
-        internal virtual IEnumerable<InputControl> Controls => Enumerable.Empty<InputControl>();
-        protected T Control<T>(string controlName) where T : InputControl, new() => new T { name = controlName, displayName = controlName, device = this };
+        protected T Control<T>(string controlName) where T : InputControl, new() => new T { displayName = controlName, device = this };
         /// <summary>The scheme this device belongs to, for PlayerInput's automatic switching.</summary>
         internal abstract string SchemeKind { get; }
     }
@@ -77,10 +71,7 @@ namespace UnityEngine.InputSystem
             keys[Key.LeftShift].displayName = "Shift";
         }
         public KeyControl shiftKey => keys[Key.LeftShift];
-        public KeyControl this[Key key] => keys[key];
         public KeyControl spaceKey => keys[Key.Space];
-        public KeyControl enterKey => keys[Key.Enter];
-        public KeyControl escapeKey => keys[Key.Escape];
         public KeyControl aKey => keys[Key.A];
         public KeyControl dKey => keys[Key.D];
         public KeyControl sKey => keys[Key.S];
@@ -91,7 +82,6 @@ namespace UnityEngine.InputSystem
         public KeyControl downArrowKey => keys[Key.DownArrow];
         public event Action<char> onTextInput;
         internal void RaiseText(char c) => onTextInput?.Invoke(c);
-        internal override IEnumerable<InputControl> Controls => keys.Values;
         internal override string SchemeKind => "Keyboard";
     }
 
@@ -116,7 +106,6 @@ namespace UnityEngine.InputSystem
             middleButton = Control<ButtonControl>("middleButton"); scroll = Control<Vector2Control>("scroll");
         }
         public void WarpCursorPosition(Vector2 p) => position.value = p;
-        internal override IEnumerable<InputControl> Controls => new InputControl[] { leftButton, rightButton, middleButton };
     }
 
     public class Touchscreen : Pointer
@@ -125,7 +114,6 @@ namespace UnityEngine.InputSystem
         public ButtonControl press { get; }
         public Touchscreen() { press = Control<ButtonControl>("press"); }
         public bool IsPressed() => press.isPressed;
-        internal override IEnumerable<InputControl> Controls => new InputControl[] { press };
         internal override string SchemeKind => "Touch";
     }
 
@@ -143,8 +131,6 @@ namespace UnityEngine.InputSystem
         public ButtonControl rightShoulder { get; }
         public ButtonControl leftTrigger { get; }
         public ButtonControl rightTrigger { get; }
-        public ButtonControl startButton { get; }
-        public ButtonControl selectButton { get; }
         public Gamepad()
         {
             leftStick = Control<StickControl>("leftStick"); rightStick = Control<StickControl>("rightStick");
@@ -154,10 +140,7 @@ namespace UnityEngine.InputSystem
             buttonWest = Control<ButtonControl>("buttonWest"); buttonNorth = Control<ButtonControl>("buttonNorth");
             leftShoulder = Control<ButtonControl>("leftShoulder"); rightShoulder = Control<ButtonControl>("rightShoulder");
             leftTrigger = Control<ButtonControl>("leftTrigger"); rightTrigger = Control<ButtonControl>("rightTrigger");
-            startButton = Control<ButtonControl>("start"); selectButton = Control<ButtonControl>("select");
         }
-        internal override IEnumerable<InputControl> Controls => new InputControl[] { dpad.up, dpad.down, dpad.left, dpad.right,
-            buttonSouth, buttonEast, buttonWest, buttonNorth, leftShoulder, rightShoulder, leftTrigger, rightTrigger, startButton, selectButton };
         internal override string SchemeKind => "Gamepad";
     }
 
@@ -167,8 +150,6 @@ namespace UnityEngine.InputSystem
         static InputSystem() { Engine.frameStart.Add(() => onAfterUpdate?.Invoke()); }
         /// <summary>Raised every frame once input is read, before the scripts' Update.</summary>
         public static event Action onAfterUpdate;
-        static int nextDeviceId;
-        public static IReadOnlyList<InputDevice> devices => deviceList;
 
         public static T AddDevice<T>(string name = null) where T : InputDevice, new() => (T)AddDevice(new T());
         /// <summary>A device by layout name ("VirtualMouse" is a mouse that software moves).</summary>
@@ -185,7 +166,6 @@ namespace UnityEngine.InputSystem
         public static InputDevice AddDevice(InputDevice device)
         {
             device.added = true;
-            device.deviceId = ++nextDeviceId;
             deviceList.Add(device);
             MakeCurrent(device);
             return device;
@@ -245,12 +225,8 @@ namespace UnityEngine.InputSystem
             internal InputAction owner;
             internal InputActionPhase actionPhase;
             public InputAction action => owner;
-            public InputActionPhase phase => actionPhase;
-            public bool started => actionPhase == InputActionPhase.Started;
             public bool performed => actionPhase == InputActionPhase.Performed;
             public bool canceled => actionPhase == InputActionPhase.Canceled;
-            public T ReadValue<T>() where T : struct => owner.ReadValue<T>();
-            public bool ReadValueAsButton() => owner.pressed;
         }
 
         public string name { get; }
@@ -258,31 +234,25 @@ namespace UnityEngine.InputSystem
         public InputControl activeControl { get; private set; }
         internal bool pressed;
         internal object value;
-        int pressedFrame = -1, releasedFrame = -1;
+        int releasedFrame = -1;
 
         public InputAction(string name = null) { this.name = name; }
 
-        public event Action<CallbackContext> started, performed, canceled;
+        public event Action<CallbackContext> performed, canceled;
 
         public void Enable() { if (enabled) return; enabled = true; enabledActions.Add(this); }
         public void Disable() { if (!enabled) return; enabled = false; enabledActions.Remove(this); }
 
-        public T ReadValue<T>() where T : struct => value is T v ? v : typeof(T) == typeof(float) ? (T)(object)(pressed ? 1f : 0f) : default;
-        public bool triggered => WasPerformedThisFrame();
         public bool IsPressed() => pressed;
-        public bool WasPressedThisFrame() => pressedFrame == Time.frameCount;
-        public bool WasPerformedThisFrame() => pressedFrame == Time.frameCount;
         public bool WasReleasedThisFrame() => releasedFrame == Time.frameCount;
 
-        /// <summary>The host's press of this action: started and performed now, seen as pressed this frame.</summary>
+        /// <summary>The host's press of this action: performed now, and pressed until it is released.</summary>
         internal void Press(object withValue, InputControl control)
         {
             if (!enabled) return;
             pressed = true;
             value = withValue;
             activeControl = control;
-            pressedFrame = Time.frameCount + (Engine.inFrame ? 0 : 1);
-            started?.Invoke(new CallbackContext { owner = this, actionPhase = InputActionPhase.Started });
             performed?.Invoke(new CallbackContext { owner = this, actionPhase = InputActionPhase.Performed });
         }
         internal void Release()
@@ -304,13 +274,10 @@ namespace UnityEngine.InputSystem
     public class InputActionMap
     {
         readonly List<InputAction> actionList = new List<InputAction>();
-        public string name { get; }
         public InputActionMap(string name, params string[] actionNames)
         {
-            this.name = name;
             foreach (var a in actionNames) actionList.Add(new InputAction(a));
         }
-        public IReadOnlyList<InputAction> actions => actionList;
         public InputAction FindAction(string actionName) => actionList.FirstOrDefault(a => a.name == actionName);
         public InputAction this[string actionName] => FindAction(actionName) ?? throw new KeyNotFoundException(actionName);
         public void Enable() { foreach (var a in actionList) a.Enable(); }

@@ -22,14 +22,9 @@ namespace UnityEngine.UI
         static readonly List<Selectable> enabledSelectables = new List<Selectable>();
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
-        public Graphic targetGraphic;
 
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
-        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
-        public static Selectable[] allSelectablesArray => enabledSelectables.ToArray();
         public bool isPointerInside { get; private set; }
-        public bool isSelected => EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject;
 
         protected override void OnEnable() { base.OnEnable(); enabledSelectables.Add(this); }
         protected override void OnDisable() { enabledSelectables.Remove(this); base.OnDisable(); }
@@ -102,7 +97,6 @@ namespace UnityEngine.UI
             if (next != null && next.IsActive())
             {
                 eventData.selectedObject = next.gameObject;
-                eventData.Use();
             }
         }
 
@@ -159,7 +153,6 @@ namespace UnityEngine.UI
             set { m_Group?.toggles.Remove(this); m_Group = value; m_Group?.toggles.Add(this); }
         }
         public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         void Set(bool value, bool notify)
         {
@@ -191,12 +184,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float value { get => m_Value; set => Set(value, true); }
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, m_Value);
-            set => this.value = Mathf.Lerp(minValue, maxValue, value);
-        }
-        public void SetValueWithoutNotify(float input) => Set(input, false);
 
         void Set(float input, bool notify)
         {
@@ -211,33 +198,23 @@ namespace UnityEngine.UI
         public override void OnMove(AxisEventData eventData)
         {
             float step = wholeNumbers ? 1f : (maxValue - minValue) * .1f;
-            if (eventData.moveDir == MoveDirection.Left && IsInteractable()) { value -= step; eventData.Use(); }
-            else if (eventData.moveDir == MoveDirection.Right && IsInteractable()) { value += step; eventData.Use(); }
+            if (eventData.moveDir == MoveDirection.Left && IsInteractable()) value -= step;
+            else if (eventData.moveDir == MoveDirection.Right && IsInteractable()) value += step;
             else base.OnMove(eventData);
         }
     }
 
     public class Scrollbar : Selectable
     {
-        [Serializable] public class ScrollEvent : UnityEvent<float> { }
         [SerializeField] float m_Value;
-        public float size = .2f;
-        public ScrollEvent onValueChanged = new ScrollEvent();
-        public float value { get => m_Value; set { float v = Mathf.Clamp01(value); if (v == m_Value) return; m_Value = v; onValueChanged.Invoke(v); } }
+        public float value { get => m_Value; set => m_Value = Mathf.Clamp01(value); }
     }
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content, viewport;
+        public RectTransform content;
         public bool horizontal = true, vertical = true;
-        public Scrollbar horizontalScrollbar, verticalScrollbar;
-        public Vector2 velocity { get; set; }
-        public void StopMovement() => velocity = Vector2.zero;
-        public float verticalNormalizedPosition
-        {
-            get => verticalScrollbar != null ? verticalScrollbar.value : 1f;
-            set { if (verticalScrollbar != null) verticalScrollbar.value = value; }
-        }
+        public Scrollbar verticalScrollbar;
     }
 
     /// <summary>Raycasts the graphics under its canvas: each active, enabled graphic that takes
@@ -259,7 +236,7 @@ namespace UnityEngine.UI
                 Vector2 min = ToScreen(cam, corners[0]), max = ToScreen(cam, corners[2]);
                 var p = eventData.position;
                 if (p.x < Mathf.Min(min.x, max.x) || p.x > Mathf.Max(min.x, max.x) || p.y < Mathf.Min(min.y, max.y) || p.y > Mathf.Max(min.y, max.y)) continue;
-                resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, depth = canvas.sortingOrder * 10000 + i, sortingOrder = canvas.sortingOrder, screenPosition = p });
+                resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, depth = canvas.sortingOrder * 10000 + i, sortingOrder = canvas.sortingOrder });
             }
         }
 
@@ -280,14 +257,9 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
-    }
+    public class RawImage : MaskableGraphic { }
 }
 
 namespace UnityEngine
@@ -299,11 +271,6 @@ namespace UnityEngine
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public float planeDistance { get; set; } = 100f;
-        public Canvas rootCanvas { get { var c = this; foreach (var p in GetComponentsInParent<Canvas>(true)) c = p; return c; } }
-        public bool isRootCanvas => rootCanvas == this;
         public static void ForceUpdateCanvases() { }
     }
 
@@ -320,6 +287,5 @@ namespace UnityEngine
     {
         float alpha = 1f;
         public void SetAlpha(float a) => alpha = a;
-        public float GetAlpha() => alpha;
     }
 }

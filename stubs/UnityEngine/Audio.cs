@@ -1,5 +1,8 @@
-// Stand-in for Unity's engine (UnityEngine): audio. Nothing is heard; each source keeps what it is
-// playing, at what volume and for how long, and every one-shot is noted for the host to read.
+// Stand-in for Unity's engine (UnityEngine): audio, and beside it Animator (its triggers),
+// ParticleSystem, the cursor (Cursor, CursorMode: its visibility and texture) and
+// RectTransformUtility (a screen point into a rect's local space). Nothing is heard; each source
+// keeps what it is playing, at what volume and for how long, and every one-shot is noted for the
+// host to read.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -39,16 +42,14 @@ namespace UnityEngine
     {
         readonly HashSet<string> triggers = new HashSet<string>();
         public void SetTrigger(string name) => triggers.Add(name);
-        public void ResetTrigger(string name) => triggers.Remove(name);
-        /// <summary>A trigger reads as set until it is reset.</summary>
+        /// <summary>A trigger reads as set once it is set.</summary>
         public bool GetBool(string name) => triggers.Contains(name);
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     public enum CursorMode { Auto, ForceSoftware }

@@ -23,33 +23,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
 
     internal static class Coroutines
     {
@@ -85,7 +58,7 @@ namespace UnityEngine
                     continue;
                 }
                 var y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.waitingOn = y;
                 co.yieldedFrame = Time.frameCount;
                 if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
@@ -101,7 +74,6 @@ namespace UnityEngine
             {
                 case WaitForEndOfFrame _: return endOfFrame;
                 case WaitForSeconds _: return !endOfFrame && Time.time >= co.resumeAt;
-                case CustomYieldInstruction c: return !endOfFrame && !c.keepWaiting;
                 case Coroutine other: return !endOfFrame && other.done;
                 case AsyncOperation op: return !endOfFrame && op.isDone;
                 default: return !endOfFrame && co.yieldedFrame < Time.frameCount;
@@ -132,12 +104,6 @@ namespace UnityEngine
         }
         internal static void ResumeAtEndOfFrame() => Resume(true);
 
-        internal static void Stop(Coroutine co) { if (co != null && !co.done) Finish(co); }
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in running.ToArray())
-                if (co.owner == owner && co.stack.Contains(routine)) Finish(co);
-        }
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (var co in running.ToArray()) if (ReferenceEquals(co.owner, owner)) Finish(co);
@@ -145,10 +111,6 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
             => invokes.Add((owner, method, Time.time + time, repeat));
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-            => invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-            => invokes.Exists(i => ReferenceEquals(i.owner, owner) && i.method == method);
 
         internal static void Reset() { running.Clear(); invokes.Clear(); }
     }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): the base of every engine object, with Unity's
 // null semantics (a destroyed object equals null), Instantiate, Destroy and the Find calls.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,9 +13,7 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => objectName; set => objectName = value ?? ""; }
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => instanceId;
         public override int GetHashCode() => instanceId;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
         public override string ToString() => name + " (" + GetType().Name + ")";
@@ -34,8 +31,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-            => (T)Cloner.Instantiate(original, parent, instantiateInWorldSpace, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Cloner.Instantiate(original, null, true, (position, rotation));
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
@@ -46,11 +41,6 @@ namespace UnityEngine
         {
             if (obj is null || obj.destroyed) return;
             if (t > 0f) Engine.DestroyAfter(obj, t); else Engine.QueueDestroy(obj);
-        }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false)
-        {
-            if (obj is null || obj.destroyed) return;
-            Engine.DestroyNow(obj);
         }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -63,8 +53,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
             => Engine.FindObjects(typeof(T), includeInactive).OfType<T>().ToArray();
-        public static Object FindObjectOfType(Type type) => Engine.FindObjects(type, false).FirstOrDefault();
-        public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type, false).ToArray();
 
         /// <summary>The engine's copy of a non-scene object (materials, textures, assets).</summary>
         internal virtual Object CloneAsset() => (Object)MemberwiseClone();
@@ -76,6 +64,4 @@ namespace UnityEngine
             return copy;
         }
     }
-
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 }

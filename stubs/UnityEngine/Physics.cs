@@ -18,9 +18,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static class Physics
@@ -37,7 +34,7 @@ namespace UnityEngine
                 if (Hit(ray, center - half, center + half, out float d) && d <= best)
                 {
                     best = d;
-                    hitInfo = new RaycastHit { collider = box, distance = d, point = ray.GetPoint(d) };
+                    hitInfo = new RaycastHit { collider = box };
                 }
             }
             return hitInfo.collider != null;

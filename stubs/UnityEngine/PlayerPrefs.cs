@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine): PlayerPrefs keep ints, floats and strings, written to
+// Stand-in for Unity's engine (UnityEngine): PlayerPrefs keep ints and strings, written to
 // a file under Application.persistentDataPath on Save() and read back on first use.
 using System;
 using System.Collections.Generic;
@@ -25,29 +25,23 @@ namespace UnityEngine
                         var parts = line.Split('\t');
                         if (parts.Length != 3) continue;
                         string key = Uri.UnescapeDataString(parts[1]), raw = Uri.UnescapeDataString(parts[2]);
-                        values[key] = parts[0] == "i" ? int.Parse(raw, CultureInfo.InvariantCulture)
-                            : parts[0] == "f" ? float.Parse(raw, CultureInfo.InvariantCulture) : (object)raw;
+                        values[key] = parts[0] == "i" ? int.Parse(raw, CultureInfo.InvariantCulture) : (object)raw;
                     }
                 return values;
             }
         }
 
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static void SetFloat(string key, float value) => Values[key] = value;
         public static void SetString(string key, string value) => Values[key] = value ?? "";
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {
             File.WriteAllLines(FilePath, Values.Select(p =>
             {
-                string type = p.Value is int ? "i" : p.Value is float ? "f" : "s";
-                string raw = p.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(p.Value, CultureInfo.InvariantCulture);
+                string type = p.Value is int ? "i" : "s";
+                string raw = Convert.ToString(p.Value, CultureInfo.InvariantCulture);
                 return type + "\t" + Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(raw);
             }));
         }

@@ -6,23 +6,17 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         readonly int sceneHandle;
         internal Scene(int handle) { sceneHandle = handle; }
         public int handle => sceneHandle;
         public string name => Engine.sceneNames.TryGetValue(handle, out var n) ? n : null;
-        public bool isLoaded => Engine.sceneNames.ContainsKey(handle);
-        public bool IsValid() => isLoaded;
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;
             return Engine.gameObjects.Where(g => g.sceneHandle == h && g.transform.parent == null && !g.isAsset).ToArray();
         }
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
         public override int GetHashCode() => handle;
     }
@@ -32,10 +26,6 @@ namespace UnityEngine.SceneManagement
         internal static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static readonly List<(string name, AsyncOperation op)> loads = new List<(string, AsyncOperation)>();
         static int nextHandle = 2;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         public static Scene GetActiveScene() => new Scene(Engine.activeSceneHandle);
 
@@ -68,12 +58,9 @@ namespace UnityEngine.SceneManagement
             var old = GetActiveScene();
             foreach (var root in old.GetRootGameObjects()) Engine.DestroyNow(root);
             Engine.sceneNames.Remove(old.handle);
-            sceneUnloaded?.Invoke(old);
             int handle = nextHandle++;
             Engine.sceneNames[handle] = sceneName;
             Engine.activeSceneHandle = handle;
-            var scene = new Scene(handle);
-            activeSceneChanged?.Invoke(old, scene);
             if (builders.TryGetValue(sceneName, out var build))
             {
                 Engine.BeginDefer();
@@ -82,8 +69,6 @@ namespace UnityEngine.SceneManagement
             else Debug.LogWarning($"Scene '{sceneName}' has no builder registered: it loads empty.");
             op.progress = 1f;
             op.isDone = true;
-            sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
-            op.RaiseCompleted();
         }
 
         internal static void Reset() { loads.Clear(); builders.Clear(); nextHandle = 2; }
@@ -97,8 +82,5 @@ namespace UnityEngine
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void RaiseCompleted() => completed?.Invoke(this);
     }
 }

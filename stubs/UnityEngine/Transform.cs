@@ -57,7 +57,6 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 
         /// <summary>A path of child names separated by '/'.</summary>
         public Transform Find(string path)
@@ -84,8 +83,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
-        public Vector3 right { get => rotation * Vector3.right; }
-        public Vector3 up { get => rotation * Vector3.up; }
         public Vector3 forward { get => rotation * Vector3.forward; }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -93,23 +90,15 @@ namespace UnityEngine
             var local = localRotation * Vector3.Scale(localScale, p) + localPosition;
             return parentT == null ? local : parentT.TransformPoint(local);
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var local = parentT == null ? p : parentT.InverseTransformPoint(p);
             var unrotated = Quaternion.Inverse(localRotation) * (local - localPosition);
             return new Vector3(Div(unrotated.x, localScale.x), Div(unrotated.y, localScale.y), Div(unrotated.z, localScale.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
 
-        public void Translate(Vector3 translation) => position += translation;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
         /// <summary>Swaps this transform for another kind (AddComponent&lt;RectTransform&gt;), keeping its place.</summary>
         internal void ReplaceWith(Transform other)
@@ -128,8 +117,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         Vector2 anchorMinV = new Vector2(.5f, .5f), anchorMaxV = new Vector2(.5f, .5f), pivotV = new Vector2(.5f, .5f);
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
 
         public Vector2 anchoredPosition { get => storedPosition; set => storedPosition = new Vector3(value.x, value.y, storedPosition.z); }
         public Vector3 anchoredPosition3D { get => storedPosition; set => storedPosition = value; }
@@ -159,24 +146,6 @@ namespace UnityEngine
                 var size = sizeDelta + new Vector2(pr.width * (anchorMaxV.x - anchorMinV.x), pr.height * (anchorMaxV.y - anchorMinV.y));
                 return new Rect(-pivotV.x * size.x, -pivotV.y * size.y, size.x, size.y);
             }
-        }
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivotV);
-            set { var d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivotV); }
-        }
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivotV);
-            set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivotV); }
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var pr = ParentRect;
-            var s = sizeDelta;
-            if (axis == Axis.Horizontal) s.x = size - pr.width * (anchorMaxV.x - anchorMinV.x);
-            else s.y = size - pr.height * (anchorMaxV.y - anchorMinV.y);
-            sizeDelta = s;
         }
         public void GetLocalCorners(Vector3[] corners)
         {

@@ -77,7 +77,6 @@ namespace UnityHost
         public static int SteamStat(string name) { Steamworks.SteamUserStats.stats.TryGetValue(name, out int v); return v; }
 
         public static string ActiveScene => SceneManager.GetActiveScene().name;
-        public static bool QuitRequested => Application.quitRequested;
         /// <summary>Where saves and PlayerPrefs go (Application.persistentDataPath).</summary>
         public static string PersistentDataPath
         {
@@ -85,7 +84,6 @@ namespace UnityHost
             set { Application.dataPath = value; PlayerPrefs.Unload(); }
         }
         public static string Version { get => Application.version; set => Application.version = value; }
-        public static RuntimePlatform Platform { get => Application.platform; set => Application.platform = value; }
     }
 }
 

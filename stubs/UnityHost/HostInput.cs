@@ -26,7 +26,7 @@ namespace UnityHost
             UnityEngine.InputSystem.EnhancedTouch.Touch.touches.Clear();
             for (int i = 0; i < positions.Length; i++)
                 UnityEngine.InputSystem.EnhancedTouch.Touch.touches.Add(new UnityEngine.InputSystem.EnhancedTouch.Touch { screenPosition = positions[i],
-                    phase = i < down ? TouchPhase.Moved : TouchPhase.Began, finger = new UnityEngine.InputSystem.EnhancedTouch.Finger { index = i } });
+                    phase = i < down ? TouchPhase.Moved : TouchPhase.Began, finger = new UnityEngine.InputSystem.EnhancedTouch.Finger() });
             if (positions.Length > 0) screen.position.value = positions[0];
             screen.press.Set(positions.Length > 0);
             InputSystem.Changed(screen);
@@ -61,8 +61,7 @@ namespace UnityHost
         static PointerEventData PointerData(GameObject target, PointerEventData.InputButton button)
         {
             var data = new PointerEventData(EventSystem.current) { button = button, position = ScreenPositionOf(target) };
-            data.pointerPressRaycast = new RaycastResult { gameObject = target, screenPosition = data.position };
-            data.pointerCurrentRaycast = data.pointerPressRaycast;
+            data.pointerPressRaycast = new RaycastResult { gameObject = target };
             return data;
         }
 
