@@ -71,7 +71,6 @@ namespace UnityEngine.InputSystem
             keys[Key.LeftShift].displayName = "Shift";
         }
         public KeyControl shiftKey => keys[Key.LeftShift];
-        public KeyControl spaceKey => keys[Key.Space];
         public KeyControl aKey => keys[Key.A];
         public KeyControl dKey => keys[Key.D];
         public KeyControl sKey => keys[Key.S];

@@ -24,7 +24,6 @@ namespace UnityEngine.UI
         [SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
 
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
-        public bool isPointerInside { get; private set; }
 
         protected override void OnEnable() { base.OnEnable(); enabledSelectables.Add(this); }
         protected override void OnDisable() { enabledSelectables.Remove(this); base.OnDisable(); }
@@ -107,8 +106,8 @@ namespace UnityEngine.UI
                 EventSystem.current.SetSelectedGameObject(gameObject, eventData);
         }
         public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) => isPointerInside = true;
-        public virtual void OnPointerExit(PointerEventData eventData) => isPointerInside = false;
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
 
