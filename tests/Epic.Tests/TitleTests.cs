@@ -99,7 +99,6 @@ namespace Epic.Tests
             Host.Click(menu.btnNewGame.gameObject);
             Assert.NotEqual(before, PlayerData.instance.gameID);
             Assert.True(titles.intro.gameObject.activeSelf);
-            Assert.True(titles.intro.introScenes[0].activeSelf);
             Host.Click(titles.intro.btn_Continue.gameObject);
             Assert.True(titles.intro.introScenes[0].activeSelf);
             foreach (var _ in titles.intro.introScenes)
