@@ -61,6 +61,7 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<ISelectHandler> selectHandler = (h, e) => h.OnSelect(e);
         public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, e) => h.OnDeselect(e);
         public static readonly EventFunction<ISubmitHandler> submitHandler = (h, e) => h.OnSubmit(e);
+        public static readonly EventFunction<ICancelHandler> cancelHandler = (h, e) => h.OnCancel(e);
         public static readonly EventFunction<IMoveHandler> moveHandler = (h, e) => h.OnMove((AxisEventData)e);
 
         /// <summary>Calls the handler on every active, enabled component of <paramref name="target"/> that has it.</summary>

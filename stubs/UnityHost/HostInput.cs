@@ -82,6 +82,11 @@ namespace UnityHost
             var data = PointerData(target, PointerEventData.InputButton.Left);
             for (var t = target.transform; t != null; t = t.parent) ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
         }
+        public static void PointerExit(GameObject target)
+        {
+            var data = PointerData(target, PointerEventData.InputButton.Left);
+            for (var t = target.transform; t != null; t = t.parent) ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerExitHandler);
+        }
         public static void PointerDown(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             MovePointer(ScreenPositionOf(target));
@@ -125,6 +130,12 @@ namespace UnityHost
             PerformAction("Submit");
             ExecuteEvents.Execute(Selected, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
             ReleaseAction("Submit");
+        }
+        public static void Cancel()
+        {
+            PerformAction("Cancel");
+            ExecuteEvents.Execute(Selected, new BaseEventData(EventSystem.current), ExecuteEvents.cancelHandler);
+            ReleaseAction("Cancel");
         }
         public static void Navigate(MoveDirection direction)
             => ExecuteEvents.Execute(Selected, new AxisEventData(EventSystem.current) { moveDir = direction }, ExecuteEvents.moveHandler);

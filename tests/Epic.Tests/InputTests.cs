@@ -42,10 +42,12 @@ namespace Epic.Tests
             Transform mover = null, follower = null;
             TextMeshProUGUI mouseTip = null;
             var controlsChanged = ScriptableObject.CreateInstance<GameEvent>();
+            var pointing = new Texture2D(32, 32);
             int changes = 0;
             Host.Build(() =>
             {
                 LocalizationTests.Services(Phrases(("tooltip_zoom", "Hold <ZoomInput> to zoom"), ("key_shift", "Shift")));
+                new GameObject("GlobalReferences").AddComponent<GlobalReferences>().buttonCursor = pointing;
                 canvas = Make.Canvas();
                 var input = Make.PlayerInput();
                 companion = input.gameObject.AddComponent<PlayerInputCompanion>();
@@ -58,6 +60,7 @@ namespace Epic.Tests
                     .Set("canvas", canvas).Set("canvasRectTransform", canvas.transform);
                 drawer = Shop.Button("Drawer", canvas.transform, new Vector2(-360, -240));
                 shelf = Shop.Button("Shelf", canvas.transform, new Vector2(190, -240));
+                drawer.gameObject.AddComponent<MyButton>().playEnterSFX = false;
                 ((RectTransform)shelf.transform).sizeDelta = new Vector2(300, 100);
                 var prompt = Make.Ui("Prompt", canvas.transform).AddComponent<SwitchableButton>();
                 keysPrompt = Shop.Button("Continue", prompt.transform, new Vector2(0, 400)).gameObject;
@@ -125,6 +128,13 @@ namespace Epic.Tests
             Assert.Null(EventSystem.current.currentSelectedGameObject);
             Assert.Equal(new Vector2(300 - 960, 800 - 540), (Vector2)mover.localPosition);
             Assert.Equal(3, changes);
+
+            // The mouse over a button shows the button cursor; leaving it puts the system cursor back.
+            Host.PointerEnter(drawer.gameObject);
+            Assert.Same(pointing, Cursor.texture);
+            Host.PointerExit(drawer.gameObject);
+            Assert.Null(Cursor.texture);
+            Assert.Equal(MouseMode.Normal, GlobalReferences.mouseMode);
         }
 
         [Fact]
@@ -135,6 +145,9 @@ namespace Epic.Tests
             var pointing = new Texture2D(32, 32);
             ScrollRect list = null;
             var items = new Button[4];
+            Button back = null;
+            int cancelled = 0;
+            Host.AddDevice<Gamepad>();
             Host.Build(() =>
             {
                 new GameObject("GlobalReferences").AddComponent<GlobalReferences>().buttonCursor = pointing;
@@ -153,6 +166,19 @@ namespace Epic.Tests
                 for (int i = 0; i < items.Length; i++)
                     items[i].navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnDown = i < 3 ? items[i + 1] : null, selectOnUp = i > 0 ? items[i - 1] : null };
                 list.gameObject.AddComponent<DefaultButtonSelector>().button = items[0];
+                // B or Esc on the last item selects the Back button, through the companion, and runs its event.
+                back = Shop.Button("Back", canvas.transform, new Vector2(0, -300));
+                var trySelect = ScriptableObject.CreateInstance<GameEventWithObject>();
+                var input = Make.PlayerInput();
+                var listener = input.gameObject.AddComponent<GameEventWithObjectListener>();
+                listener.Event = trySelect;
+                listener.Response = new GameEventWithObjectListener.GameObjectEvent();
+                listener.Response.AddListener(input.gameObject.AddComponent<PlayerInputCompanion>().AttemptSelectButton);
+                var cancel = items[3].gameObject.AddComponent<SelectableCancelHandler>();
+                cancel.toSelectOnCancel = back.gameObject;
+                cancel.event_trySelectButton = trySelect;
+                cancel.onCancelEvent = new UnityEngine.Events.UnityEvent();
+                cancel.onCancelEvent.AddListener(() => cancelled++);
                 list.gameObject.SetActive(false);
             });
             Host.Step();
@@ -177,6 +203,9 @@ namespace Epic.Tests
             Host.Submit();
             Assert.Equal(1, clicked);
             Assert.Equal(("buttonClick", 0.5f, 1f), Host.SoundsPlayed[Host.SoundsPlayed.Count - 1]);
+            Host.Cancel();
+            Assert.Same(back.gameObject, EventSystem.current.currentSelectedGameObject);
+            Assert.Equal(1, cancelled);
 
             GlobalReferences.currentControlScheme = ControlScheme.mouseScheme;
             EventSystem.current.SetSelectedGameObject(items[1].gameObject);
