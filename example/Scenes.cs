@@ -121,12 +121,7 @@ public static class Scenes
         new GameObject("EventSystem", typeof(EventSystem));
         var canvas = Ui("Canvas", null, typeof(Canvas), typeof(GraphicRaycaster)).transform;
         var input = Input();
-        var trySelect = ScriptableObject.CreateInstance<GameEventWithObject>();
-        var companion = input.gameObject.AddComponent<PlayerInputCompanion>();
-        var listener = input.gameObject.AddComponent<GameEventWithObjectListener>();
-        listener.Event = trySelect;
-        listener.Response = new GameEventWithObjectListener.GameObjectEvent();
-        listener.Response.AddListener(companion.AttemptSelectButton);
+        var trySelect = TrySelect(input);
 
         var menu = Ui("IntroScreen", canvas);
         var screen = scene.introScreen = menu.AddComponent<IntroScreen>();
@@ -183,6 +178,18 @@ public static class Scenes
         var input = new GameObject("PlayerInput").AddComponent<PlayerInput>();
         input.actions = asset;
         return input;
+    }
+
+    /// <summary>The PlayerInput's companion, and the event that asks it to select a button.</summary>
+    public static GameEventWithObject TrySelect(PlayerInput input)
+    {
+        var trySelect = ScriptableObject.CreateInstance<GameEventWithObject>();
+        var companion = input.gameObject.AddComponent<PlayerInputCompanion>();
+        var listener = input.gameObject.AddComponent<GameEventWithObjectListener>();
+        listener.Event = trySelect;
+        listener.Response = new GameEventWithObjectListener.GameObjectEvent();
+        listener.Response.AddListener(companion.AttemptSelectButton);
+        return trySelect;
     }
 
     static GameObject IntroStory(Transform canvas)

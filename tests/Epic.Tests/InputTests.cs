@@ -168,15 +168,9 @@ namespace Epic.Tests
                 list.gameObject.AddComponent<DefaultButtonSelector>().button = items[0];
                 // B or Esc on the last item selects the Back button, through the companion, and runs its event.
                 back = Shop.Button("Back", canvas.transform, new Vector2(0, -300));
-                var trySelect = ScriptableObject.CreateInstance<GameEventWithObject>();
-                var input = Make.PlayerInput();
-                var listener = input.gameObject.AddComponent<GameEventWithObjectListener>();
-                listener.Event = trySelect;
-                listener.Response = new GameEventWithObjectListener.GameObjectEvent();
-                listener.Response.AddListener(input.gameObject.AddComponent<PlayerInputCompanion>().AttemptSelectButton);
                 var cancel = items[3].gameObject.AddComponent<SelectableCancelHandler>();
                 cancel.toSelectOnCancel = back.gameObject;
-                cancel.event_trySelectButton = trySelect;
+                cancel.event_trySelectButton = Scenes.TrySelect(Make.PlayerInput());
                 cancel.onCancelEvent = new UnityEngine.Events.UnityEvent();
                 cancel.onCancelEvent.AddListener(() => cancelled++);
                 list.gameObject.SetActive(false);
