@@ -253,7 +253,7 @@ public class CameraSizeHandler : MonoBehaviour {
         GameObject objUnderMouse = GlobalReferences.GetObjectUnderMouse();
         if (objUnderMouse != null) {
             ScrollRect scrollRect = objUnderMouse.GetComponentInParent<ScrollRect>();
-            if (scrollRect != null && scrollRect.verticalScrollbar.enabled) {
+            if (scrollRect != null && scrollRect.verticalScrollbar != null && scrollRect.verticalScrollbar.enabled) {
                 return true;
             }
         }

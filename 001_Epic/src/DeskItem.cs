@@ -556,11 +556,15 @@ public class DeskItem : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
                         {
                             if (currentStorageArea != overStorageArea)
                             {
+                                // Entering storage from the main desk shrinks the offset by the
+                                // same factor, the inverse of the step above. Between storage
+                                // areas it is already at that scale.
+                                if (currentStorageArea == null)
+                                {
+                                    positionOffset *= scaleDown;
+                                }
                                 transform.SetParent(overStorageArea.transform);
                                 SetStorageState(overStorageArea);
-                                // Entering storage shrinks the offset by the same factor, the
-                                // inverse of the step above.
-                                positionOffset *= scaleDown;
                             }
                         }
                     }

@@ -109,7 +109,7 @@ public class EndOfDay : MonoBehaviour
     {
         if (Mouse.current != null)
         {
-            if (Physics.Raycast(Camera.main.ScreenPointToRay(GlobalReferences.GetMousePos()), out RaycastHit hit, LayerMask.GetMask(new string[] { "3DItems" })))
+            if (Physics.Raycast(Camera.main.ScreenPointToRay(GlobalReferences.GetMousePos()), out RaycastHit hit, Mathf.Infinity, LayerMask.GetMask(new string[] { "3DItems" })))
             {
                 if (!clicked)
                 {

@@ -55,6 +55,10 @@ public class EventTimer : MonoBehaviour {
 
     public void OnTokenApplied()
     {
+        // Tokens that land once the bar is full add nothing and do not raise the ready event again.
+        if (currentTokens >= tokensRequired)
+            return;
+
         currentTokens++;
 
         // Tokens are clamped to tokensRequired, because IsReady uses exact equality.

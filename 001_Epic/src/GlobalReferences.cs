@@ -66,12 +66,18 @@ public class GlobalReferences : MonoBehaviour {
 		float lowestSortingIndex = int.MaxValue;
 		GameObject uiElementClicked = null;
 
-		// Comparisons use >= and <=, so on ties a later result wins. Returns null when nothing is
-		// hit.
+		// Comparisons use >= and <=, so on ties a later result wins. A higher layer or order starts
+		// the comparisons below it afresh. Returns null when nothing is hit.
 		foreach (RaycastResult result in results) {
 			if (result.sortingLayer >= highestSortingLayer) {
+				if (result.sortingLayer > highestSortingLayer) {
+					highestSortingOrder = -int.MaxValue;
+				}
 				highestSortingLayer = result.sortingLayer;
 				if (result.sortingOrder >= highestSortingOrder) {
+					if (result.sortingOrder > highestSortingOrder) {
+						lowestSortingIndex = int.MaxValue;
+					}
 					highestSortingOrder = result.sortingOrder;
 					if (result.index <= lowestSortingIndex) {
 						lowestSortingIndex = result.index;

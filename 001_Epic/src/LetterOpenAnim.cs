@@ -47,7 +47,7 @@ public class LetterOpenAnim : MonoBehaviour
         LeanTween.delayedCall(delay, PlayPullOutSFX);
 
         // Whole letter drifts down 4.35 units over three seconds.
-        LeanTween.moveLocalY(this.gameObject, this.transform.position.y - 4.35f, 3f).setEase(LeanTweenType.easeInOutCubic).setDelay(delay);
+        LeanTween.moveLocalY(this.gameObject, this.transform.localPosition.y - 4.35f, 3f).setEase(LeanTweenType.easeInOutCubic).setDelay(delay);
         // Letter lifts out in 0.8 seconds, then unfolds in OnCompleteFirstSection.
         LeanTween.moveLocalY(letterAnim.gameObject, 8.7f, 0.8f).setEase(LeanTweenType.easeInOutCubic).setDelay(delay).setOnComplete(OnCompleteFirstSection);
         // Envelope drops off screen; its finish reports the letter's world position.

@@ -48,6 +48,7 @@ public class MagicViewer : MonoBehaviour
             {
                 cameraEffect.enabled = true;
             }
+            cam.cullingMask = camCullingMask_Active;
             // Jump straight to the looping idle so a reload does not replay the unlock animation
             // or its sounds and achievement.
             skeletongGraphic.AnimationState.SetAnimation(0, activatedIdleAnim, true);

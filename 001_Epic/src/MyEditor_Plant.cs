@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -417,10 +418,16 @@ public class MyEditor_Plant : MonoBehaviour
     /// <summary>
     /// Follows the entry's options, its trigger-dependent entries, then its continuation. A
     /// continued entry returns its own result, so the magic viewer check runs only on entries
-    /// without one.
+    /// without one. Each entry is searched once, so entries that lead back to one another end.
     /// </summary>
-    bool PlantIsReceivedAtMapEntry(PlantData plantData, MapEntry mapEntry)
+    bool PlantIsReceivedAtMapEntry(PlantData plantData, MapEntry mapEntry, HashSet<MapEntry> searched = null)
     {
+        searched = searched ?? new HashSet<MapEntry>();
+        if (!searched.Add(mapEntry))
+        {
+            return false;
+        }
+
         if (!string.IsNullOrEmpty(PlantIsReceivedAtOptions(plantData, mapEntry.entry.options)))
         {
             return true;
@@ -436,18 +443,17 @@ public class MyEditor_Plant : MonoBehaviour
 
         if (mapEntry.continuedEntry != null)
         {
-            return PlantIsReceivedAtMapEntry(plantData, mapEntry.continuedEntry);
+            return PlantIsReceivedAtMapEntry(plantData, mapEntry.continuedEntry, searched);
         }
 
-        // Every viewer location is searched from here; a viewer location that itself allows the
-        // viewer again would recurse without end.
+        // Every viewer location is searched from here.
         if (mapEntry.canUseMagicViewerAfter)
         {
             MyEditor myEditor = GameObject.FindObjectOfType<MyEditor>();
             for (int i = 0; i < myEditor.magicViewerMapLocations.Length; i++)
             {
                 MapEntry mapEntry_Viewer = allMapEntries.GetMapEntry(myEditor.magicViewerMapLocations[i]);
-                if (PlantIsReceivedAtMapEntry(plantData, mapEntry_Viewer))
+                if (PlantIsReceivedAtMapEntry(plantData, mapEntry_Viewer, searched))
                 {
                     return true;
                 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 
 /// <summary>
-/// Shows the starting desk items, passed as day 0, visit 0 so they sort before any visit.
+/// Shows the starting desk items, passed as day 0, visit -1 so they sort before any visit.
 /// </summary>
 public class MyEditor_StartingItems : MonoBehaviour
 {
@@ -19,7 +19,7 @@ public class MyEditor_StartingItems : MonoBehaviour
         for (int i = 0; i < startingData.startingItems.Length; i++)
         {
             GameObject go = Instantiate(deskItemPrefab, transform);
-            go.GetComponent<MyEditor_DeskItem>().SetItem(startingData.startingItems[i], 0, 0);
+            go.GetComponent<MyEditor_DeskItem>().SetItem(startingData.startingItems[i], 0, -1);
         }
     }
 }

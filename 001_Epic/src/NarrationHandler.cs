@@ -65,9 +65,9 @@ public class NarrationHandler : MonoBehaviour
             currentNarration = "";
         }
 
-        // Queued narrations appear one per frame with no waiting, so several can be on screen
-        // together.
-        if (queue.Count > 0)
+        // The next queued narration waits until the current one no longer counts as showing, so
+        // they play one after another.
+        if (queue.Count > 0 && string.IsNullOrEmpty(currentNarration))
         {
             DisplayNext();
         }

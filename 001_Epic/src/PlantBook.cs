@@ -234,7 +234,9 @@ public class PlantBook : MonoBehaviour
                 pageTextureRight = SnapshotContents(contentsRight);
 
                 // Snapshots are cached so a later turn or close can show this spread without
-                // capturing it again.
+                // capturing it again. The ones they replace are freed once this turn is over.
+                Destroy(cachedContents1, pageAnim.duration);
+                Destroy(cachedContents2, pageAnim.duration);
                 cachedContents1 = pageTextureLeft;
                 cachedContents2 = pageTextureRight;
             }
@@ -271,6 +273,8 @@ public class PlantBook : MonoBehaviour
             {
                 newPageTextureLeft = SnapshotContents(contentsLeft);
                 newPageTextureRight = SnapshotContents(contentsRight);
+                Destroy(cachedContents1, pageAnim.duration);
+                Destroy(cachedContents2, pageAnim.duration);
                 cachedContents1 = newPageTextureLeft;
                 cachedContents2 = newPageTextureRight;
             }
@@ -345,6 +349,8 @@ public class PlantBook : MonoBehaviour
                 pageTextureLeft2 = SnapshotContents(contentsLeft);
             pageTextureRight2 = SnapshotContents(contentsRight);
 
+            Destroy(cachedContents1, bookAnim.duration);
+            Destroy(cachedContents2, bookAnim.duration);
             cachedContents1 = pageTextureLeft2;
             cachedContents2 = pageTextureRight2;
         }

@@ -78,6 +78,7 @@ public class PlayerData
         List<PlayerData> saveFiles = new List<PlayerData>();
 
         BinaryFormatter bf = new BinaryFormatter();
+        bf.Binder = new SaveFileBinder();
         foreach(string filePath in Directory.EnumerateFiles(Application.persistentDataPath, "*.gd"))
 		{
             FileStream file = File.Open(filePath, FileMode.Open);
@@ -107,6 +108,7 @@ public class PlayerData
     public static void LoadLatestAutosave()
 	{
         BinaryFormatter bf = new BinaryFormatter();
+        bf.Binder = new SaveFileBinder();
 
         DateTime latestTimeStamp = new DateTime();
         PlayerData data = instance;
@@ -389,6 +391,7 @@ public class PlayerData
         {
             Debug.Log("OnPlantIdentified ERROR");
             Debug.Log("Plant ID: " + plantUsed.plantData.plantID);
+            return;
         }
 
         if (plantUsed.plantData is ElixirData == false && plant.identified == false)

@@ -119,7 +119,7 @@ public class SaveGameSelect : MonoBehaviour
     
     /// <summary>
     /// Selects the delete button at index within this group, or at the edge of the previous or next
-    /// group when index falls outside.
+    /// group when index falls outside. With no such group nothing is selected.
     /// </summary>
     bool TryGetSelectable(int index)
     {
@@ -128,7 +128,7 @@ public class SaveGameSelect : MonoBehaviour
         {
             int currentParentSibIndex = transform.parent.GetSiblingIndex();
 
-            Transform prevParent = transform.parent.parent.GetChild(currentParentSibIndex - 1);
+            Transform prevParent = currentParentSibIndex > 0 ? transform.parent.parent.GetChild(currentParentSibIndex - 1) : null;
             if (prevParent != null)
             {
                 t = prevParent.GetChild(prevParent.childCount - 1);
@@ -138,7 +138,7 @@ public class SaveGameSelect : MonoBehaviour
         {
             int currentParentSibIndex = transform.parent.GetSiblingIndex();
 
-            Transform nextParent = transform.parent.parent.GetChild(currentParentSibIndex + 1);
+            Transform nextParent = currentParentSibIndex + 1 < transform.parent.parent.childCount ? transform.parent.parent.GetChild(currentParentSibIndex + 1) : null;
             if (nextParent != null)
             {
                 // Index 1 skips child 0 of the next group, the same non-entry child assumed by the

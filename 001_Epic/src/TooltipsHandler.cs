@@ -63,27 +63,17 @@ public class TooltipsHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Only activates tooltips and never hides any. Hiding happens in OnExit.
+    /// Each prompt is shown or hidden by the plant's current state. Hiding them all happens in
+    /// OnExit.
     /// </summary>
     void UpdatePlantTooltips(Plant plant)
     {
         GetTooltip(A, NormeRio.Localization.LocalizationService.GetPhraseTranslation("hovertooltip_drag")).SetActive(true);
 
         // Exactly one Y prompt applies: inspect when unslotted, return when slotted.
-        if(plant.currentSlot == null)
-        {
-            GetTooltip(GetY(), NormeRio.Localization.LocalizationService.GetPhraseTranslation("hovertooltip_inspect")).SetActive(true);
-        }
-
-        if(plant.currentSlot != null)
-        {
-            GetTooltip(GetY(), NormeRio.Localization.LocalizationService.GetPhraseTranslation("hovertooltip_return")).SetActive(true);
-        }
-
-        if (plant.CanBeUsed())
-        {
-            GetTooltip(GetX(), NormeRio.Localization.LocalizationService.GetPhraseTranslation("hovertooltip_use")).SetActive(true);
-        }
+        GetTooltip(GetY(), NormeRio.Localization.LocalizationService.GetPhraseTranslation("hovertooltip_inspect")).SetActive(plant.currentSlot == null);
+        GetTooltip(GetY(), NormeRio.Localization.LocalizationService.GetPhraseTranslation("hovertooltip_return")).SetActive(plant.currentSlot != null);
+        GetTooltip(GetX(), NormeRio.Localization.LocalizationService.GetPhraseTranslation("hovertooltip_use")).SetActive(plant.CanBeUsed());
     }
 
     Sprite GetX()
@@ -102,10 +92,7 @@ public class TooltipsHandler : MonoBehaviour
         GetTooltip(GetY(), NormeRio.Localization.LocalizationService.GetPhraseTranslation("hovertooltip_inspect")).SetActive(true);
         // The return prompt appears only for items outside any storage area while the main drawer
         // is open.
-        if (item.currentStorageArea == null && mainDrawer.isOpen)
-        {
-            GetTooltip(GetX(), NormeRio.Localization.LocalizationService.GetPhraseTranslation("hovertooltip_return")).SetActive(true);
-        }
+        GetTooltip(GetX(), NormeRio.Localization.LocalizationService.GetPhraseTranslation("hovertooltip_return")).SetActive(item.currentStorageArea == null && mainDrawer.isOpen);
     }
 
     GameObject GetTooltip(Sprite letter, string text)

@@ -40,7 +40,7 @@ namespace UnityEngine
         static GameObject CopyHierarchy(GameObject src, Dictionary<Object, Object> map)
         {
             var types = src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes;
-            var dst = new GameObject(src.name, types) { tag = src.tag };
+            var dst = new GameObject(src.name, types) { tag = src.tag, layer = src.layer };
             map[src] = dst;
             map[src.transform] = dst.transform;
             foreach (var c in src.components.Skip(1))

@@ -28,6 +28,7 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
         public bool activeSelf => activeFlag;
         public bool activeInHierarchy => activeFlag && !isAsset && !destroyed
             && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);

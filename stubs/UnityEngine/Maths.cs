@@ -182,6 +182,7 @@ namespace UnityEngine
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
+        public const float Infinity = float.PositiveInfinity;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
@@ -232,5 +233,7 @@ namespace UnityEngine
             }
             return mask;
         }
+
+        public static int NameToLayer(string name) => System.Numerics.BitOperations.Log2((uint)GetMask(name));
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): 3D physics queries. Colliders are boxes aligned to
-// the world axes; a ray hits the nearest one in front of it.
+// the world axes; a ray hits the nearest one in front of it whose object's layer is in the mask.
 using System.Linq;
 
 namespace UnityEngine
@@ -22,13 +22,13 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -1)
         {
             hitInfo = default;
             float best = maxDistance;
             foreach (var box in Engine.FindObjects(typeof(BoxCollider), false).Cast<BoxCollider>())
             {
-                if (!box.enabled) continue;
+                if (!box.enabled || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
                 var center = box.transform.TransformPoint(box.center);
                 var half = Vector3.Scale(box.size, box.transform.lossyScale) * .5f;
                 if (Hit(ray, center - half, center + half, out float d) && d <= best)

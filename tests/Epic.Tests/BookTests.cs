@@ -38,9 +38,12 @@ namespace Epic.Tests
             Assert.Equal("book_intro_heading", Left(book));
             Assert.Equal(new[] { "Fern", "Ivy" }, book.contentsRight.GetComponentsInChildren<ContentsButton>().Select(b => b.text_PlantName.text));
 
+            var openedOn = book.cachedContents2;
             Tap(book.turnRightButton);
             Assert.True(book.contentsLeft.gameObject.activeSelf);
             Assert.True(book.pageAnim.animator.GetBool("Forward"));
+            // The new contents spread's snapshots replace the old ones, which are freed after the turn.
+            Assert.True(openedOn == null && book.cachedContents2 != null);
             Tap(book.turnRightButton);
             Assert.Equal(("Fern", "Ivy"), (Left(book), Right(book)));
             Tap(book.turnRightButton);

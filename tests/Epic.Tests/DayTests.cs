@@ -282,7 +282,8 @@ namespace Epic.Tests
                 endOfDay.playerInput = input;
                 endOfDay.allVisits = days;
                 new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.transform.position = new Vector3(0, 0, -10);
-                new GameObject("Deck", typeof(BoxCollider));
+                new GameObject("Deck", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("3DItems") };
+                new GameObject("Candle", typeof(BoxCollider)).transform.position = new Vector3(3, 0, 0);
                 new GameObject("GlobalReferences").AddComponent<GlobalReferences>().buttonCursor = new Texture2D(32, 32);
                 endOfDay.fadeAnim = Make.Ui("Fade", canvas.transform, typeof(UnityEngine.UI.Image)).AddComponent<SimpleEntryAnimFade>();
                 endOfDay.prologueDisplay = Make.Ui("Prologue", canvas.transform);
@@ -318,6 +319,12 @@ namespace Epic.Tests
             Host.Run(1f);
             Assert.Equal(64, endOfDay.cardAnim.image_Back.material.GetTexture("_MainTex").width);
 
+            // Only the deck's layer counts: the candle beside it is neither hovered nor dealt.
+            Host.MovePointer(Camera.main.WorldToScreenPoint(new Vector3(3, 0, 0)));
+            Host.Step();
+            Host.Tap(UnityEngine.InputSystem.Mouse.current.leftButton);
+            Assert.NotSame(GlobalReferences.Instance.buttonCursor, Cursor.texture);
+            Assert.False(endOfDay.cardAnim.anim.GetBool("Deal"));
             Host.MovePointer(new Vector2(Screen.width / 2f, Screen.height / 2f));
             Host.Step();
             Assert.Same(GlobalReferences.Instance.buttonCursor, Cursor.texture);
@@ -343,15 +350,16 @@ namespace Epic.Tests
             NarrationHandler.AddNarration(new string('a', 60));
             Host.Step();
             Assert.Equal(new[] { "The rain has stopped." }, shop.Captions);
-            Host.Step();
-            Assert.Equal(2, shop.Captions.Length);
 
+            // The next line waits until the first has faded out: its 4 seconds and 1 more.
             NarrationHandler.AddNarration(new string('a', 60));
-            Host.Run(4.5f);
+            Host.Run(4.8f);
+            Assert.Equal(new[] { "The rain has stopped." }, shop.Captions);
+            Host.Run(0.4f);
             Assert.Equal(2, shop.Captions.Length);
-            Host.Run(1.8f);
-            Assert.Equal(new[] { new string('a', 60) }, shop.Captions);
             Host.Run(1f);
+            Assert.Equal(new[] { new string('a', 60) }, shop.Captions);
+            Host.Run(6f);
             Assert.Empty(shop.Captions);
             NarrationHandler.AddNarration(new string('a', 60));
             Host.Step();

@@ -184,10 +184,11 @@ namespace Epic.Tests
             Make.FreshPlayer();
             PlantData rue = Shop.Plant<PlantData>(2, "Rue"), moss = Shop.Plant<PlantData>(3, "Moss"), ivy = Shop.Plant<PlantData>(4, "Ivy"), sage = Shop.Plant<PlantData>(5, "Sage");
             var planner = new Planner();
-            // B2 gives rue once it is continued; C3 lets the viewer be used and the viewer's D4 gives moss; E5 gives ivy's page.
+            // B2 gives rue once it is continued; C3 lets the viewer be used and the viewer's D4 gives moss and lets it be used
+            // again; E5 gives ivy's page.
             Entry(planner, "B2").continuedEntry = Entry(planner, "B2b", Shop.Reward(rue));
             Entry(planner, "C3").canUseMagicViewerAfter = true;
-            Entry(planner, "D4", Shop.Reward(moss));
+            Entry(planner, "D4", Shop.Reward(moss)).canUseMagicViewerAfter = true;
             Entry(planner, "E5", Pages(Shop.Reward(), ivy));
             var envelope = Shop.Item<EnvelopeData>(8, DeskItemType.Letter);
             envelope.letter = ScriptableObject.CreateInstance<LetterData>();

@@ -164,6 +164,10 @@ namespace Epic.Tests
             Assert.True(noteItem.tickImage.gameObject.activeSelf);
             viewer.OnMagicViewerBroughtToTop();
             Assert.Equal(2 + 4, viewer.cam.cullingMask);
+            // A viewer loaded after the unlock shows the unlocked view from the start.
+            var reloaded = Object.Instantiate(viewer.gameObject).GetComponent<MagicViewer>();
+            Host.Step();
+            Assert.Equal(2, reloaded.cam.cullingMask);
 
             Object.FindObjectsOfType<DeskItem>().Single(i => i.name == "GlassItem").BringToFront();
             Assert.Equal(1 + 8, glass.cam.cullingMask);

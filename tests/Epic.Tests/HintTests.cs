@@ -85,9 +85,10 @@ namespace Epic.Tests
             Host.Run(1f);
         }
 
-        /// <summary>Clicks a hint button; the newest caption two frames later.</summary>
+        /// <summary>Once no caption is visible, clicks a hint button; the newest caption two frames later.</summary>
         string Press(Button button)
         {
+            Host.RunUntil(() => shop.narration.GetComponentsInChildren<Narration>().All(n => n.text_Narration.color.a == 0f), 10f);
             Host.Click(button.gameObject);
             Host.Step(2);
             return shop.Captions.Last();

@@ -165,6 +165,10 @@ namespace Epic.Tests
             assets.visits.days = new[] { Shop.Day(1), Shop.Day(2) };
             assets.translations.translations["game_number"] = new System.Collections.Generic.Dictionary<string, string> { ["en"] = "Game <GameNumber>" };
             PlayerData.NewGame();
+            long oldest = PlayerData.instance.gameID;
+            PlayerData.SaveUserData();
+            System.Threading.Thread.Sleep(1100);
+            PlayerData.NewGame();
             long first = PlayerData.instance.gameID;
             PlayerData.instance.NewDay();
             PlayerData.SaveUserData();
@@ -182,8 +186,8 @@ namespace Epic.Tests
             Host.Click(titles.introScreen.btnLoadGame.gameObject);
             Host.Step(2);
             var entries = titles.saveGames.container.GetComponentsInChildren<SaveGameSelect>();
-            Assert.Equal(2, entries.Length);
-            Assert.Equal(new[] { "Game 2", "Game 1" }, titles.saveGames.container.GetComponentsInChildren<SaveGameContainer>().Select(c => c.text_Title.text));
+            Assert.Equal(3, entries.Length);
+            Assert.Equal(new[] { "Game 3", "Game 2", "Game 1" }, titles.saveGames.container.GetComponentsInChildren<SaveGameContainer>().Select(c => c.text_Title.text));
             Assert.StartsWith("day", entries[0].text_Day.text);
 
             Host.Click(entries[0].btn_DeleteSave.gameObject);
@@ -196,13 +200,20 @@ namespace Epic.Tests
             Host.Click(Object.FindObjectOfType<AreYouSurePopup>().button_Yes.gameObject);
             Host.Step();
             Assert.Equal(1, SecondGameFiles());
-            Assert.Single(titles.saveGames.container.GetComponentsInChildren<SaveGameSelect>());
+            Assert.Equal(2, titles.saveGames.container.GetComponentsInChildren<SaveGameSelect>().Length);
 
             // Back and open again: the newest save left without an entry is passed over.
             Host.Click(titles.saveGames.backButton);
             Host.Run(2f);
             Host.Click(titles.introScreen.btnLoadGame.gameObject);
             Host.Step(2);
+            // The last game's only entry, whose delete button has no neighbour to select, goes with its group.
+            entries[2].btn_DeleteSave.navigation = new Navigation { mode = Navigation.Mode.None };
+            Host.Click(entries[2].btn_DeleteSave.gameObject);
+            Host.Click(Object.FindObjectOfType<AreYouSurePopup>().button_Yes.gameObject);
+            Host.Step();
+            Assert.Empty(Directory.GetFiles(dataPath, "*_" + oldest + ".gd"));
+            Assert.Single(titles.saveGames.container.GetComponentsInChildren<SaveGameContainer>());
 
             PlayerData.NewGame();
             Host.Click(entries[1].btn.gameObject);
