@@ -131,8 +131,8 @@ public static class LanguagesData
         _list.Add(new Locale("kok", "Konkani", "कोंकणी", true, "", "kok", false));
         _list.Add(new Locale("kr", "Kanuri", "Kanuri", true, "", "kau", false));
         _list.Add(new Locale("kr-Latn", "Kanuri (Latin)", "Kanuri", true, "kr", "kau", false));
-        _list.Add(new Locale("ks", "Kashmiri", "کٲشُر", true, "", "kas", false));
-        _list.Add(new Locale("ks-Arab", "Kashmiri (Perso-Arabic)", "کٲشُر", true, "ks", "kas", false));
+        _list.Add(new Locale("ks", "Kashmiri", "کٲشُر", true, "", "kas", true));
+        _list.Add(new Locale("ks-Arab", "Kashmiri (Perso-Arabic)", "کٲشُر", true, "ks", "kas", true));
         _list.Add(new Locale("ks-Deva", "Kashmiri (Devanagari)", "कॉशुर", true, "ks", "kas", false));
         _list.Add(new Locale("ksb", "Shambala", "Kishambaa", true, "", "ksb", false));
         _list.Add(new Locale("ksf", "Bafia", "rikpa", true, "", "ksf", false));
@@ -148,7 +148,7 @@ public static class LanguagesData
         _list.Add(new Locale("lkt", "Lakota", "Lakȟólʼiyapi", true, "", "lkt", false));
         _list.Add(new Locale("ln", "Lingala", "lingála", true, "", "lin", false));
         _list.Add(new Locale("lo", "Lao", "ລາວ", true, "", "lao", false));
-        _list.Add(new Locale("lrc", "Northern Luri", "لۊری شومالی", true, "", "lrc", false));
+        _list.Add(new Locale("lrc", "Northern Luri", "لۊری شومالی", true, "", "lrc", true));
         _list.Add(new Locale("lt", "Lithuanian", "lietuvių", true, "", "lit", false));
         _list.Add(new Locale("lu", "Luba-Katanga", "Tshiluba", true, "", "lub", false));
         _list.Add(new Locale("luo", "Luo", "Dholuo", true, "", "luo", false));
@@ -173,7 +173,7 @@ public static class LanguagesData
         _list.Add(new Locale("mt", "Maltese", "Malti", true, "", "mlt", false));
         _list.Add(new Locale("mua", "Mundang", "MUNDAŊ", true, "", "mua", false));
         _list.Add(new Locale("my", "Burmese", "ဗမာ", true, "", "mya", false));
-        _list.Add(new Locale("mzn", "Mazanderani", "مازرونی", true, "", "mzn", false));
+        _list.Add(new Locale("mzn", "Mazanderani", "مازرونی", true, "", "mzn", true));
         _list.Add(new Locale("naq", "Nama", "Khoekhoegowab", true, "", "naq", false));
         _list.Add(new Locale("nb", "Norwegian Bokmål", "norsk bokmål", true, "no", "nob", false));
         _list.Add(new Locale("nd", "North Ndebele", "isiNdebele", true, "", "nde", false));
@@ -270,7 +270,7 @@ public static class LanguagesData
         _list.Add(new Locale("uk", "Ukrainian", "українська", true, "", "ukr", false));
         _list.Add(new Locale("ur", "Urdu", "اُردو", true, "", "urd", true));
         _list.Add(new Locale("uz", "Uzbek", "o‘zbek", true, "", "uzb", false));
-        _list.Add(new Locale("uz-Arab", "Uzbek (Perso-Arabic)", "اوزبیک", true, "uz", "uzb", false));
+        _list.Add(new Locale("uz-Arab", "Uzbek (Perso-Arabic)", "اوزبیک", true, "uz", "uzb", true));
         _list.Add(new Locale("uz-Cyrl", "Uzbek (Cyrillic)", "ўзбекча", true, "uz", "uzb", false));
         _list.Add(new Locale("uz-Latn", "Uzbek (Latin)", "o‘zbek", true, "uz", "uzb", false));
         _list.Add(new Locale("vai", "Vai", "ꕙꔤ", true, "", "vai", false));

@@ -473,9 +473,9 @@ namespace NormeRio.Localization.Database {
             populationData.Add(new Locale("kr", "Kanuri", "Kanuri", true, "", "kau", false));
             populationData.Add(new Locale("kr-Latn", "Kanuri (Latin)", "Kanuri", true, "kr", "kau", false));
             populationData.Add(new Locale("kr-Latn-NG", "Kanuri (Latin, Nigeria)", "Kanuri (Nigeria)", false, "kr-Latn", "kau", false));
-            populationData.Add(new Locale("ks", "Kashmiri", "کٲشُر", true, "", "kas", false));
-            populationData.Add(new Locale("ks-Arab", "Kashmiri (Perso-Arabic)", "کٲشُر", true, "ks", "kas", false));
-            populationData.Add(new Locale("ks-Arab-IN", "Kashmiri (Perso-Arabic, India)", "کٲشُر (اَربی)", false, "ks-Arab", "kas", false));
+            populationData.Add(new Locale("ks", "Kashmiri", "کٲشُر", true, "", "kas", true));
+            populationData.Add(new Locale("ks-Arab", "Kashmiri (Perso-Arabic)", "کٲشُر", true, "ks", "kas", true));
+            populationData.Add(new Locale("ks-Arab-IN", "Kashmiri (Perso-Arabic, India)", "کٲشُر (اَربی)", false, "ks-Arab", "kas", true));
             populationData.Add(new Locale("ks-Deva", "Kashmiri (Devanagari)", "कॉशुर", true, "ks", "kas", false));
             populationData.Add(new Locale("ks-Deva-IN", "Kashmiri (Devanagari, India)", "कॉशुर", false, "ks-Deva", "kas", false));
             populationData.Add(new Locale("ksb", "Shambala", "Kishambaa", true, "", "ksb", false));
@@ -487,7 +487,7 @@ namespace NormeRio.Localization.Database {
             populationData.Add(new Locale("ku", "Central Kurdish", "کوردیی ناوەڕاست", true, "", "kur", true));
             populationData.Add(new Locale("ku-Arab", "Central Kurdish (Perso-Arabic)", "کوردیی ناوەڕاست", true, "ku", "kur", true));
             populationData.Add(new Locale("ku-Arab-IQ", "Central Kurdish (Iraq)", "کوردیی ناوەڕاست (عێراق)", false, "ku-Arab", "kur", true));
-            populationData.Add(new Locale("ku-Arab-IR", "Kurdish (Perso-Arabic, Iran)", "کوردی (ئێران)", false, "ku-Arab", "kur", false));
+            populationData.Add(new Locale("ku-Arab-IR", "Kurdish (Perso-Arabic, Iran)", "کوردی (ئێران)", false, "ku-Arab", "kur", true));
             populationData.Add(new Locale("kw", "Cornish", "kernewek", true, "", "cor", false));
             populationData.Add(new Locale("kw-GB", "Cornish (United Kingdom)", "kernewek (Rywvaneth Unys)", false, "kw", "cor", false));
             populationData.Add(new Locale("ky", "Kyrgyz", "Кыргыз", true, "", "kir", false));
@@ -509,9 +509,9 @@ namespace NormeRio.Localization.Database {
             populationData.Add(new Locale("ln-CG", "Lingala (Congo)", "lingála (Kongo)", false, "ln", "lin", false));
             populationData.Add(new Locale("lo", "Lao", "ລາວ", true, "", "lao", false));
             populationData.Add(new Locale("lo-LA", "Lao (Laos)", "ລາວ (ລາວ)", false, "lo", "lao", false));
-            populationData.Add(new Locale("lrc", "Northern Luri", "لۊری شومالی", true, "", "lrc", false));
-            populationData.Add(new Locale("lrc-IQ", "Northern Luri (Iraq)", "لۊری شومالی (Iraq)", false, "lrc", "lrc", false));
-            populationData.Add(new Locale("lrc-IR", "Northern Luri (Iran)", "لۊری شومالی (Iran)", false, "lrc", "lrc", false));
+            populationData.Add(new Locale("lrc", "Northern Luri", "لۊری شومالی", true, "", "lrc", true));
+            populationData.Add(new Locale("lrc-IQ", "Northern Luri (Iraq)", "لۊری شومالی (Iraq)", false, "lrc", "lrc", true));
+            populationData.Add(new Locale("lrc-IR", "Northern Luri (Iran)", "لۊری شومالی (Iran)", false, "lrc", "lrc", true));
             populationData.Add(new Locale("lt", "Lithuanian", "lietuvių", true, "", "lit", false));
             populationData.Add(new Locale("lt-LT", "Lithuanian (Lithuania)", "lietuvių (Lietuva)", false, "lt", "lit", false));
             populationData.Add(new Locale("lu", "Luba-Katanga", "Tshiluba", true, "", "lub", false));
@@ -563,8 +563,8 @@ namespace NormeRio.Localization.Database {
             populationData.Add(new Locale("mua-CM", "Mundang (Cameroon)", "MUNDAŊ (kameruŋ)", false, "mua", "mua", false));
             populationData.Add(new Locale("my", "Burmese", "ဗမာ", true, "", "mya", false));
             populationData.Add(new Locale("my-MM", "Burmese (Myanmar)", "မြန်မာ (မြန်မာ)", false, "my", "mya", false));
-            populationData.Add(new Locale("mzn", "Mazanderani", "مازرونی", true, "", "mzn", false));
-            populationData.Add(new Locale("mzn-IR", "Mazanderani (Iran)", "مازرونی (ایران)", false, "mzn", "mzn", false));
+            populationData.Add(new Locale("mzn", "Mazanderani", "مازرونی", true, "", "mzn", true));
+            populationData.Add(new Locale("mzn-IR", "Mazanderani (Iran)", "مازرونی (ایران)", false, "mzn", "mzn", true));
             populationData.Add(new Locale("naq", "Nama", "Khoekhoegowab", true, "", "naq", false));
             populationData.Add(new Locale("naq-NA", "Nama (Namibia)", "Khoekhoegowab (Namibiab)", false, "naq", "naq", false));
             populationData.Add(new Locale("nb", "Norwegian Bokmål", "norsk bokmål", true, "no", "nob", false));
@@ -806,8 +806,8 @@ namespace NormeRio.Localization.Database {
             populationData.Add(new Locale("ur-IN", "Urdu (India)", "اردو (بھارت)", false, "ur", "urd", true));
             populationData.Add(new Locale("ur-PK", "Urdu (Pakistan)", "اُردو (پاکستان)", false, "ur", "urd", true));
             populationData.Add(new Locale("uz", "Uzbek", "o‘zbek", true, "", "uzb", false));
-            populationData.Add(new Locale("uz-Arab", "Uzbek (Perso-Arabic)", "اوزبیک", true, "uz", "uzb", false));
-            populationData.Add(new Locale("uz-Arab-AF", "Uzbek (Perso-Arabic, Afghanistan)", "اوزبیک (افغانستان)", false, "uz-Arab", "uzb", false));
+            populationData.Add(new Locale("uz-Arab", "Uzbek (Perso-Arabic)", "اوزبیک", true, "uz", "uzb", true));
+            populationData.Add(new Locale("uz-Arab-AF", "Uzbek (Perso-Arabic, Afghanistan)", "اوزبیک (افغانستان)", false, "uz-Arab", "uzb", true));
             populationData.Add(new Locale("uz-Cyrl", "Uzbek (Cyrillic)", "ўзбекча", true, "uz", "uzb", false));
             populationData.Add(new Locale("uz-Cyrl-UZ", "Uzbek (Cyrillic, Uzbekistan)", "ўзбекча (Ўзбекистон)", false, "uz-Cyrl", "uzb", false));
             populationData.Add(new Locale("uz-Latn", "Uzbek (Latin)", "o‘zbek", true, "uz", "uzb", false));
