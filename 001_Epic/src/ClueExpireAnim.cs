@@ -13,6 +13,7 @@ public class ClueExpireAnim : MonoBehaviour
     Transform container;
 
     Image img;
+    Sprite snapshot;
 
     // Start is called before the first frame update
     void Start()
@@ -66,9 +67,9 @@ public class ClueExpireAnim : MonoBehaviour
         gameObject.SetActive(true);
 
         // Swaps in a rendered snapshot so the dissolve shader works on one flat image.
-        var sprite = cluecardTextureCreator.GetClueSprite(deskItem.itemData as ClueData);
+        snapshot = cluecardTextureCreator.GetClueSprite(deskItem.itemData as ClueData);
 
-        img.sprite = sprite;
+        img.sprite = snapshot;
 
         // Hide all child texts
         var childrenTMPs = GetComponentsInChildren<TextMeshProUGUI>();
@@ -106,5 +107,19 @@ public class ClueExpireAnim : MonoBehaviour
     void OnComplete()
     {
         Destroy(gameObject);
+    }
+
+    void OnDestroy()
+    {
+        // The material copy and the snapshot with its texture belong to this card alone.
+        if (img != null)
+        {
+            Destroy(img.material);
+        }
+        if (snapshot != null)
+        {
+            Destroy(snapshot.texture);
+            Destroy(snapshot);
+        }
     }
 }

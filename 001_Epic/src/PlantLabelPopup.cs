@@ -1,5 +1,6 @@
 using UnityEngine;
 using TMPro;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.InputSystem;
 
@@ -18,6 +19,7 @@ public class PlantLabelPopup : MonoBehaviour
     public PlantSlotMini plantSlotMini;
     public PlantSlot plantSlot;
     public Button[] colourButtons;
+    UnityAction[] colourButtonListeners;
     public Sprite[] colouredLabels;
 
     public Image image_Label;
@@ -47,11 +49,14 @@ public class PlantLabelPopup : MonoBehaviour
 
         waitingForFocus = true;
 
-        // index is copied per iteration so each lambda gets its own button index.
+        // index is copied per iteration so each lambda gets its own button index. The lambdas are
+        // kept so that OnDisable removes the same delegates.
+        colourButtonListeners = new UnityAction[colourButtons.Length];
         for (int i = 0; i < colourButtons.Length; i++)
         {
             int index = i;
-            colourButtons[i].onClick.AddListener(() => OnClickColourButton(index));
+            colourButtonListeners[i] = () => OnClickColourButton(index);
+            colourButtons[i].onClick.AddListener(colourButtonListeners[i]);
         }
 
         if (enterAction == null)
@@ -65,9 +70,7 @@ public class PlantLabelPopup : MonoBehaviour
 
         for (int i = 0; i < colourButtons.Length; i++)
         {
-            int index = i;
-            // Each line creates a new lambda, which is not the same delegate that was added.
-            colourButtons[i].onClick.RemoveListener(() => OnClickColourButton(index));
+            colourButtons[i].onClick.RemoveListener(colourButtonListeners[i]);
         }
 
         enterAction.performed -= OnPressedEnter;

@@ -21,4 +21,11 @@ public class ShaderPropertyAnimator : MonoBehaviour {
     void OnUpdateVal(float val) {
         img.material.SetFloat(propertyName, val);
     }
+
+    void OnDestroy() {
+        // The material copy made in Awake belongs to this image alone.
+        if (img != null) {
+            Destroy(img.material);
+        }
+    }
 }

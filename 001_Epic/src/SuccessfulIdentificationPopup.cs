@@ -203,6 +203,15 @@ public class SuccessfulIdentificationPopup : MonoBehaviour
         submitAction.performed -= OnSubmit;
     }
 
+    private void OnDestroy()
+    {
+        // The material copy made in Awake belongs to this popup alone.
+        if (image_RT != null)
+        {
+            Destroy(image_RT.material);
+        }
+    }
+
     void OnSubmit(InputAction.CallbackContext obj)
     {
         OnClickCollect();
