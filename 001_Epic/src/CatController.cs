@@ -342,13 +342,12 @@ public class CatController : MonoBehaviour
             dir = UnityEngine.Random.Range(0, 5);
         }
 
-        // This holds the pose animation name despite its name.
-        var speed = activeCat.pose_LookStraight;
+        var pose = activeCat.pose_LookStraight;
 
         if (dir <= 0)
         {
             dir = 0;
-            speed = activeCat.pose_LookStraight;
+            pose = activeCat.pose_LookStraight;
             // The speed is only re-drawn when changing to straight; each turned pose always slows
             // the walk.
             if (lookDirection != dir)
@@ -358,28 +357,28 @@ public class CatController : MonoBehaviour
         }
         else if (dir == 1)
         {
-            speed = activeCat.pose_LookRight;
+            pose = activeCat.pose_LookRight;
             SlowSpeed();
         }
         else if (dir == 2)
         {
-            speed = activeCat.pose_LookLeft;
+            pose = activeCat.pose_LookLeft;
             SlowSpeed();
         }
         else if (dir == 3)
         {
-            speed = activeCat.pose_LookUp;
+            pose = activeCat.pose_LookUp;
             SlowSpeed();
         }
         else if (dir == 4)
         {
-            speed = activeCat.pose_LookDown;
+            pose = activeCat.pose_LookDown;
             SlowSpeed();
         }
 
         // This replaces the looping right-look pose on track 5, which UpdateLookTowards also
         // weights.
-        var track = activeCat.skeleton.AnimationState.SetAnimation(5, speed, false);
+        var track = activeCat.skeleton.AnimationState.SetAnimation(5, pose, false);
 
         track.MixDuration = UnityEngine.Random.Range(0.2f, 0.6f);
         
