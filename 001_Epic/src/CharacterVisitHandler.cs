@@ -195,7 +195,6 @@ public class CharacterVisitHandler : MonoBehaviour
                         // The shared template is changed in place, so each request overwrites the
                         // line and required plant of the last one.
                         VisitData visitData = allCharacterVisits.postGameVisitTemplate;
-                        EventOption option = new EventOption();
                         // Random.Range with ints excludes the upper bound, so the suffix is 16 to
                         // 19.
                         visitData.visitDialogue.lines[0].phrase_line = "dialogue_simone_postgame_line" + Random.Range(16, 20).ToString();

@@ -533,7 +533,6 @@ public class DeskItem : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
                 if (draggedPastThreshold)
                 {
                     StorageArea overStorageArea = OverStorageArea();
-                    Vector2 mousePos = desk.deskCamera.ScreenToWorldPoint(GlobalReferences.GetMousePos());
                     if (GetStorageAreaInParent() != null)
                     {
                         // The item leaves its storage area only when it is not over a storage

@@ -294,8 +294,7 @@ public class Plant : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler, I
 
 	public string GetExamineInfo()
 	{
-		string info = LocalizationService.GetPhraseTranslation(plantData.phrase_examinationDetails);
-		return info;
+		return LocalizationService.GetPhraseTranslation(plantData.phrase_examinationDetails);
 	}
 
 	Plant GetClosestPlant()
