@@ -72,7 +72,7 @@ public class Cheat : MonoBehaviour
     private void OnTextInput(char c)
     {
         // Character 8 is backspace; it trims one character, and an empty buffer is left as is.
-        if (((int)c) == 8)
+        if (c == 8)
         {
             if (inputString.Length > 0)
             {

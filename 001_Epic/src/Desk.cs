@@ -154,7 +154,7 @@ public class Desk : MonoBehaviour {
         // This reads the saved parentID, so the item must already have a saved entry.
         StorageAreaType fromArea = itemAreas[PlayerData.instance.GetSavedItem(deskItem.GetItemID()).parentID].areaType;
         if(fromArea == StorageAreaType.Archive) { return; }
-        if(PlayerData.instance.AreaHasBeenVisited(deskItem.itemData) || (deskItem.itemData.resultsInElixir != null && PlayerData.instance.PlantIsOwned((PlantData)deskItem.itemData.resultsInElixir))) {
+        if(PlayerData.instance.AreaHasBeenVisited(deskItem.itemData) || (deskItem.itemData.resultsInElixir != null && PlayerData.instance.PlantIsOwned(deskItem.itemData.resultsInElixir))) {
             archive.AddItem(deskItem);
         } else if(fromArea == StorageAreaType.Desk) {
             if(allCharacterVisits.GetCurrentDay().isPostGame || allCharacterVisits.GetCurrentDay().isEpilogue) {

@@ -121,7 +121,7 @@ public class DeskItem : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
         {
             OnActivatedMagicViewer();
         }
-        if (itemData.resultsInElixir != null && PlayerData.instance.PlantIsOwned((PlantData)itemData.resultsInElixir))
+        if (itemData.resultsInElixir != null && PlayerData.instance.PlantIsOwned(itemData.resultsInElixir))
         {
             OnBrewedElixir();
         }
@@ -848,7 +848,7 @@ public class DeskItem : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler
 
     public void OnBrewedElixir()
     {
-        if (itemData.resultsInElixir != null && PlayerData.instance.PlantIsOwned((PlantData)itemData.resultsInElixir))
+        if (itemData.resultsInElixir != null && PlayerData.instance.PlantIsOwned(itemData.resultsInElixir))
         {
             ActivateTick();
         }

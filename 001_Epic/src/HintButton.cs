@@ -653,7 +653,7 @@ public class HintButton : MonoBehaviour
         Vector3 pos = plantAnim.transform.position;
         // Spaces the plants 175 units apart around the centre. For example, with 5 plants, i=0
         // goes to -437.5 and i=4 to 262.5, so the row sits slightly left of centre.
-        pos.x = ((float)i - (float)totalToAdd * 0.5f) * gap;
+        pos.x = (i - totalToAdd * 0.5f) * gap;
         pos.y = 100;
         LeanTween.moveLocal(plantAnim, pos, time).setOnComplete(delegate
         {

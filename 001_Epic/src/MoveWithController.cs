@@ -59,8 +59,8 @@ public class MoveWithController : MonoBehaviour
 
             Vector2 newPos = prevPos + velocity;
             // Clamp position
-            newPos.x = Mathf.Clamp(newPos.x, 0f, (float)Screen.width);
-            newPos.y = Mathf.Clamp(newPos.y, 0f, (float)Screen.height);
+            newPos.x = Mathf.Clamp(newPos.x, 0f, Screen.width);
+            newPos.y = Mathf.Clamp(newPos.y, 0f, Screen.height);
 
             // Store new position
             prevPos = newPos;

@@ -140,7 +140,7 @@ public class MyEditor_Plant : MonoBehaviour
     /// </summary>
     float DecimalPos(int dayIndex, int visitIndex)
     {
-        return ((float)dayIndex + ((float)visitIndex * 0.1f));
+        return dayIndex + visitIndex * 0.1f;
     }
 
     /// <summary>
