@@ -17,8 +17,8 @@ public class CameraSizeHandler : MonoBehaviour {
     public RectTransform deskRT;
 
     /// <summary>
-    /// Matches the 5.4 minimum half-height used when sizing the camera, so edge and clamp maths
-    /// agree with the unzoomed view.
+    /// The minimum half-height used when sizing the camera; edge and clamp maths use it too, so
+    /// they agree with the unzoomed view.
     /// </summary>
     private float halfSceneHeight = 5.4f;
     public float sceneWidth = 10;
@@ -82,7 +82,7 @@ public class CameraSizeHandler : MonoBehaviour {
 
             //access camera's actual size
             float tmp = _camera.orthographicSize;
-            _camera.orthographicSize = 5.4f;
+            _camera.orthographicSize = halfSceneHeight;
             Vector3 tmpPos = transform.position;
             tmpPos.x = 0;
             tmpPos.y = 0;
@@ -230,7 +230,7 @@ public class CameraSizeHandler : MonoBehaviour {
         }
 
         //update camera size
-        _camera.orthographicSize = Mathf.Max(5.4f, halfSizeVert) * (zoomFactor + mouseZoomFactor);
+        _camera.orthographicSize = Mathf.Max(halfSceneHeight, halfSizeVert) * (zoomFactor + mouseZoomFactor);
     }
 
     void HandleTouchZoom(Touch firstTouch, Touch secondTouch) {

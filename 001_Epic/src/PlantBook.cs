@@ -167,7 +167,7 @@ public class PlantBook : MonoBehaviour
         int leftPageIndex = currentPageNo * 2;
         leftPageIndex -= totalContentsPages;
         // With no owned plant there, past the contents, moving forward closes the book.
-        if (PlayerData.instance.GetOwnedBookPagePlantIndexAt(leftPageIndex) == -1 && leftPageIndex >= 0)
+        if (PlayerData.instance.GetOwnedBookPagePlantIndexAt(leftPageIndex) == Constants.k_iInvalidIndex && leftPageIndex >= 0)
         {
             //No more left page (but right page will be empty still)
             Close();

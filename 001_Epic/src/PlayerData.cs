@@ -459,7 +459,7 @@ public class PlayerData
     {
         if (pageIndex < 0 || pageIndex >= bookPagesOwned.Count)
 		{
-            return -1;
+            return Constants.k_iInvalidIndex;
 		}
 
         return bookPagesOwned[pageIndex];
